@@ -1366,10 +1366,10 @@ public class GameRoundControl : MonoBehaviour
 		{
 			//store original defences
 			defMatrix[i] = new float[4];
-			defMatrix[i][0] = 100.0f - _players[i].myData.fireDefence;
-			defMatrix[i][1] = 100.0f - _players[i].myData.iceDefence;
-			defMatrix[i][2] = 100.0f - _players[i].myData.physicalDefence;
-			defMatrix[i][3] = 100.0f - _players[i].myData.poisonDefence;
+			defMatrix[i][0] = (float)(100.0f - _players[i].myData.fireDefence);
+			defMatrix[i][1] = (float)(100.0f - _players[i].myData.iceDefence);
+			defMatrix[i][2] = (float)(100.0f - _players[i].myData.physicalDefence);
+			defMatrix[i][3] = (float)(100.0f - _players[i].myData.poisonDefence);
 			
 			//apply defence boosts
 			this._players[i].ApplyDefenceBoost(defMatrix[i][0], ElementType.Fire);

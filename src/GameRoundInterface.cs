@@ -719,7 +719,7 @@ public class GameRoundInterface : MonoBehaviour
 						{
 							switch(itemDrop.dropType)
 							{
-								case ItemDropType.SoftCash:
+								case ItemDropType.GoldCoin:
 									Vector3 tempScreenPos = _gameRoundControl.gameWorldCam.WorldToScreenPoint(itemDrop.transform.position);
 									Vector3 myPos = GameManager.Instance.nguiCam.ScreenToWorldPoint(tempScreenPos);
 									myPos.z = 0f;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Draws a logo with IMGUI that fades in, holds, then fades out. FadeOutThenLoadNextLevel loads
+/// Draws a logo with IMGUI that fades in, holds, then fades out. LoadNextLevelThenFadeOut loads
 /// levelToLoad and carries this object and the main camera across the load.
 /// </summary>
 public class SplashScreen : MonoBehaviour {
@@ -43,7 +43,7 @@ public class SplashScreen : MonoBehaviour {
 		oldCam = Camera.main;
 		oldCamGO = Camera.main.gameObject;
 		
-		if (logoPositioning == LogoPositioning.byScreenResolutionProportion)
+		if (logoPositioning == LogoPositioning.Centered)
 		{
 			ConfigSplashRect();
 		}
@@ -54,7 +54,7 @@ public class SplashScreen : MonoBehaviour {
 			splashLogoPos.height = Screen.height;
 		}
 		
-		if (splashType == SplashType.FadeOutThenLoadNextLevel)
+		if (splashType == SplashType.LoadNextLevelThenFadeOut)
 		{
 			DontDestroyOnLoad(this);
 			DontDestroyOnLoad(Camera.main);
@@ -84,7 +84,7 @@ public class SplashScreen : MonoBehaviour {
 	/// </summary>
 	void OnGUI() { GUI.depth = guiDepth;
 		if (splashLogo != null) {
-			if (logoPositioning == LogoPositioning.byScreenResolutionProportion)
+			if (logoPositioning == LogoPositioning.Centered)
 			{
 				ConfigSplashRect();
 			}
@@ -109,7 +109,7 @@ public class SplashScreen : MonoBehaviour {
 				timeFadingInFinished = Time.time;
 				alpha = 1f;
 				
-				if (splashType == SplashType.FadeOutThenLoadNextLevel) {
+				if (splashType == SplashType.LoadNextLevelThenFadeOut) {
 					oldCam.depth = -1000f;
 					loadingNextLevel = true;
 					

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.CameraClearFlags (Unity 4 engine): what a camera clears before drawing.
+namespace UnityEngine
+{
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		SolidColor = 2,
+		Color = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Screen (Unity 4 engine): the screen size, 1280x720 unless the host calls SetResolution.
+namespace UnityEngine
+{
+	public sealed class Screen
+	{
+		public static int width { get; private set; } = 1280;
+
+		public static int height { get; private set; } = 720;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+// Starts the game as the example does, on a save folder of its own, and steps frames for the tests.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+	public static string SaveFolder = Path.Combine(Path.GetTempPath(), "dragon-defence-tests");
+
+	/// <summary>Starts the game and runs frames until the game data is loaded.</summary>
+	public static GameManager Start(bool newSave = true)
+	{
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		Engine.Reset();
+		Host.SaveFolder = SaveFolder;
+		Host.Start(newSave);
+		Assert.True(RunUntil(() => GameManager.Instance != null && GameManager.Instance.IsGameDataLoaded, 30f), "game data did not load");
+		return GameManager.Instance;
+	}
+
+	/// <summary>Steps frames until the condition holds or the game time runs out.</summary>
+	public static bool RunUntil(Func<bool> condition, float seconds)
+	{
+		for(float t = 0f; t < seconds; t += Program.FRAME_TIME)
+		{
+			if(condition()) return true;
+			Engine.Step(Program.FRAME_TIME);
+		}
+		return condition();
+	}
+}
