@@ -15,7 +15,7 @@ public static class Host
 		if(newSave && Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
 		Directory.CreateDirectory(SaveFolder);
 		Application.persistentDataPath = SaveFolder;
-		GameServer.Start(Path.Combine(Application.dataPath, "Server"));
+		GameServer.Start(Path.Combine(Application.dataPath, "Server"), new Uri(PHPHandler.SERVER_URL).Port);
 		Engine.LoadLevelHandler = Scenes.Build;
 		Scenes.Build(Scenes.SPLASH);
 	}

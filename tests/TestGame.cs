@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -10,17 +11,23 @@ using Xunit;
 
 public static class TestGame
 {
-	public static string SaveFolder = Path.Combine(Path.GetTempPath(), "dragon-defence-tests");
+	public static string SaveFolder = Path.Combine(Path.GetTempPath(), "dragon-defence-tests-" + Environment.ProcessId);
 
 	/// <summary>Starts the game and runs frames until the game data is loaded.</summary>
 	public static GameManager Start(bool newSave = true)
 	{
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
+		Application.dataPath = AssetsFolder();
 		Host.SaveFolder = SaveFolder;
 		Host.Start(newSave);
 		Assert.True(RunUntil(() => GameManager.Instance != null && GameManager.Instance.IsGameDataLoaded, 30f), "game data did not load");
 		return GameManager.Instance;
+	}
+
+	private static string AssetsFolder([CallerFilePath] string pThisFile = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(pThisFile), "..", "Assets"));
 	}
 
 	/// <summary>Steps frames until the condition holds or the game time runs out.</summary>
