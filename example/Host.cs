@@ -15,7 +15,7 @@ public static class Host
 		if(newSave && Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
 		Directory.CreateDirectory(SaveFolder);
 		Application.persistentDataPath = SaveFolder;
-		GameServer.Start(Path.Combine(Application.dataPath, "Server"), new Uri(PHPHandler.SERVER_URL).Port);
+		StartServer();
 		Engine.LoadLevelHandler = Scenes.Build;
 		Scenes.Build(Scenes.SPLASH);
 	}
@@ -23,6 +23,12 @@ public static class Host
 	public static void Stop()
 	{
 		GameServer.Stop();
+	}
+
+	/// <summary>The game-server stand-in on the port of PHPHandler.SERVER_URL, serving Assets/Server.</summary>
+	public static void StartServer()
+	{
+		GameServer.Start(Path.Combine(Application.dataPath, "Server"), new Uri(PHPHandler.SERVER_URL).Port);
 	}
 
 	public static void Wait(float seconds)
@@ -52,10 +58,26 @@ public static class Host
 		case "tap":
 			GameObject go = GameObject.Find(arg);
 			if(go == null) output.WriteLine("no active object named " + arg);
+			else if(go.collider != null && !go.collider.enabled) output.WriteLine(arg + " is hidden or disabled");
 			else { Tap(go); Engine.Step(Program.FRAME_TIME); }
 			break;
+		case "touch":
+			GameObject touched = GameObject.Find(arg);
+			if(touched == null) output.WriteLine("no active object named " + arg);
+			else if(!Touch(touched)) output.WriteLine(arg + " is not on screen");
+			break;
+		case "aim":
+			string[] a = arg.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
+			if(a.Length < 3 || !Aim(a[0], float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture), a.Length > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 1.5f))
+				output.WriteLine("no hero " + (a.Length > 0 ? a[0] : string.Empty) + " to aim (aim HERO DX DY [HOLD])");
+			break;
+		case "server":
+			if(arg == "stop") GameServer.Stop();
+			else if(arg == "start") StartServer();
+			output.WriteLine("game server " + (GameServer.IsRunning ? "running on " + PHPHandler.SERVER_URL : "stopped"));
+			break;
 		default:
-			output.WriteLine("commands: tap NAME | wait SECONDS | print | quit");
+			output.WriteLine("commands: tap NAME | touch NAME | aim HERO DX DY [HOLD] | wait SECONDS | print | server stop|start | quit");
 			break;
 		}
 		return true;
@@ -67,10 +89,70 @@ public static class Host
 		UICamera.Tap(go);
 	}
 
-	/// <summary>The screen as text: each panel, window and HUD with its labels and buttons.</summary>
+	/// <summary>A finger put on the screen where the camera that draws go (highest depth) shows it, lifted a frame later:
+	/// for what the game reads from Input touches rather than NGUI, such as the map's cities.</summary>
+	public static bool Touch(GameObject go)
+	{
+		Camera cam = null;
+		foreach(Camera c in Camera.allCameras)
+		{
+			if((c.cullingMask & (1 << go.layer)) != 0 && (cam == null || c.depth > cam.depth)) cam = c;
+		}
+		if(cam == null) return false;
+		Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+		if(p.z <= 0f || p.x < 0f || p.y < 0f || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height) return false;
+		UnityEngine.Touch finger = new UnityEngine.Touch();
+		finger.position = new Vector2(p.x, p.y);
+		finger.phase = TouchPhase.Began;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		finger.phase = TouchPhase.Ended;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		return true;
+	}
+
+	/// <summary>Aims a hero in battle as the finger does: put on the hero's drag handle, dragged dx, dy pixels
+	/// (which moves the hero), held for hold seconds while the shot charges, then lifted, which fires.</summary>
+	public static bool Aim(string hero, float dx, float dy, float hold)
+	{
+		GameRoundControl round = GameManager.Instance != null ? GameManager.Instance.currentRoundControl : null;
+		if(round == null) return false;
+		PlayerController player = null;
+		foreach(PlayerController p in round.Players)
+		{
+			if(p != null && p.name.IndexOf(hero, StringComparison.OrdinalIgnoreCase) >= 0) player = p;
+		}
+		if(player == null || player.playerHandle == null) return false;
+		Vector3 start = round.gameWorldCam.WorldToScreenPoint(player.playerHandle.collider.bounds.center);
+		UnityEngine.Touch finger = new UnityEngine.Touch();
+		finger.position = new Vector2(start.x, start.y);
+		finger.phase = TouchPhase.Began;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		finger.position = new Vector2(start.x + dx, start.y + dy);
+		finger.deltaPosition = new Vector2(dx, dy);
+		finger.phase = TouchPhase.Moved;
+		Input.SetTouches(finger);
+		Wait(hold);
+		finger.deltaPosition = Vector2.zero;
+		finger.phase = TouchPhase.Ended;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		return true;
+	}
+
+	/// <summary>The screen as text: the game's state line, then each panel, window and HUD with its labels,
+	/// buttons (in brackets) and checkboxes.</summary>
 	public static string Screen()
 	{
 		StringBuilder sb = new StringBuilder();
+		GameManager gm = GameManager.Instance;
+		if(gm != null)
+		{
+			sb.AppendLine("game: " + (gm.IsGameDataLoaded ? "data loaded" : "loading data") + "; clock " + GameManager.DateTimeToString(gm.netSyncClock.NowTime) + " UTC"
+				+ (PHPConnectManager.Instance != null && PHPConnectManager.Instance.IsConnected ? "; connected" : "; not connected"));
+		}
 		MenuManager mm = MenuManager.Instance;
 		if(mm == null || mm.uiPanelSpawnRoot == null)
 		{
@@ -80,7 +162,8 @@ public static class Host
 		foreach(Transform screen in mm.uiPanelSpawnRoot.transform)
 		{
 			if(!screen.gameObject.activeInHierarchy) continue;
-			sb.AppendLine("[" + screen.name + "]");
+			string kind = screen.gameObject == mm.curUIHUD ? "HUD" : screen.gameObject == mm.curUIWindow ? "window" : screen.gameObject == mm.curUIPanel ? "panel" : "overlay";
+			sb.AppendLine("[" + screen.name + "] " + kind);
 			Describe(screen, sb);
 		}
 		return sb.ToString();
@@ -92,11 +175,13 @@ public static class Host
 		{
 			if(!child.gameObject.activeInHierarchy) continue;
 			UILabel label = child.GetComponent<UILabel>();
-			if(label != null && !string.IsNullOrEmpty(label.text)) sb.AppendLine("  " + child.name + ": " + label.text.Replace("\n", " / "));
-			UIButtonMessageEx button = child.GetComponent<UIButtonMessageEx>();
-			if(button != null && button.enabled && button.IsEnabled && !string.IsNullOrEmpty(button.functionName)) sb.AppendLine("  (" + child.name + ")");
+			if(label != null && label.enabled && !string.IsNullOrEmpty(label.text)) sb.AppendLine("  " + child.name + ": " + label.text.Replace("\n", " / "));
+			UISlider slider = child.GetComponent<UISlider>();
+			if(slider != null) sb.AppendLine("  " + child.name + ": " + Mathf.RoundToInt(slider.sliderValue * 100f) + "%");
 			UICheckbox box = child.GetComponent<UICheckbox>();
+			UIButtonMessageEx button = child.GetComponent<UIButtonMessageEx>();
 			if(box != null) sb.AppendLine("  (" + child.name + ") " + (box.isChecked ? "on" : "off"));
+			else if(button != null && button.enabled && button.IsEnabled && !string.IsNullOrEmpty(button.functionName)) sb.AppendLine("  (" + child.name + ")");
 			Describe(child, sb);
 		}
 	}

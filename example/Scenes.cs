@@ -17,6 +17,7 @@ public static class Scenes
 	public static void Build(string name)
 	{
 		Engine.LevelNames = new string[] { SPLASH, MAIN, GAME_WORLD };
+		Debug.Log("Scene: " + name);
 		if(name == SPLASH) BuildSplash();
 		else if(name == MAIN) BuildMain();
 		else if(name == GAME_WORLD) BuildGameWorld();
@@ -68,7 +69,7 @@ public static class Scenes
 		MakeCamera("Main Camera", null, false).gameObject.tag = "MainCamera";
 		Make("CameraFocalPoint", null);
 		MakeCamera("MetaMapCamera", null, false);
-		Make("MetaMapTutorialArrow", null, typeof(UITexture)).SetActive(false);
+		Make("MetaMapTutorialArrow", null, typeof(UITexture)).GetComponent<UITexture>().enabled = false;	// shown by the map's tutorial (MetaMapInterface.ShowTutorialStep finds it by name)
 		if(UnityEngine.Object.FindObjectOfType(typeof(GameManager)) != null) return;	// kept across loads with its managers and the interface root
 
 		GameObject gm = Make("GameManager", null);
@@ -83,6 +84,7 @@ public static class Scenes
 		Camera nguiCam = MakeCamera("Camera", uiRoot.transform, true);
 		nguiCam.gameObject.AddComponent<UICamera>();
 		nguiCam.gameObject.layer = LayerMask.NameToLayer("NGUI_Layer");
+		nguiCam.cullingMask = 1 << nguiCam.gameObject.layer;	// the interface camera draws (and NGUI hits) only its own layer
 		MenuManager menu = gm.transform.Find("MenuManager").GetComponent<MenuManager>();
 		menu.uiRoot = uiRoot;
 		menu.bkgTexture = Make("Background", uiRoot.transform, typeof(UITexture)).GetComponent<UITexture>();
@@ -105,6 +107,10 @@ public static class Scenes
 		gm.SetActive(true);
 	}
 
+	/// <summary>
+	/// The battle scene: the round control with its camera, the walls and spawn points that ride with the
+	/// camera when it moves on to the next wave, and the ground (layer Walkable) the walls are cast onto.
+	/// </summary>
 	private static void BuildGameWorld()
 	{
 		GameObject go = Make("GameRoundControl", null);
@@ -112,30 +118,48 @@ public static class Scenes
 		GameRoundControl grc = go.AddComponent<GameRoundControl>();
 		Camera cam = MakeCamera("GameWorldCamera", go.transform, false);
 		cam.gameObject.tag = "MainCamera";
-		cam.transform.position = new Vector3(0f, 10f, -20f);
+		cam.transform.position = new Vector3(0f, 8f, -8f);
 		cam.transform.LookAt(Vector3.zero);
+		cam.cullingMask = ~(1 << LayerMask.NameToLayer("NGUI_Layer"));
+		cam.depth = 1f;
 		grc.gameWorldCam = cam;
 		grc.worldDecorSpawnAnchor = Make("WorldDecorSpawnAnchor", go.transform, typeof(UIAnchor)).transform;
-		grc.leftWall = Make("LeftWall", go.transform, typeof(BoxCollider));
-		grc.rightWall = Make("RightWall", go.transform, typeof(BoxCollider));
-		grc.topWall = Make("TopWall", go.transform, typeof(BoxCollider));
-		grc.bottomWall = Make("BottomWall", go.transform, typeof(BoxCollider));
-		grc.enemyCenterWall = Make("EnemyCenterWall", go.transform, typeof(BoxCollider));
-		grc.playerCenterWall = Make("PlayerCenterWall", go.transform, typeof(BoxCollider));
-		grc.enemyNearWall = Make("EnemyNearWall", go.transform, typeof(BoxCollider));
+		grc.leftWall = MakeWall("LeftWall", cam.transform);
+		grc.rightWall = MakeWall("RightWall", cam.transform);
+		grc.topWall = MakeWall("TopWall", cam.transform);
+		grc.bottomWall = MakeWall("BottomWall", cam.transform);
+		grc.enemyCenterWall = MakeWall("EnemyCenterWall", cam.transform);
+		grc.playerCenterWall = MakeWall("PlayerCenterWall", cam.transform);
+		grc.enemyNearWall = MakeWall("EnemyNearWall", cam.transform);
 		grc.trajectoryPointPanel = Make("TrajectoryPointPanel", go.transform, typeof(UIPanel));
 		grc.chargeBarCharParticleObject = Make("ChargeBarParticles", go.transform, typeof(ParticleSystem), typeof(MeshRenderer));
 		grc.chargeBarCharParticleSystem = grc.chargeBarCharParticleObject.GetComponent<ParticleSystem>();
-		grc.sfxContainer = Make("SFXContainer", go.transform, typeof(SFXContainer)).GetComponent<SFXContainer>();
+		grc.sfxContainer = new SFXContainer();
+		grc.sfxContainer.audioClipList = new System.Collections.Generic.List<AudioClip>();
+		foreach(string clip in SFX_CLIPS) grc.sfxContainer.audioClipList.Add(Resources.Load("SFX/" + clip, typeof(AudioClip)) as AudioClip);
 		grc.playerSpawnPoints = new Transform[3];
 		for(int i = 0; i < 3; i++)
 		{
-			grc.playerSpawnPoints[i] = Make("PlayerSpawnPoint_" + i, go.transform).transform;
-			grc.playerSpawnPoints[i].position = new Vector3(-4f + 4f * i, 0f, -6f);
+			grc.playerSpawnPoints[i] = Make("PlayerSpawnPoint_" + i, cam.transform).transform;
+			grc.playerSpawnPoints[i].position = new Vector3(-6f + 2f * (i % 2), 0f, 3f - 3f * i);
 		}
 		GameObject ground = Make("Ground", go.transform, typeof(BoxCollider));
 		ground.layer = LayerMask.NameToLayer("Walkable");
-		ground.GetComponent<BoxCollider>().size = new Vector3(100f, 0.1f, 100f);
+		ground.transform.position = new Vector3(0f, -0.05f, 0f);
+		ground.GetComponent<BoxCollider>().size = new Vector3(400f, 0.1f, 100f);
 		go.SetActive(true);
+	}
+
+	/// <summary>The battle's sounds by the names the game plays them.</summary>
+	private static readonly string[] SFX_CLIPS = {
+		"Arrow_Shoot", "Fireball_Shoot_1", "Fireball_Shoot_2", "Fireball_Shoot_3", "Fireball_Shoot_4",
+		"Dragon_Hurt_1", "Dragon_Hurt_2", "Lost_QuickMusic" };
+
+	private static GameObject MakeWall(string name, Transform parent)
+	{
+		GameObject wall = Make(name, parent, typeof(BoxCollider));
+		wall.layer = LayerMask.NameToLayer("WorldBounds");
+		wall.GetComponent<BoxCollider>().size = new Vector3(0.1f, 10f, 100f);
+		return wall;
 	}
 }

@@ -169,8 +169,8 @@ public class AssetBundleLoader
 
 
     /// <summary>
-    /// Waits for Caching.ready, then retries the same URL until the bundle loads. Only the "same
-    /// name" error waits 0.2 s before the next attempt.
+    /// Waits for Caching.ready, then retries the same URL while the "same name" error comes back,
+    /// 0.2 s apart; any other error ends it with IsLoadError set.
     /// </summary>
     public IEnumerator __DownloadAndCacheAsync<T>(string pAssetName, string pFolderURL, int pVersion) where T : Object
     {
@@ -182,7 +182,7 @@ public class AssetBundleLoader
             yield return null;
         }
 
-        while (!isDownloaded)
+        while (!isDownloaded && !_assetLoadError)
         {
             string version = "_v" + pVersion.ToString() + ".unity3d";            
             //get the AB value

@@ -704,7 +704,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 				btnInstantRecruit.isEnabled = false;
 				
 				progRecoveryBar.gameObject.SetActive(false);
-				_charSelectDisplayList[_curDisplayListIndex].SetRecruitState(RecruitState.Recruited, false);
+				_charSelectDisplayList[_curDisplayListIndex].SetRecruitState(RecruitState.Recruited, GameManager.Instance.playerData.IsPartyMember(pCharData.charID));
 			}
 		}
 		else if(_currentCharData.recruiteState == RecruitState.Unlocked) {

@@ -568,7 +568,7 @@ public class ExpansionPackManager : MonoBehaviour
 		AssetBundleLoader charAssetLoader = new AssetBundleLoader();
 		yield return StartCoroutine( charAssetLoader.__DownloadAndCacheAsync<Object>( pAssetName, pAssetFolderURL, pVersion ) );
 		
-		while( charAssetLoader.IsAssetObjectReady == false )
+		while( charAssetLoader.IsAssetObjectReady == false && charAssetLoader.IsLoadError == false )
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -698,10 +698,11 @@ public class ExpansionPackManager : MonoBehaviour
 			// Files are downloaded one after another, never in parallel.
 			yield return StartCoroutine( __DownloadAndCacheExpansionFile( downloadList[i] ) );
 			downloadList[i].myData.IsLoading = false;
+			if( IsFileCached( downloadList[i] ) == false ) downloadSuccessful = false;
 		}
 		
-		// downloadSuccessful is only set false by an empty content list. The result of each file
-		// is reported through myData.IsLoaded instead.
+		// downloadSuccessful is false for an empty content list or a file that did not reach the
+		// cache; only then is the pack left not downloaded.
 		if( downloadSuccessful )
 		{
 			PlayerPrefs.SetInt( PPREFS_PACK_DOWNLOADED + pType.ToString() + "_" + pExpansionID, 1 );

@@ -597,7 +597,7 @@ public class GameManager : MonoBehaviour
 				GameObject tutorialObj = new GameObject("TutorialControl");
 				TutorialControl tutorialControl = tutorialObj.AddComponent<TutorialControl>();
 				tutorialControl.Initialize();
-				tutorialControl.ActivateCurrentTutorialStep();
+				StartCoroutine(__StartMenuTutorial(menuManager, tutorialControl));
 			}
 		}
 		
@@ -605,6 +605,28 @@ public class GameManager : MonoBehaviour
 		{
 			titleInterface.StopLoopingRandomLoadTip();
 			titleInterface.HideLoadingText();
+		}
+	}
+	
+	/// <summary>
+	/// Once the hero menu the title opens for a new player is up and the intro's window gone, the
+	/// tutorial start window shows; its button opens the hero menu again and closes it, and then
+	/// the tutorial's steps begin.
+	/// </summary>
+	private IEnumerator __StartMenuTutorial(MenuManager pMenuManager, TutorialControl pTutorialControl)
+	{
+		while(GameObject.Find("Panel_HeroMenu") == null || pMenuManager.curUIWindow != null)
+		{
+			yield return null;
+		}
+		pMenuManager.DisplayTutorialStartWindow();
+		while(pMenuManager.curUIWindow != null)
+		{
+			yield return null;
+		}
+		if(pTutorialControl != null)
+		{
+			pTutorialControl.ActivateCurrentTutorialStep();
 		}
 	}
 	
@@ -1056,6 +1078,13 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 		available[pSabotageData.id] += pAmount;
+		
+		// An open boost store shows the new stock.
+		IAPSabotageInterface boostStore = FindObjectOfType(typeof(IAPSabotageInterface)) as IAPSabotageInterface;
+		if(boostStore != null)
+		{
+			boostStore.UpdateSabotageAmount(pSabotageData.sabotageType, available[pSabotageData.id]);
+		}
 	}
 	
 	#endregion

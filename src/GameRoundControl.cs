@@ -763,6 +763,7 @@ public class GameRoundControl : MonoBehaviour
 		this._isPaused = false;
         this._isPlayerWinning = true;
         this._isGameLoopRunning = false;
+		StopCoroutine("__GameRoundLoop");
 		this._gameRoundState = GameRoundState.Initializing;
 		
 		//remove players
@@ -821,6 +822,7 @@ public class GameRoundControl : MonoBehaviour
 			
 			this._enemies = new List<EnemyController>(0);
 			this._curWaveIndex = 0;
+			this._isWavesComplete = false;
 			this._tmrWaveCountdown = 0.0f;
 		}else
 		{

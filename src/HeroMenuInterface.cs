@@ -429,6 +429,7 @@ public class HeroMenuInterface : MonoBehaviour
         _currentCharData = null;
 
         _iCharList = new List<CharacterData>();
+        _heroBtnList.Clear();
 
         bool heroBtnExists = true;
         int heroButtonIndex = 0;
@@ -1004,7 +1005,7 @@ public class HeroMenuInterface : MonoBehaviour
             if (characterIndex > -1)
             {
                 _currentCharData.recruiteState = RecruitState.Unlocked;
-                GameManager.Instance._characterDataList[characterIndex].recruiteState = RecruitState.Unlocked;
+                _iCharList[characterIndex].recruiteState = RecruitState.Unlocked;
                 GameManager.Instance.playerData.SaveCharacterRecruitState(_currentCharData.charID, RecruitState.Unlocked);
                 // This recursion ends, because the state is now Unlocked and the Unlocked branch
                 // is taken.

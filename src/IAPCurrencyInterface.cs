@@ -49,7 +49,6 @@ public class IAPCurrencyInterface : MonoBehaviour
 	{
 		//enable the buttons
 		this.EnableButtons(true);
-		this._wasProductPurchased = true;
 	}
 	#endregion
 	

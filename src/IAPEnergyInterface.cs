@@ -103,6 +103,7 @@ public class IAPEnergyInterface : MonoBehaviour
     public void OnVideoLoadFail(string pAdName)
     {
         MenuManager.Instance.DisplayNoVideosAvailableWindow();   
+        this.OnVideoComplete(pAdName);
     }
 
     #endregion

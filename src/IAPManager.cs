@@ -288,6 +288,7 @@ public class IAPManager : MonoBehaviour
 	{
 
 		Log.Instance.Add("Product Purchase Successful");
+		MenuManager.Instance.HideiTunesLoadingScreen();
 		
 		bool isPurchaseEnergy = false;
 		bool isPurchasePack = false;
@@ -548,7 +549,11 @@ public class IAPManager : MonoBehaviour
 			StartCoroutine(__PurchaseProduct(pProductID,pQuantity));
 		}
 		else
+		{
 			MenuManager.Instance.DisplayReconnectWindow();
+			if(_onPurchaseCompleteCallback != null)
+				_onPurchaseCompleteCallback();
+		}
 	}
 	
 	IEnumerator __PurchaseProduct(string pProductID, int pQuantity)

@@ -33,13 +33,11 @@ public class InstantRecoveryInterface : MonoBehaviour
         {
 			//Gets the total accurate time left
 			double timeRemaining = (charRecoveryTime - GameManager.Instance.netSyncClock.NowTime).TotalSeconds;
-			// The cost scales with the delivery time and delivery cost, not the recovery values,
-			// while the label starts at recoveryCost.
-			float maxTime = _curModelData.deliverTime * 60f;
+			float maxTime = _curModelData.recoveryTime * 60f;
 			//ratio is same for deliverrecovery
 			float ratio = (float)timeRemaining / maxTime;
 			// Rounded up, so the cost stays at 1 or more while any time remains.
-			_deliverCost = Mathf.CeilToInt(_curModelData.deliverCost * ratio);
+			_deliverCost = Mathf.CeilToInt(_curModelData.recoveryCost * ratio);
 			lblInstantRecoveryCostValue.text = "" + _deliverCost;
 			
             if (charRecoveryTime > GameManager.Instance.netSyncClock.NowTime)

@@ -38,6 +38,7 @@ public class LevelUpInterface : MonoBehaviour
             pUnlockedCityName = string.Empty;
         }
 
+        lblAwardedHardCashValue.text = pHardCashAward.ToString();
         narAnimControl.narAnimControl.myAnimation["Hooray"].wrapMode = WrapMode.Loop;
         narAnimControl.narAnimControl.myAnimation.Play("Hooray");
 

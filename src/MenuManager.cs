@@ -971,6 +971,7 @@ public class MenuManager : MonoBehaviour
 		LoadBackground("Menu");
 		
 		GameObject newPanel = _LoadNewUIPanel("Panel_CharacterSelect");
+		StartCoroutine(__InitializeInventoryMenu(newPanel.GetComponent<CharacterStoreInterface>()));
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -978,6 +979,17 @@ public class MenuManager : MonoBehaviour
 		}
 
 		currentMenuState = MenuState.CharSelect;
+	}
+	
+	/// <summary>
+	/// The store looks its buttons up by name, so, as the hero menu does, it starts once the panel
+	/// has scaled in and the old panel, whose buttons may have the same names, is gone.
+	/// </summary>
+	IEnumerator __InitializeInventoryMenu(CharacterStoreInterface pInterface)
+	{
+		yield return new WaitForSeconds(PANEL_TWEEN_IN_TIME);
+		pInterface.PreInitialize();
+		pInterface.Initialize();
 	}
 	
 	public void DisplayUpgradesMenu(int pCharID)
@@ -1714,6 +1726,11 @@ public class MenuManager : MonoBehaviour
 
 	public void DisplayExpansionDownloadDoneWindow(bool pIsSuccessful)
 	{
+		if(!pIsSuccessful)
+		{
+			DisplayTextLabel("Download failed. Please try again later.", 3.0f);
+			return;
+		}
 		DisplayExpansionDownloadDoneWindow();
 	}
 	public void DisplayExpansionDownloadDoneWindow()

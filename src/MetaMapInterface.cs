@@ -226,6 +226,7 @@ public class MetaMapInterface: MonoBehaviour
 		
 		if( GameManager.Instance.playerData.IsMetaMapTutorialStepComplete == false )
 		{
+			ShowTutorialStep();
 		}else{
 			_isTutorialShowing = false;
 		}

@@ -70,6 +70,12 @@ public class NativeXManager : MonoBehaviour
 		MenuManager.Instance.HideNativeLoadingSpinnner();
 	}
 	
+	private void OnNoAdLoaded(string pAdName)
+	{
+		_isVideoLoading = false;
+		MenuManager.Instance.HideNativeLoadingSpinnner();
+	}
+	
 	private void OnActionCompleted(string pAdName)
 	{
 		if (_currentAd == null) return;
@@ -150,6 +156,7 @@ public class NativeXManager : MonoBehaviour
 	{
 		NativeXHandler.e_didSDKinitialize += OnSDKInitialization;
 		NativeXHandler.e_didAdLoad += OnDidAdLoad;
+		NativeXHandler.e_noAdLoaded += OnNoAdLoaded;
 		NativeXHandler.e_actionCompleted += OnActionCompleted;
 		NativeXHandler.e_balanceTransfered += OnBalanceTransferred;
 	}
@@ -158,6 +165,7 @@ public class NativeXManager : MonoBehaviour
 	{
 		NativeXHandler.e_didSDKinitialize -= OnSDKInitialization;
 		NativeXHandler.e_didAdLoad -= OnDidAdLoad;
+		NativeXHandler.e_noAdLoaded -= OnNoAdLoaded;
 		NativeXHandler.e_actionCompleted -= OnActionCompleted;
 		NativeXHandler.e_balanceTransfered -= OnBalanceTransferred;
 	}

@@ -1,16 +1,24 @@
 using System;
+using UnityEngine;
 
 /// <summary>
-/// The game's clock, synced to the server's UTC time. NowTime is this device's UTC now shifted by
-/// the offset to the server; until SetServerTime is called it follows DateTime.UtcNow.
+/// The game's clock, synced to the server's UTC time. NowTime is the last synced UTC time (this device's UTC now
+/// until SetServerTime is called) plus the real time the game has run since, so it keeps going with the game and
+/// does not follow changes to the device's clock.
 /// </summary>
 public class NetSyncClock
 {
-	private TimeSpan _offset = TimeSpan.Zero;
+	private DateTime _syncedUtc;
+	private float _syncedRealtime;
+	
+	public NetSyncClock()
+	{
+		SetServerTime(DateTime.UtcNow);
+	}
 	
 	public DateTime NowTime
 	{
-		get { return DateTime.UtcNow + _offset; }
+		get { return _syncedUtc + TimeSpan.FromSeconds(Time.realtimeSinceStartup - _syncedRealtime); }
 	}
 	
 	/// <summary>
@@ -22,6 +30,7 @@ public class NetSyncClock
 		{
 			pServerUtc = pServerUtc.ToUniversalTime();
 		}
-		_offset = pServerUtc - DateTime.UtcNow;
+		_syncedUtc = pServerUtc;
+		_syncedRealtime = Time.realtimeSinceStartup;
 	}
 }

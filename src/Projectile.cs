@@ -212,7 +212,7 @@ public class Projectile : MonoBehaviour {
 		}
 		// Duration and interval scale with the shot's percent. For example, 4s and 1s at 0.5
 		// become 2s and 0.5s.
-		TriggerAOEEffect(_damageTimeLength * _curDamagePercent, _aoeTriggerInterval * _curDamagePercent);
+		TriggerAOEEffect(_aoeTimeLength * _curDamagePercent, _aoeTriggerInterval * _curDamagePercent);
 	}
 	
 	public void Activate(float pDamagePercent) {

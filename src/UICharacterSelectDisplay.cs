@@ -109,6 +109,7 @@ public class UICharacterSelectDisplay : MonoBehaviour
 		}
 		
 		_isLoading = true;
+		GameManager.Instance.SpawnCharacterForMenu(pCharData, modelSpawnPoint.transform, Quaternion.identity, Vector3.one * 0.0001f, SetCharacter);
 	}
 	
 	public void SetCharacter(BaseCharacter pChar)

@@ -1,10 +1,19 @@
-// Stand-in for Prime31's GoogleIAB (Google Play billing): answers unpaid; only a test's own testMarkNextPurchasePaid() lets the next purchase succeed.
+// Stand-in for Prime31's GoogleIAB (Google Play billing): answers unpaid, as Google's billing reports a purchase the user cancels;
+// only a test's own testMarkNextPurchasePaid() lets the next purchase succeed (until Engine.Reset).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class GoogleIAB
 {
+	/// <summary>The failure text Google's billing gives when the buyer does not pay (IabResult of a cancelled purchase).</summary>
+	const string UNPAID_MESSAGE = "User canceled. (response: -1005:User cancelled)";
+
 	static bool _nextPurchasePaid;
+
+	static GoogleIAB()
+	{
+		Engine.Resetting += delegate { _nextPurchasePaid = false; };
+	}
 
 	/// <summary>Test hook: the next purchaseProduct call succeeds with a GooglePurchase of its sku.</summary>
 	public static void testMarkNextPurchasePaid()
@@ -34,7 +43,7 @@ public class GoogleIAB
 		if(paid)
 			PluginCallbacks.Later(() => GoogleIABManager.purchaseSucceeded(new GooglePurchase(sku)));
 		else
-			PluginCallbacks.Later(() => GoogleIABManager.purchaseFailed("unpaid"));
+			PluginCallbacks.Later(() => GoogleIABManager.purchaseFailed(UNPAID_MESSAGE));
 	}
 
 	public static void consumeProduct(string sku)

@@ -1,9 +1,14 @@
-// Stand-in for NativeX's NativeXCore (video ads): no ad is ever available unless a test's own testProvideVideo() call provides one.
+// Stand-in for NativeX's NativeXCore (video ads): no ad is ever available unless a test's own testProvideVideo() call provides one (until Engine.Reset).
 using UnityEngine;
 
 public class NativeXCore
 {
 	static NativeXBalance _video;
+
+	static NativeXCore()
+	{
+		Engine.Resetting += delegate { _video = null; };
+	}
 
 	/// <summary>Test hook: makes one video available; watching it transfers amount of displayName (e.g. "Energy", "Gems", "Gold").</summary>
 	public static void testProvideVideo(int amount, string displayName)

@@ -1,0 +1,329 @@
+// The extras through the game's own code: the daily login bonus, achievements and their window, Game Center
+// (inactive on this build), expansion pack downloads, the intro movie and the editor's asset-version helpers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ExtrasTests : IDisposable
+{
+	private const int GARROW = 5;
+
+	public void Dispose() { Host.Stop(); }
+
+	private static void Tap(string pName)
+	{
+		GameObject go = GameObject.Find(pName);
+		Assert.True(go != null, "no active object named " + pName);
+		Assert.True(go.collider == null || go.collider.enabled, pName + " is hidden or disabled");
+		Host.Tap(go);
+		Engine.Step(Program.FRAME_TIME);
+	}
+
+	private static bool Shown(string pName)
+	{
+		return GameObject.Find(pName) != null;
+	}
+
+	private static T Find<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+	}
+
+	/// <summary>What the game printed while pAction ran.</summary>
+	private static string Printed(Action pAction)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { pAction(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
+	/// <summary>Starts the game and waits until the title is ready (the shipped packs cached).</summary>
+	private static GameManager StartGame(bool pNewSave = true)
+	{
+		GameManager gm = TestGame.Start(pNewSave);
+		Assert.True(TestGame.RunUntil(() => ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Zone, 0), 20f), "the shipped packs were not cached");
+		TestGame.RunUntil(() => false, 0.2f);
+		return gm;
+	}
+
+	private static MetaMapInterface OpenMap()
+	{
+		MenuManager.Instance.DisplayCharacterMainHUD();
+		MenuManager.Instance.DisplayMetaMap();
+		Assert.True(TestGame.RunUntil(() => Find<MetaMapInterface>() != null && Find<MetaMapInterface>().IsMetaMapLoaded && !Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
+		return Find<MetaMapInterface>();
+	}
+
+	private static AchievementsWindow OpenAchievements()
+	{
+		Tap("Button_Achievements");
+		TestGame.RunUntil(() => false, 0.5f);
+		AchievementsWindow window = Find<AchievementsWindow>();
+		Assert.NotNull(window);
+		return window;
+	}
+
+	/// <summary>Sets the last login bonus pDays back with that rank, checks for the bonus and waits until it is paid.</summary>
+	private static DailyBonusInterface TakeBonus(GameManager pGm, int pRank, double pDays)
+	{
+		pGm.playerData.LoginBonusRank = pRank;
+		pGm.playerData.LastLoginBonusUTC = pGm.netSyncClock.NowTime.AddDays(-pDays);
+		int cash = pGm.playerData.SoftCash + pGm.playerData.HardCash;
+		pGm.DailyLoginBonusCheck();
+		DailyBonusInterface bonus = Find<DailyBonusInterface>();
+		Assert.NotNull(bonus);
+		Assert.False(bonus.btnOk.isEnabled);
+		Assert.Equal(cash, pGm.playerData.SoftCash + pGm.playerData.HardCash);	// paid once the stars have run
+		Assert.True(TestGame.RunUntil(() => bonus.btnOk.isEnabled, 5f), "the bonus was not paid");
+		return bonus;
+	}
+
+	private static void DownloadGarrowsPack()
+	{
+		MenuManager.Instance.DisplayExpansionNotDownloadedWindow(GameManager.Instance.GetCharacterData(GARROW));
+		Tap("Panel_ExpansionNotOwnedWindow/Window/Button_Confirm");
+	}
+
+	[Fact]
+	public void TheDailyBonusIsPaidOnANewDayAndNotTwice()
+	{
+		GameManager gm = StartGame();
+		gm.netSyncClock.SetServerTime(gm.netSyncClock.NowTime.AddHours(25));
+		int softCash = gm.playerData.SoftCash;
+
+		OpenMap();
+		DailyBonusInterface bonus = Find<DailyBonusInterface>();
+		Assert.NotNull(bonus);
+		Assert.Equal("x100", bonus.lblCashValue.text);
+		Assert.Equal("Icon_SoftCash", bonus.icoCashType.spriteName);
+		Assert.Equal("Garrow the paladin joins as an expansion hero.", bonus.lblText.text);
+		Assert.Equal(1, PlayerPrefs.GetInt(PlayerData.PP_LOGIN_BONUS_RANK));
+		Assert.True((gm.netSyncClock.NowTime - GameManager.StringToDateTime(PlayerPrefs.GetString(PlayerData.PP_LAST_LOGIN_BONUS))).TotalMinutes < 1);
+
+		Assert.True(TestGame.RunUntil(() => bonus.btnOk.isEnabled, 5f));
+		Assert.True(bonus.icoRanks[0].gameObject.activeSelf);
+		Assert.False(bonus.icoRanks[1].gameObject.activeSelf);
+		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
+		Tap("btnOk");
+		TestGame.RunUntil(() => false, 0.2f);
+		Assert.False(Shown("Panel_DailyLoginBonusWindow"));
+
+		gm.netSyncClock.SetServerTime(gm.netSyncClock.NowTime.AddHours(20));
+		gm.DailyLoginBonusCheck();
+		TestGame.RunUntil(() => false, 2f);
+		Assert.False(Shown("Panel_DailyLoginBonusWindow"));
+		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
+	}
+
+	[Fact]
+	public void TheTopBonusRankRepeatsAndPaysGems()
+	{
+		GameManager gm = StartGame();
+		int gems = gm.playerData.HardCash;
+		DailyBonusInterface bonus = TakeBonus(gm, 5, 1.1);
+		Assert.Equal("Icon_HardCash", bonus.icoCashType.spriteName);
+		Assert.Equal(gems + 2, gm.playerData.HardCash);
+		Assert.Equal(5, gm.playerData.LoginBonusRank);
+		Assert.True(bonus.icoRanks[4].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AMissedDayStartsTheBonusAgainAtRankOne()
+	{
+		GameManager gm = StartGame();
+		int softCash = gm.playerData.SoftCash;
+		TakeBonus(gm, 3, 2.5);
+		Assert.Equal(1, gm.playerData.LoginBonusRank);
+		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
+	}
+
+	[Fact]
+	public void AnAchievementMadeReadyIsClaimedAndOpensTheNextInItsChain()
+	{
+		GameManager gm = StartGame();
+		gm.AwardSoftCash(1000);
+		Assert.Equal(AchievementStatus.ReadyToPassIn, gm.playerData.LoadPlayerAchievementStatus(0));	// "Earn 1000 gold"
+		MetaMapInterface map = OpenMap();
+		Assert.Equal("1", map.lblAchievementsToPassIn.text);
+
+		AchievementsWindow window = OpenAchievements();
+		Assert.Equal("First Coins", window.achievementButtons[0].lblTitle.text);
+		Assert.Equal("Big Spender", window.achievementButtons[1].lblTitle.text);	// the chain's next link is not listed yet
+		Assert.Equal("0\n/2000", window.achievementButtons[1].lblProgress.text);
+		int gems = gm.playerData.HardCash;
+		Tap("Achievement_00/btnCollectReward");
+
+		Assert.Equal(gems + 1, gm.playerData.HardCash);
+		Assert.Equal(AchievementStatus.Completed, gm.playerData.LoadPlayerAchievementStatus(0));
+		Assert.Equal("Treasure Keeper", window.achievementButtons[0].lblTitle.text);
+		Assert.Equal(gm.playerData.TotalSoftCashEarned + "\n/10000", window.achievementButtons[0].lblProgress.text);
+		Assert.True(window.achievementButtons[0].btnCollectReward.isHidden);
+
+		Tap("Button_CloseAchievements");
+		Assert.Equal(string.Empty, map.lblAchievementsToPassIn.text);
+	}
+
+	[Fact]
+	public void AChainsNextLinkCountsOnlyOnceItsPrerequisiteIsClaimed()
+	{
+		GameManager gm = StartGame();
+		AchievementManager.Instance.TrackAction(AchievementActionType.KillDragon, 50);
+		Assert.Equal(AchievementStatus.ReadyToPassIn, gm.playerData.LoadPlayerAchievementStatus(5));	// 10 dragons
+		Assert.NotEqual(AchievementStatus.ReadyToPassIn, gm.playerData.LoadPlayerAchievementStatus(6));	// 50 dragons, after the 10
+
+		AchievementManager.Instance.PassInAchievement(gm._achievementsList.Find(a => a.id == 5));
+		AchievementManager.Instance.TrackAction(AchievementActionType.KillDragon, 1);
+		Assert.Equal(51, gm.playerData.TotalDragonsKilled);
+		Assert.Equal(AchievementStatus.ReadyToPassIn, gm.playerData.LoadPlayerAchievementStatus(6));
+	}
+
+	[Fact]
+	public void TheWindowMakesReadyWhatThePlayersStateAlreadyMeets()
+	{
+		GameManager gm = StartGame();
+		gm.playerData.PlayerLevel = 2;	// Stonehollow's level, reached outside a tracked level-up
+		OpenMap();
+		AchievementsWindow window = OpenAchievements();
+		UIAchievementButton row = window.achievementButtons.Find(b => b.lblTitle.text == "New Horizons");
+		Assert.False(row.btnCollectReward.isHidden);
+		Assert.Equal(AchievementStatus.ReadyToPassIn, gm.playerData.LoadPlayerAchievementStatus(4));
+	}
+
+	[Fact]
+	public void GameCenterIsInactiveSoTheLeaderboardButtonDoesNothingElse()
+	{
+		string printed = Printed(() => StartGame());
+		Assert.Contains("Game Center not active.", printed);
+		Assert.False(GameCenterManager.Instance.IsGameCenterActive());
+		OpenMap();
+		OpenAchievements();
+
+		printed = Printed(delegate
+		{
+			Tap("Button_Leaderboards");
+			TestGame.RunUntil(() => false, 1f);
+		});
+		Assert.DoesNotContain("Social.", printed);	// neither sign-in nor the leaderboards asked for
+		Assert.False(Social.localUser.authenticated);
+		Assert.False(Shown("Panel_GameCenterFailWindow"));
+		Assert.True(Shown("Panel_AchievementsWindow"));
+	}
+
+	[Fact]
+	public void APackDownloadShowsItsProgressAndThePackStaysOwned()
+	{
+		GameManager gm = StartGame();
+		ExpansionPackManager packs = ExpansionPackManager.Instance;
+		ExpansionPackContentData garrow = packs.expansionPackContents_Chars[1][0];
+		Assert.False(packs.IsExpansionPackDownloaded(ExpansionType.Character, 1));
+		Assert.False(packs.IsFileCached(garrow));
+
+		packs.DownloadExpansionPackAsync(ExpansionType.Character, 1, MenuManager.Instance.DisplayExpansionDownloadDoneWindow);	// as the window's Download does
+		Assert.True(packs.IsExpansionPackCurrentlyDownloading(ExpansionType.Character, 1));
+		Assert.False(packs.CanDownload);
+		Assert.True(garrow.myData.IsLoading);
+		Assert.True(TestGame.RunUntil(() => Shown("Panel_ExpansionDownloadDoneWindow"), 20f), "no download done window");
+		Assert.False(garrow.myData.IsLoading);
+		Assert.True(garrow.myData.IsLoaded);
+		Assert.True(packs.IsFileCached(garrow));
+		Assert.True(packs.CanDownload);
+
+		gm.playerData.SetMenuTutorialAsFinished();
+		Host.Stop();
+		StartGame(false);
+		Assert.True(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 1));
+	}
+
+	[Fact]
+	public void AFailedDownloadSaysSoAndPaysNothing()
+	{
+		GameManager gm = StartGame();
+		GameServer.Stop();
+		int gems = gm.playerData.HardCash;
+
+		DownloadGarrowsPack();
+		Assert.True(TestGame.RunUntil(() => ExpansionPackManager.Instance.CanDownload, 20f), "the download did not end");
+		Tap("Button_OK");	// the notification closes itself
+		TestGame.RunUntil(() => false, 1f);
+		Assert.Equal("Download failed. Please try again later.", GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text);
+		Assert.False(Shown("Panel_ExpansionDownloadDoneWindow"));
+		Assert.False(Shown("Panel_ExpansionDownloadNotificationWindow"));
+		Assert.False(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 1));
+		Assert.Equal(gems, gm.playerData.HardCash);
+	}
+
+	[Fact]
+	public void PacksFollowTheDataAndTheShippedOnesAreOwned()
+	{
+		StartGame();
+		ExpansionPackManager packs = ExpansionPackManager.Instance;
+		Assert.Equal(2, packs.totalCharacterExpansionPacks);
+		Assert.Equal(1, packs.totalZoneExpansionPacks);
+		ExpansionPackContentData garrow = packs.expansionPackContents_Chars[1][0];
+		Assert.Single(packs.expansionPackContents_Chars[1]);
+		Assert.Equal("PaladinGarrow", garrow.assetName);
+		Assert.Equal(NetworkUpdateManager.BASE_REMOTE_FOLDER + "/assetbundles/android/characters/paladin/", garrow.assetFolderURL);
+		Assert.Equal(1, garrow.assetVersion);
+		Assert.Equal(new[] { "ZoneEnviron_1", "MapCity_01", "MapCity_02", "MapCity_03", "WorldBkg_Stage_1", "WorldBkg_Stage_2", "WorldBkg_Stage_3",
+			"DragonScorchling", "DragonFrostwing", "DragonAshmaw" }, packs.expansionPackContents_Zones[0].ConvertAll(c => c.assetName).ToArray());
+		Assert.True(packs.IsExpansionPackDownloaded(ExpansionType.Character, 0));
+		Assert.True(packs.IsExpansionPackDownloaded(ExpansionType.Zone, 0));
+		Assert.False(packs.IsExpansionPackDownloaded(ExpansionType.Character, 1));
+	}
+
+	[Fact]
+	public void TheIntroMoviePlaysForANewPlayerAndTheGameGoesOn()
+	{
+		StartGame();
+		string printed = Printed(delegate
+		{
+			Tap("btnPlay");
+			Assert.True(TestGame.RunUntil(() => Shown("Panel_Cinematic_Background"), 5f));
+			Assert.True(TestGame.RunUntil(() => !Shown("Panel_Cinematic_Background"), 5f), "the movie's backdrop stayed");
+		});
+		Assert.Contains("Etcetera: play movie " + NetworkUpdateManager.BASE_REMOTE_FOLDER + "/cinematics/Vid_GameIntro_v3.mp4", printed);
+		Assert.True(EtceteraTwoComboManager.Instance.IsPlayingVideo);
+		Assert.True(Shown("Panel_HeroMenu"));
+		Assert.True(TestGame.RunUntil(() => Shown("Panel_TutorialStart"), 5f));
+	}
+
+	[Fact]
+	public void TheEditorHelpersDownloadAndReadTheAssetVersionTable()
+	{
+		StartGame();
+		GameObject editor = new GameObject("AssetBundleExporter");
+		editor.AddComponent<ExportList>();
+		AssetBundleExporterHelper helper = editor.AddComponent<AssetBundleExporterHelper>();
+		AssetBundleExporterRobot robot = editor.AddComponent<AssetBundleExporterRobot>();
+		helper.Initialize();
+		Assert.NotNull(helper.exportList);
+
+		Dictionary<string, int> versions = helper.DownloadAssetVersions(NetworkUpdateManager.ASSET_VERSION_DATA_FILE_NAMES[0]);
+		Assert.Equal(8, versions.Count);
+		Assert.Equal(1, versions["PaladinGarrow"]);
+		Assert.Equal(1, versions["DragonAshmaw"]);
+
+		string printed = Printed(delegate
+		{
+			robot.GetAssetVersions();
+			TestGame.RunUntil(() => false, 1f);
+		});
+		Assert.Contains("Starting download: " + NetworkUpdateManager.CSV_REMOTE_FOLDER + "/data/AssetVersions_Characters.csv", printed);
+		Assert.Contains("Download complete", printed);
+	}
+
+	[Fact]
+	public void TheVersionTableSkipsItsHeaderAndShortRows()
+	{
+		AssetBundleExporterHelper helper = new GameObject("AssetBundleExporter").AddComponent<AssetBundleExporterHelper>();
+		Dictionary<string, int> versions = helper.LoadVersionDataAsDictionary("AssetName,Version\nMapCity_01,3\n\nLonely\nMapCity_02,4,extra");
+		Assert.Equal(new[] { "MapCity_01", "MapCity_02" }, new List<string>(versions.Keys).ToArray());
+		Assert.Equal(3, versions["MapCity_01"]);
+		Assert.Equal(4, versions["MapCity_02"]);
+	}
+}
