@@ -71,13 +71,19 @@ public static class Host
 			if(a.Length < 3 || !Aim(a[0], float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture), a.Length > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 1.5f))
 				output.WriteLine("no hero " + (a.Length > 0 ? a[0] : string.Empty) + " to aim (aim HERO DX DY [HOLD])");
 			break;
+		case "clock":
+			// Time passing while the game is closed: the synced clock moves on that many hours.
+			NetSyncClock clock = GameManager.Instance.netSyncClock;
+			clock.SetServerTime(clock.NowTime.AddHours(double.Parse(arg, CultureInfo.InvariantCulture)));
+			output.WriteLine("clock " + GameManager.DateTimeToString(clock.NowTime) + " UTC");
+			break;
 		case "server":
 			if(arg == "stop") GameServer.Stop();
 			else if(arg == "start") StartServer();
 			output.WriteLine("game server " + (GameServer.IsRunning ? "running on " + PHPHandler.SERVER_URL : "stopped"));
 			break;
 		default:
-			output.WriteLine("commands: tap NAME | touch NAME | aim HERO DX DY [HOLD] | wait SECONDS | print | server stop|start | quit");
+			output.WriteLine("commands: tap NAME | touch NAME | aim HERO DX DY [HOLD] | wait SECONDS | clock HOURS | print | server stop|start | quit");
 			break;
 		}
 		return true;

@@ -39,7 +39,7 @@ public class BattleTests : IDisposable
 		GameRoundControl round = gm.currentRoundControl;
 		Assert.Equal(2, round.PlayerCount);
 		Assert.False(round.IsGameLoopRunning);
-		Tap("Button_Fight");
+		TestGame.Tap("Button_Fight");
 		Assert.True(TestGame.RunUntil(() => round.CurrentGameRoundState == GameRoundState.RunningIdle && round.EnemyCount > 0, 20f), "no dragons came");
 		return round;
 	}
@@ -47,21 +47,6 @@ public class BattleTests : IDisposable
 	private static void HitAll(BaseCharacter[] pTargets, float pDamage)
 	{
 		foreach(BaseCharacter c in pTargets) c.ApplyDamage(pDamage, ElementType.Physical);
-	}
-
-	/// <summary>A tap on the active object of that name, then a frame (as the example's tap command).</summary>
-	private static void Tap(string pName)
-	{
-		GameObject go = GameObject.Find(pName);
-		Assert.True(go != null, "no active " + pName);
-		Host.Tap(go);
-		Engine.Step(Program.FRAME_TIME);
-	}
-
-	private static bool IsShown(string pName)
-	{
-		GameObject go = GameObject.Find(pName);
-		return go != null && go.activeInHierarchy;
 	}
 
 	[Fact]
@@ -79,10 +64,10 @@ public class BattleTests : IDisposable
 				waves = round._curWaveIndex;
 				HitAll(round.Enemies, 1000f);
 			}
-			return IsShown("Panel_RoundWinInterface");
+			return TestGame.Shown("Panel_RoundWinInterface");
 		}, 120f), "no win window");
 		Assert.Equal(3, waves);
-		Assert.True(TestGame.RunUntil(() => IsShown("Panel_LevelUpWindow"), 10f), "no level-up window");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_LevelUpWindow"), 10f), "no level-up window");
 
 		// Gold: the level's reward and 60 a surviving hero; the level-up pays its gems.
 		Assert.Equal(softCash + 400 + 2 * 60, gm.playerData.SoftCash);
@@ -107,7 +92,7 @@ public class BattleTests : IDisposable
 		GameManager gm = StartWithParty();
 		GameRoundControl round = StartRound(gm);
 		HitAll(round.Players, 1000f);
-		Assert.True(TestGame.RunUntil(() => IsShown("Panel_RoundLoseInterface"), 10f), "no lose window");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_RoundLoseInterface"), 10f), "no lose window");
 		Assert.Equal(GameState.GameOver, gm.gameState);
 		Assert.Equal("3", GameObject.Find("lblHardCashCostValue").GetComponent<UILabel>().text);
 		Assert.Equal(new int[] { -1, -1, -1 }, gm.playerData.PartyMemberIDs);
@@ -115,12 +100,12 @@ public class BattleTests : IDisposable
 
 		// Revive for gems: the party is back and the round goes on.
 		int hardCash = gm.playerData.HardCash;
-		Tap("btnRevive");
+		TestGame.Tap("btnRevive");
 		Assert.True(TestGame.RunUntil(() => round.PlayerCount == 2, 5f), "the party did not come back");
 		Assert.Equal(hardCash - GameManager.REVIVE_HARDCASH_COST, gm.playerData.HardCash);
 		Assert.Equal(new int[] { 1, 2, -1 }, gm.playerData.PartyMemberIDs);
 		Assert.Equal(RecruitState.Recruited, gm.playerData.LoadCharacterRecruitState(1));
-		Assert.False(IsShown("Panel_RoundLoseInterface"));
+		Assert.False(TestGame.Shown("Panel_RoundLoseInterface"));
 	}
 
 	[Fact]
@@ -131,8 +116,8 @@ public class BattleTests : IDisposable
 		HitAll(round.Players, 40f);
 		Assert.True(TestGame.RunUntil(() => round.Players[0].Health < round.Players[0].HealthMax, 1f));
 		int stock = gm.playerData.SabotagesAvailable[0];
-		Tap("Button_ToggleBoostMenu");
-		Tap("Button_UseHeal");
+		TestGame.Tap("Button_ToggleBoostMenu");
+		TestGame.Tap("Button_UseHeal");
 		foreach(PlayerController hero in round.Players) Assert.Equal(hero.HealthMax, hero.Health);
 		Assert.Equal(stock - 1, gm.playerData.SabotagesAvailable[0]);
 		Assert.Equal((stock - 1).ToString(), GameObject.Find("Button_UseHeal/lblRemainingUses").GetComponent<UILabel>().text);
@@ -146,8 +131,8 @@ public class BattleTests : IDisposable
 		GameRoundControl round = StartRound(gm);
 		PlayerController cinder = Array.Find(round.Players, p => p.myData.charID == 2);
 		int stock = gm.playerData.SabotagesAvailable[2];
-		Tap("Button_ToggleBoostMenu");
-		Tap("Button_UseShield");
+		TestGame.Tap("Button_ToggleBoostMenu");
+		TestGame.Tap("Button_UseShield");
 		float shieldOn = Time.time;
 		Assert.Equal(stock - 1, gm.playerData.SabotagesAvailable[2]);
 		Assert.Equal(100f, (float)cinder.myData.fireDefence);
@@ -165,10 +150,10 @@ public class BattleTests : IDisposable
 		GameManager gm = StartWithParty();
 		GameRoundControl round = StartRound(gm);
 		GameRoundInterface hud = GameObject.FindObjectOfType<GameRoundInterface>();
-		Tap("Button_Blitz");
+		TestGame.Tap("Button_Blitz");
 		Assert.Equal(GameRoundMode.Regular, hud._gameRoundMode);
 		Assert.True(TestGame.RunUntil(() => hud.tmrBlitzCooldown >= GameRoundInterface.BLITZ_COOLDOWN, 40f), "blitz did not charge");
-		Tap("Button_Blitz");
+		TestGame.Tap("Button_Blitz");
 		Assert.Equal(GameRoundMode.Blitz, hud._gameRoundMode);
 
 		UnityEngine.Touch finger = new UnityEngine.Touch();
@@ -188,11 +173,11 @@ public class BattleTests : IDisposable
 		GameManager gm = StartWithParty();
 		GameRoundControl round = StartRound(gm);
 		gm.playerData.SabotagesAvailable[4] = 0;
-		Tap("Button_ToggleBoostMenu");
-		Tap("Button_UseRainOfFire");
+		TestGame.Tap("Button_ToggleBoostMenu");
+		TestGame.Tap("Button_UseRainOfFire");
 		Assert.True(round.IsPaused);
-		Assert.True(IsShown("Panel_IAPWin_SabotagePurchase"));
-		Tap("Button_Fight");
+		Assert.True(TestGame.Shown("Panel_IAPWin_SabotagePurchase"));
+		TestGame.Tap("Button_Fight");
 		Assert.False(round.IsPaused);
 	}
 
@@ -232,20 +217,20 @@ public class BattleTests : IDisposable
 		}, 60f), "the last wave did not come");
 		Assert.True(round.RoundScore > 0);
 
-		Tap("Button_Pause");
-		Assert.True(IsShown("Panel_GamePauseScreen"));
+		TestGame.Tap("Button_Pause");
+		Assert.True(TestGame.Shown("Panel_GamePauseScreen"));
 		Assert.Equal(GameState.RoundPaused, gm.gameState);
 		Vector3 dragonAt = round.Enemies[0].transform.position;
 		TestGame.RunUntil(() => false, 3f);
 		Assert.Equal(dragonAt, round.Enemies[0].transform.position);
-		Tap("Button_Resume");
+		TestGame.Tap("Button_Resume");
 		Assert.False(round.IsPaused);
-		Assert.False(IsShown("Panel_GamePauseScreen"));
+		Assert.False(TestGame.Shown("Panel_GamePauseScreen"));
 
 		// Restart from the last wave: the score and waves start over, with one round loop counting down.
-		Tap("Button_Pause");
-		Tap("Button_Restart");
-		Assert.False(IsShown("Panel_GamePauseScreen"));
+		TestGame.Tap("Button_Pause");
+		TestGame.Tap("Button_Restart");
+		Assert.False(TestGame.Shown("Panel_GamePauseScreen"));
 		Assert.Equal(0, round.RoundScore);
 		Assert.Equal(0, round.EnemyCount);
 		Assert.True(TestGame.RunUntil(() => round._curWaveIndex == 1, 10f), "the first wave did not come again");
@@ -263,9 +248,9 @@ public class BattleTests : IDisposable
 	{
 		GameManager gm = StartWithParty();
 		StartRound(gm);
-		Tap("Button_Pause");
-		Tap("Button_Exit");
-		Assert.True(TestGame.RunUntil(() => gm.gameState == GameState.Menu && IsShown("Panel_MetaMapNEW"), 10f), "not back on the map");
+		TestGame.Tap("Button_Pause");
+		TestGame.Tap("Button_Exit");
+		Assert.True(TestGame.RunUntil(() => gm.gameState == GameState.Menu && TestGame.Shown("Panel_MetaMapNEW"), 10f), "not back on the map");
 		Assert.Null(GameObject.FindObjectOfType<GameRoundControl>());
 		Assert.Empty(GameObject.FindObjectsOfType<EnemyController>());
 	}
@@ -309,7 +294,7 @@ public class BattleTests : IDisposable
 	{
 		GameManager gm = StartWithParty();
 		GameRoundControl round = StartRound(gm);
-		Tap("Button_Pause");		// the dragons hold still; a landed shot burns on
+		TestGame.Tap("Button_Pause");		// the dragons hold still; a landed shot burns on
 		EnemyController dragon = round.Enemies[0];
 		float health = dragon.Health;
 

@@ -12,20 +12,6 @@ public class ExtrasTests : IDisposable
 
 	public void Dispose() { Host.Stop(); }
 
-	private static void Tap(string pName)
-	{
-		GameObject go = GameObject.Find(pName);
-		Assert.True(go != null, "no active object named " + pName);
-		Assert.True(go.collider == null || go.collider.enabled, pName + " is hidden or disabled");
-		Host.Tap(go);
-		Engine.Step(Program.FRAME_TIME);
-	}
-
-	private static bool Shown(string pName)
-	{
-		return GameObject.Find(pName) != null;
-	}
-
 	private static T Find<T>() where T : Component
 	{
 		return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
@@ -55,13 +41,13 @@ public class ExtrasTests : IDisposable
 	{
 		MenuManager.Instance.DisplayCharacterMainHUD();
 		MenuManager.Instance.DisplayMetaMap();
-		Assert.True(TestGame.RunUntil(() => Find<MetaMapInterface>() != null && Find<MetaMapInterface>().IsMetaMapLoaded && !Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
+		Assert.True(TestGame.RunUntil(() => Find<MetaMapInterface>() != null && Find<MetaMapInterface>().IsMetaMapLoaded && !TestGame.Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
 		return Find<MetaMapInterface>();
 	}
 
 	private static AchievementsWindow OpenAchievements()
 	{
-		Tap("Button_Achievements");
+		TestGame.Tap("Button_Achievements");
 		TestGame.RunUntil(() => false, 0.5f);
 		AchievementsWindow window = Find<AchievementsWindow>();
 		Assert.NotNull(window);
@@ -86,7 +72,7 @@ public class ExtrasTests : IDisposable
 	private static void DownloadGarrowsPack()
 	{
 		MenuManager.Instance.DisplayExpansionNotDownloadedWindow(GameManager.Instance.GetCharacterData(GARROW));
-		Tap("Panel_ExpansionNotOwnedWindow/Window/Button_Confirm");
+		TestGame.Tap("Panel_ExpansionNotOwnedWindow/Window/Button_Confirm");
 	}
 
 	[Fact]
@@ -109,14 +95,14 @@ public class ExtrasTests : IDisposable
 		Assert.True(bonus.icoRanks[0].gameObject.activeSelf);
 		Assert.False(bonus.icoRanks[1].gameObject.activeSelf);
 		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
-		Tap("btnOk");
+		TestGame.Tap("btnOk");
 		TestGame.RunUntil(() => false, 0.2f);
-		Assert.False(Shown("Panel_DailyLoginBonusWindow"));
+		Assert.False(TestGame.Shown("Panel_DailyLoginBonusWindow"));
 
 		gm.netSyncClock.SetServerTime(gm.netSyncClock.NowTime.AddHours(20));
 		gm.DailyLoginBonusCheck();
 		TestGame.RunUntil(() => false, 2f);
-		Assert.False(Shown("Panel_DailyLoginBonusWindow"));
+		Assert.False(TestGame.Shown("Panel_DailyLoginBonusWindow"));
 		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
 	}
 
@@ -156,7 +142,7 @@ public class ExtrasTests : IDisposable
 		Assert.Equal("Big Spender", window.achievementButtons[1].lblTitle.text);	// the chain's next link is not listed yet
 		Assert.Equal("0\n/2000", window.achievementButtons[1].lblProgress.text);
 		int gems = gm.playerData.HardCash;
-		Tap("Achievement_00/btnCollectReward");
+		TestGame.Tap("Achievement_00/btnCollectReward");
 
 		Assert.Equal(gems + 1, gm.playerData.HardCash);
 		Assert.Equal(AchievementStatus.Completed, gm.playerData.LoadPlayerAchievementStatus(0));
@@ -164,7 +150,7 @@ public class ExtrasTests : IDisposable
 		Assert.Equal(gm.playerData.TotalSoftCashEarned + "\n/10000", window.achievementButtons[0].lblProgress.text);
 		Assert.True(window.achievementButtons[0].btnCollectReward.isHidden);
 
-		Tap("Button_CloseAchievements");
+		TestGame.Tap("Button_CloseAchievements");
 		Assert.Equal(string.Empty, map.lblAchievementsToPassIn.text);
 	}
 
@@ -205,13 +191,13 @@ public class ExtrasTests : IDisposable
 
 		printed = Printed(delegate
 		{
-			Tap("Button_Leaderboards");
+			TestGame.Tap("Button_Leaderboards");
 			TestGame.RunUntil(() => false, 1f);
 		});
 		Assert.DoesNotContain("Social.", printed);	// neither sign-in nor the leaderboards asked for
 		Assert.False(Social.localUser.authenticated);
-		Assert.False(Shown("Panel_GameCenterFailWindow"));
-		Assert.True(Shown("Panel_AchievementsWindow"));
+		Assert.False(TestGame.Shown("Panel_GameCenterFailWindow"));
+		Assert.True(TestGame.Shown("Panel_AchievementsWindow"));
 	}
 
 	[Fact]
@@ -227,7 +213,7 @@ public class ExtrasTests : IDisposable
 		Assert.True(packs.IsExpansionPackCurrentlyDownloading(ExpansionType.Character, 1));
 		Assert.False(packs.CanDownload);
 		Assert.True(garrow.myData.IsLoading);
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_ExpansionDownloadDoneWindow"), 20f), "no download done window");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_ExpansionDownloadDoneWindow"), 20f), "no download done window");
 		Assert.False(garrow.myData.IsLoading);
 		Assert.True(garrow.myData.IsLoaded);
 		Assert.True(packs.IsFileCached(garrow));
@@ -248,11 +234,11 @@ public class ExtrasTests : IDisposable
 
 		DownloadGarrowsPack();
 		Assert.True(TestGame.RunUntil(() => ExpansionPackManager.Instance.CanDownload, 20f), "the download did not end");
-		Tap("Button_OK");	// the notification closes itself
+		TestGame.Tap("Button_OK");	// the notification closes itself
 		TestGame.RunUntil(() => false, 1f);
 		Assert.Equal("Download failed. Please try again later.", GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text);
-		Assert.False(Shown("Panel_ExpansionDownloadDoneWindow"));
-		Assert.False(Shown("Panel_ExpansionDownloadNotificationWindow"));
+		Assert.False(TestGame.Shown("Panel_ExpansionDownloadDoneWindow"));
+		Assert.False(TestGame.Shown("Panel_ExpansionDownloadNotificationWindow"));
 		Assert.False(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 1));
 		Assert.Equal(gems, gm.playerData.HardCash);
 	}
@@ -282,14 +268,14 @@ public class ExtrasTests : IDisposable
 		StartGame();
 		string printed = Printed(delegate
 		{
-			Tap("btnPlay");
-			Assert.True(TestGame.RunUntil(() => Shown("Panel_Cinematic_Background"), 5f));
-			Assert.True(TestGame.RunUntil(() => !Shown("Panel_Cinematic_Background"), 5f), "the movie's backdrop stayed");
+			TestGame.Tap("btnPlay");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_Cinematic_Background"), 5f));
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("Panel_Cinematic_Background"), 5f), "the movie's backdrop stayed");
 		});
 		Assert.Contains("Etcetera: play movie " + NetworkUpdateManager.BASE_REMOTE_FOLDER + "/cinematics/Vid_GameIntro_v3.mp4", printed);
 		Assert.True(EtceteraTwoComboManager.Instance.IsPlayingVideo);
-		Assert.True(Shown("Panel_HeroMenu"));
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_TutorialStart"), 5f));
+		Assert.True(TestGame.Shown("Panel_HeroMenu"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_TutorialStart"), 5f));
 	}
 
 	[Fact]

@@ -10,20 +10,6 @@ public class HeroTests : IDisposable
 
 	public void Dispose() { Host.Stop(); }
 
-	private static void Tap(string pName)
-	{
-		GameObject go = GameObject.Find(pName);
-		Assert.True(go != null, "no active object named " + pName);
-		Assert.True(go.collider == null || go.collider.enabled, pName + " is hidden or disabled");
-		Host.Tap(go);
-		Engine.Step(Program.FRAME_TIME);
-	}
-
-	private static bool Shown(string pName)
-	{
-		return GameObject.Find(pName) != null;
-	}
-
 	private static bool Enabled(string pName)
 	{
 		GameObject go = GameObject.Find(pName);
@@ -53,7 +39,7 @@ public class HeroTests : IDisposable
 	{
 		MenuManager.Instance.DisplayCharacterMainHUD();
 		MenuManager.Instance.DisplayHeroMenu();
-		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && Shown("Panel_HeroMenu") && !Shown("Panel_CloudScreenSwipe"), 20f), "no hero menu with its preview hero");
+		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && TestGame.Shown("Panel_HeroMenu") && !TestGame.Shown("Panel_CloudScreenSwipe"), 20f), "no hero menu with its preview hero");
 		return GameObject.Find("Panel_HeroMenu").GetComponent<HeroMenuInterface>();
 	}
 
@@ -61,7 +47,7 @@ public class HeroTests : IDisposable
 	private static void SelectHero(HeroMenuInterface pMenu, int pCharID)
 	{
 		int index = pMenu._iCharList.FindIndex(element => element.charID == pCharID);
-		Tap("Button_Hero_0" + index);
+		TestGame.Tap("Button_Hero_0" + index);
 		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == pCharID, 10f), "hero " + pCharID + " not shown");
 		TestGame.RunUntil(() => false, 0.5f);
 	}
@@ -69,9 +55,9 @@ public class HeroTests : IDisposable
 	private static void Recruit(HeroMenuInterface pMenu, int pCharID)
 	{
 		SelectHero(pMenu, pCharID);
-		Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_RecruitConfirm");
 		TestGame.RunUntil(() => false, 0.5f);
-		Tap("Button_Close");
+		TestGame.Tap("Button_Close");
 		TestGame.RunUntil(() => false, 0.5f);
 	}
 
@@ -87,7 +73,7 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 
 		Assert.Equal(new[] { WREN, CINDER, GARROW, RIME, NETTLE }, menu._iCharList.ConvertAll(element => element.charID).ToArray());
-		Assert.False(Shown("Button_Hero_05"));	// one button a hero, the rest dropped
+		Assert.False(TestGame.Shown("Button_Hero_05"));	// one button a hero, the rest dropped
 		Assert.Equal("Lv2", GameObject.Find("Button_Hero_03/Label_HeroLevel").GetComponent<UILabel>().text);
 		Assert.Equal("Wren", Text("lblCharName"));
 		Assert.IsType<PlayerController>(PreviewHero());
@@ -109,10 +95,10 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 
 		SelectHero(menu, CINDER);
-		Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_RecruitConfirm");
 		Assert.Equal(PlayerData.STARTING_SOFT_CASH - 1500, gm.playerData.SoftCash);
 		Assert.Equal(RecruitState.Recruited, gm.GetCharacterData(CINDER).recruiteState);
-		Assert.True(Shown("Panel_RecruitSuccessWindow"));
+		Assert.True(TestGame.Shown("Panel_RecruitSuccessWindow"));
 		Assert.Equal(new[] { CINDER, -1, -1 }, gm.playerData.PartyMemberIDs);
 		Assert.True(Enabled("Button_RemoveFromParty"));
 		Assert.Equal(1, AchievementManager.Instance.GetPlayerAchievementValue(AchievementActionType.HireHero, CINDER));
@@ -130,7 +116,7 @@ public class HeroTests : IDisposable
 		SelectHero(menu, CINDER);
 		Assert.Equal("2", Text("Label_RecruitCostValue"));
 		Assert.Equal("Icon_HardCash", menu.icoCashType.spriteName);
-		Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_RecruitConfirm");
 		Assert.Equal(PlayerData.STARTING_HARD_CASH - 2, gm.playerData.HardCash);
 		Assert.Equal(PlayerData.STARTING_SOFT_CASH, gm.playerData.SoftCash);
 		Assert.Equal(RecruitState.Recruited, gm.GetCharacterData(CINDER).recruiteState);
@@ -144,8 +130,8 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 
 		SelectHero(menu, CINDER);
-		Tap("Button_RecruitConfirm");
-		Assert.True(Shown("Panel_OutOfCashWindow"));
+		TestGame.Tap("Button_RecruitConfirm");
+		Assert.True(TestGame.Shown("Panel_OutOfCashWindow"));
 		Assert.Equal(1000, gm.playerData.SoftCash);
 		Assert.NotEqual(RecruitState.Recruited, gm.GetCharacterData(CINDER).recruiteState);
 		Assert.Equal(new[] { -1, -1, -1 }, gm.playerData.PartyMemberIDs);
@@ -159,8 +145,8 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 
 		SelectHero(menu, RIME);
-		Tap("Button_RecruitConfirm");
-		Tap("Button_Close");
+		TestGame.Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_Close");
 		CharacterData rime = gm.GetCharacterData(RIME);
 		Assert.Equal(RecruitState.UnDelivered, rime.recruiteState);
 		Assert.True(Enabled("Button_InstantRecruit"));
@@ -185,14 +171,14 @@ public class HeroTests : IDisposable
 		gm.playerData.HardCash = 10;
 		HeroMenuInterface menu = OpenHeroMenu();
 		SelectHero(menu, RIME);
-		Tap("Button_RecruitConfirm");
-		Tap("Button_Close");
+		TestGame.Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_Close");
 		AdvanceClock(gm, 12);	// 18 of 30 minutes left: ceil(5 * 0.6) = 3 gems
 
-		Tap("Button_InstantRecruit");
+		TestGame.Tap("Button_InstantRecruit");
 		TestGame.RunUntil(() => false, 1.5f);
 		Assert.Equal("3", Text("lblInstantRecruitCostValue"));
-		Tap("Button_RecruitNow");
+		TestGame.Tap("Button_RecruitNow");
 		Assert.Equal(7, gm.playerData.HardCash);
 		Assert.Equal(RecruitState.Recruited, gm.GetCharacterData(RIME).recruiteState);
 		Assert.Equal((int)RecruitState.Recruited, PlayerPrefs.GetInt(PlayerData.PP_CHAR_RECRUIT_STATE + RIME));
@@ -208,13 +194,13 @@ public class HeroTests : IDisposable
 		Assert.Equal(new[] { WREN, CINDER, -1 }, gm.playerData.PartyMemberIDs);
 
 		SelectHero(menu, WREN);
-		Tap("Button_RemoveFromParty");
+		TestGame.Tap("Button_RemoveFromParty");
 		Assert.Equal(new[] { -1, CINDER, -1 }, gm.playerData.PartyMemberIDs);
 		Assert.True(Enabled("Button_AddToParty"));
-		Tap("Button_AddToParty");
+		TestGame.Tap("Button_AddToParty");
 		Assert.Equal(new[] { WREN, CINDER, -1 }, gm.playerData.PartyMemberIDs);
 		SelectHero(menu, CINDER);
-		Tap("Button_RemoveFromParty");
+		TestGame.Tap("Button_RemoveFromParty");
 		gm.playerData.SetMenuTutorialAsFinished();
 
 		Host.Stop();
@@ -238,7 +224,7 @@ public class HeroTests : IDisposable
 		AdvanceClock(gm, 31);
 		Assert.True(TestGame.RunUntil(() => Enabled("Button_AddToParty"), 3f));
 
-		Tap("Button_AddToParty");
+		TestGame.Tap("Button_AddToParty");
 		Assert.Equal(new[] { WREN, CINDER, NETTLE }, gm.playerData.PartyMemberIDs);
 		Assert.Equal("Party is already full!", Text("TextLabel_Message"));
 	}
@@ -279,10 +265,10 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 		SelectHero(menu, CINDER);
 
-		Tap("Button_InstantRecovery");
+		TestGame.Tap("Button_InstantRecovery");
 		TestGame.RunUntil(() => false, 1.5f);
 		Assert.Equal("3", Text("lblInstantRecoveryCostValue"));
-		Tap("Button_RecoverNow");
+		TestGame.Tap("Button_RecoverNow");
 		Assert.Equal(7, gm.playerData.HardCash);
 		Assert.Equal(RecruitState.Recruited, cinder.recruiteState);
 		Assert.Equal((int)RecruitState.Recruited, PlayerPrefs.GetInt(PlayerData.PP_CHAR_RECRUIT_STATE + CINDER));
@@ -291,8 +277,8 @@ public class HeroTests : IDisposable
 	private static CharacterUpgradeInterface OpenUpgrades(HeroMenuInterface pMenu, int pCharID)
 	{
 		SelectHero(pMenu, pCharID);
-		Tap("Button_UpgradeHero");
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_CharacterUpgrade") && Text("lblUpgradeSoftCostValue") != string.Empty && Enabled("Button_SoftBuyUpgrade"), 10f), "no upgrade screen");
+		TestGame.Tap("Button_UpgradeHero");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_CharacterUpgrade") && Text("lblUpgradeSoftCostValue") != string.Empty && Enabled("Button_SoftBuyUpgrade"), 10f), "no upgrade screen");
 		return GameObject.Find("Panel_CharacterUpgrade").GetComponent<CharacterUpgradeInterface>();
 	}
 
@@ -307,7 +293,7 @@ public class HeroTests : IDisposable
 		Assert.Equal("400", Text("lblUpgradeSoftCostValue"));
 		Assert.Equal("+15", Text("lblHealthBoost"));
 
-		Tap("Button_SoftBuyUpgrade");
+		TestGame.Tap("Button_SoftBuyUpgrade");
 		Assert.Equal(PlayerData.STARTING_SOFT_CASH - 400, gm.playerData.SoftCash);
 		Assert.Equal(1, gm.playerData.GetCharacterUpgradeRank(WREN, UpgradeType.Health));
 		Assert.Equal(135f, gm.GetCharacterData(WREN).health);
@@ -328,19 +314,19 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 		Recruit(menu, WREN);
 		OpenUpgrades(menu, WREN);
-		Tap("Upgrade_ShotPower");
+		TestGame.Tap("Upgrade_ShotPower");
 		TestGame.RunUntil(() => false, 0.5f);
 		int gems = int.Parse(Text("lblUpgradeHardCostValue"));
 		Assert.True(gems > 0);
 
 		gm.playerData.HardCash = gems - 1;
-		Tap("Button_HardBuyUpgrade");
-		Assert.True(Shown("Panel_OutOfCashWindow"));
+		TestGame.Tap("Button_HardBuyUpgrade");
+		Assert.True(TestGame.Shown("Panel_OutOfCashWindow"));
 		Assert.Equal(0, gm.playerData.GetCharacterUpgradeRank(WREN, UpgradeType.ShotPower));
 		MenuManager.Instance.HideWindow();
 
 		gm.playerData.HardCash = gems;
-		Tap("Button_HardBuyUpgrade");
+		TestGame.Tap("Button_HardBuyUpgrade");
 		Assert.Equal(0, gm.playerData.HardCash);
 		Assert.Equal(PlayerData.STARTING_SOFT_CASH, gm.playerData.SoftCash);
 		Assert.Equal(1, gm.playerData.GetCharacterUpgradeRank(WREN, UpgradeType.ShotPower));
@@ -357,7 +343,7 @@ public class HeroTests : IDisposable
 		for(int rank = 1; rank <= UpgradeData.MAX_UPGRADE_RANK; rank++)
 		{
 			Assert.True(TestGame.RunUntil(() => Text("lblNextUpgradeName_Inst2").StartsWith("Stage " + rank), 3f));
-			Tap("Button_SoftBuyUpgrade");
+			TestGame.Tap("Button_SoftBuyUpgrade");
 			TestGame.RunUntil(() => false, 0.5f);
 		}
 		Assert.Equal(UpgradeData.MAX_UPGRADE_RANK, gm.playerData.GetCharacterUpgradeRank(WREN, UpgradeType.Health));
@@ -378,11 +364,11 @@ public class HeroTests : IDisposable
 		OpenUpgrades(menu, WREN);
 		Assert.Equal("Wren", Text("lblCurCharName"));
 
-		Tap("Button_NextChar");
+		TestGame.Tap("Button_NextChar");
 		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == CINDER && Enabled("Button_SoftBuyUpgrade"), 5f));
 		Assert.Equal("Cinder", Text("lblCurCharName"));
 		Assert.Equal("100", Text("lblHealthStatWithBoost"));
-		Tap("Button_PrevChar");
+		TestGame.Tap("Button_PrevChar");
 		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == WREN && Text("lblHealthStatWithBoost") == "120", 5f));
 	}
 
@@ -394,15 +380,15 @@ public class HeroTests : IDisposable
 		Assert.False(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 1));
 
 		int index = menu._iCharList.FindIndex(element => element.charID == GARROW);
-		Tap("Button_Hero_0" + index);
-		Assert.True(Shown("Panel_ExpansionNotOwnedWindow"));
+		TestGame.Tap("Button_Hero_0" + index);
+		Assert.True(TestGame.Shown("Panel_ExpansionNotOwnedWindow"));
 		Assert.Equal("Wren", Text("lblCharName"));	// the shown hero stays
 
-		Tap("Button_Confirm");
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_ExpansionDownloadDoneWindow"), 20f), "no download done window");
+		TestGame.Tap("Button_Confirm");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_ExpansionDownloadDoneWindow"), 20f), "no download done window");
 		Assert.True(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 1));
 		int gems = gm.playerData.HardCash;
-		Tap("Button_Confirm");
+		TestGame.Tap("Button_Confirm");
 		Assert.Equal(gems + GameManager.HARD_CASH_AMOUNT_DOWNLOAD, gm.playerData.HardCash);
 
 		SelectHero(menu, GARROW);
@@ -437,18 +423,18 @@ public class HeroTests : IDisposable
 		Assert.Equal(5, store._charSelectDisplayList.Count);
 		Assert.Equal("Wren", GameObject.Find("Button_CharacterSelect_00/lblCharName").GetComponent<UILabel>().text);
 
-		Tap("Button_NextChar");
+		TestGame.Tap("Button_NextChar");
 		Assert.True(TestGame.RunUntil(() => Enabled("Button_NextChar"), 10f), "next hero did not load");
 		Assert.Equal(CINDER, store._currentCharData.charID);
 		Assert.Equal("100", Text("healthStatValue"));
 
-		Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_RecruitConfirm");
 		Assert.Equal(PlayerData.STARTING_SOFT_CASH - 1500, gm.playerData.SoftCash);
 		MenuManager.Instance.HideWindow();
 		Assert.True(Enabled("Button_AddToParty"));
-		Tap("Button_AddToParty");
+		TestGame.Tap("Button_AddToParty");
 		Assert.Equal(new[] { CINDER, -1, -1 }, gm.playerData.PartyMemberIDs);
-		Tap("PartySlot_00");
+		TestGame.Tap("PartySlot_00");
 		Assert.Equal(new[] { -1, -1, -1 }, gm.playerData.PartyMemberIDs);
 		Assert.True(Enabled("Button_AddToParty"));
 	}
@@ -460,15 +446,15 @@ public class HeroTests : IDisposable
 		HeroMenuInterface menu = OpenHeroMenu();
 		Recruit(menu, WREN);	// into the party: add hidden, recruit hidden
 
-		Tap("Button_Inventory");
-		Assert.True(TestGame.RunUntil(() => !Shown("Panel_HeroMenu") && GameObject.FindObjectOfType(typeof(PlayerController)) != null, 10f));
+		TestGame.Tap("Button_Inventory");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("Panel_HeroMenu") && GameObject.FindObjectOfType(typeof(PlayerController)) != null, 10f));
 		TestGame.RunUntil(() => false, 1f);
 		Assert.Equal(WREN, GameObject.Find("Panel_CharacterSelect").GetComponent<CharacterStoreInterface>()._currentCharData.charID);
 		Assert.False(Enabled("Button_AddToParty"));
 		Assert.False(Enabled("Button_RecruitConfirm"));
 		Assert.Equal("In Party", GameObject.Find("Button_CharacterSelect_00/lblRecruited").GetComponent<UILabel>().text);
 
-		Tap("Button_HeroMenu");
+		TestGame.Tap("Button_HeroMenu");
 		menu = OpenHeroMenu();
 		TestGame.RunUntil(() => false, 1f);
 		Assert.Equal("Wren", Text("lblCharName"));

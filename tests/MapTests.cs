@@ -187,6 +187,26 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void AnUpgradeUnderWayGoesOnAfterARestart()
+	{
+		GameManager gm = TestGame.Start();
+		gm.playerData.SetMenuTutorialAsFinished();
+		int[] mastery = gm.playerData.CityMasteryLevel;
+		mastery[0] = 1;
+		gm.playerData.CityMasteryLevel = mastery;
+		gm.playerData.HardCash = 20;
+		OpenMap();
+		Touch("MapCity_01");
+		Tap("btnUpgradeCity");
+
+		gm = TestGame.Start(false);
+		MetaMapCity city = OpenMap().GetMetaMapCity(1);
+		Assert.True(city.IsUpgrading);
+		Assert.InRange(city.RemainingUpgradeTime.TotalMinutes, 9, 11);	// the 10 minutes, less the time since (real time across a restart)
+		Assert.Equal(15, gm.playerData.HardCash);
+	}
+
+	[Fact]
 	public void GemsFinishAnUpgradeAtOnce()
 	{
 		GameManager gm = TestGame.Start();

@@ -30,6 +30,21 @@ public static class TestGame
 		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(pThisFile), "..", "Assets"));
 	}
 
+	/// <summary>A tap on the active object of that name, as the example's tap command gives it, then a frame.</summary>
+	public static void Tap(string pName)
+	{
+		GameObject go = GameObject.Find(pName);
+		Assert.True(go != null, "no active object named " + pName);
+		Assert.True(go.collider == null || go.collider.enabled, pName + " is hidden or disabled");
+		Host.Tap(go);
+		Engine.Step(Program.FRAME_TIME);
+	}
+
+	public static bool Shown(string pName)
+	{
+		return GameObject.Find(pName) != null;
+	}
+
 	/// <summary>Steps frames until the condition holds or the game time runs out.</summary>
 	public static bool RunUntil(Func<bool> condition, float seconds)
 	{

@@ -8,19 +8,6 @@ public class TutorialTests : IDisposable
 {
 	public void Dispose() { Host.Stop(); }
 
-	private static void Tap(string pName)
-	{
-		GameObject go = GameObject.Find(pName);
-		Assert.True(go != null, "no active object named " + pName);
-		Host.Tap(go);
-		Engine.Step(Program.FRAME_TIME);
-	}
-
-	private static bool Shown(string pName)
-	{
-		return GameObject.Find(pName) != null;
-	}
-
 	[Fact]
 	public void FirstRunLeadsThroughTheHeroMenuTutorialAndFinishingSavesIt()
 	{
@@ -29,21 +16,21 @@ public class TutorialTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => gm.isTutorialActive, 10f));
 		Assert.False(PlayerPrefs.HasKey(PlayerData.PP_EXISTING_PLAYER));
 
-		Tap("btnPlay");
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_TutorialStart"), 20f), "no tutorial start window");
-		Assert.True(Shown("Panel_HeroMenu"));
-		Assert.False(Shown("Tutorial_Part1_Step0"));
+		TestGame.Tap("btnPlay");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_TutorialStart"), 20f), "no tutorial start window");
+		Assert.True(TestGame.Shown("Panel_HeroMenu"));
+		Assert.False(TestGame.Shown("Tutorial_Part1_Step0"));
 
-		Tap("Button_StartTutorial");
-		Assert.True(TestGame.RunUntil(() => Shown("Tutorial_Part1_Step0"), 20f), "no tutorial step over the hero menu");
-		Assert.True(Shown("Panel_HeroMenu"));
+		TestGame.Tap("Button_StartTutorial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part1_Step0"), 20f), "no tutorial step over the hero menu");
+		Assert.True(TestGame.Shown("Panel_HeroMenu"));
 		Vector3 scale = GameObject.Find("Button_Next").transform.localScale;
 		TestGame.RunUntil(() => false, 0.2f);
 		Assert.NotEqual(scale, GameObject.Find("Button_Next").transform.localScale);	// it pulses
 
-		Tap("Button_Next");
+		TestGame.Tap("Button_Next");
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(TutorialControl)) == null, 2f));
-		Assert.False(Shown("Tutorial_Part1_Step0"));
+		Assert.False(TestGame.Shown("Tutorial_Part1_Step0"));
 		Assert.False(gm.isTutorialActive);
 		Assert.Equal(1, PlayerPrefs.GetInt(PlayerData.PP_EXISTING_PLAYER));
 		Assert.Equal(new[] { "StartTutorial", "CompleteTutorialStep_0", "FinishTutorial" },
@@ -63,12 +50,12 @@ public class TutorialTests : IDisposable
 		Assert.False(gm.isTutorialActive);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialControl)));
 
-		Tap("btnPlay");
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_MetaMapNEW"), 20f), "the title did not lead to the map");
+		TestGame.Tap("btnPlay");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_MetaMapNEW"), 20f), "the title did not lead to the map");
 		TestGame.RunUntil(() => false, 3f);
-		Assert.False(Shown("Tutorial_Part3_Step0(Clone)"));
-		Assert.False(Shown("Panel_TutorialStart"));
-		Assert.False(Shown("Panel_HeroMenu"));
+		Assert.False(TestGame.Shown("Tutorial_Part3_Step0(Clone)"));
+		Assert.False(TestGame.Shown("Panel_TutorialStart"));
+		Assert.False(TestGame.Shown("Panel_HeroMenu"));
 	}
 
 	[Fact]
@@ -77,14 +64,14 @@ public class TutorialTests : IDisposable
 		GameManager gm = TestGame.Start();
 		MenuManager.Instance.DisplayMetaMap();
 		MetaMapInterface map = null;
-		Assert.True(TestGame.RunUntil(() => (map = UnityEngine.Object.FindObjectOfType(typeof(MetaMapInterface)) as MetaMapInterface) != null && map.IsMetaMapLoaded && !Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
-		Assert.True(Shown("Tutorial_Part3_Step0(Clone)"), "no map tutorial");
+		Assert.True(TestGame.RunUntil(() => (map = UnityEngine.Object.FindObjectOfType(typeof(MetaMapInterface)) as MetaMapInterface) != null && map.IsMetaMapLoaded && !TestGame.Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
+		Assert.True(TestGame.Shown("Tutorial_Part3_Step0(Clone)"), "no map tutorial");
 		Assert.True(GameObject.Find("MetaMapTutorialArrow").GetComponent<UITexture>().enabled);
 		Assert.False(gm.playerData.IsMetaMapTutorialStepComplete);
 
 		Assert.True(Host.Touch(GameObject.Find("MapCity_01")));
-		Assert.True(TestGame.RunUntil(() => Shown("Panel_CityInfoPopup"), 2f), "no city popup");
-		Assert.False(Shown("Tutorial_Part3_Step0(Clone)"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_CityInfoPopup"), 2f), "no city popup");
+		Assert.False(TestGame.Shown("Tutorial_Part3_Step0(Clone)"));
 		Assert.False(GameObject.Find("MetaMapTutorialArrow").GetComponent<UITexture>().enabled);
 		Assert.True(gm.playerData.IsMetaMapTutorialStepComplete);
 	}
@@ -98,21 +85,21 @@ public class TutorialTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => gm.isTutorialActive, 10f));	// the shipped bundles are cached by then, as when the title offers Play
 		FlurryAndroid.loggedEvents.Clear();
 		gm.RunLevel(gm.GetLevelDetails(1));
-		Assert.True(TestGame.RunUntil(() => Shown("Tutorial_Part2_Step0"), 30f), "no battle tutorial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part2_Step0"), 30f), "no battle tutorial");
 		GameRoundControl round = gm.currentRoundControl;
 		Assert.False(round.IsGameLoopRunning);
 
-		Tap("Button_Next");
-		Assert.True(TestGame.RunUntil(() => Shown("Tutorial_Part2_Step1"), 2f));
-		Tap("Button_Next");
-		Assert.True(TestGame.RunUntil(() => Shown("Tutorial_Part2_Step2"), 2f));
+		TestGame.Tap("Button_Next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part2_Step1"), 2f));
+		TestGame.Tap("Button_Next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part2_Step2"), 2f));
 		GameRoundInterface hud = UnityEngine.Object.FindObjectOfType(typeof(GameRoundInterface)) as GameRoundInterface;
 		Assert.True(hud.sabotageScrollView.activeInHierarchy, "the boost menu is not open");
 		Assert.False(round.IsGameLoopRunning);
 
-		Tap("Button_ToggleBoostMenu");
+		TestGame.Tap("Button_ToggleBoostMenu");
 		Assert.True(TestGame.RunUntil(() => round.IsGameLoopRunning, 2f), "the round did not start");
-		Assert.False(Shown("Tutorial_Part2_Step2"));
+		Assert.False(TestGame.Shown("Tutorial_Part2_Step2"));
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialRoundControl)));
 		Assert.Equal(new[] { "StartRoundTutorial", "FinishRoundTutorial" },
 			FlurryAndroid.loggedEvents.FindAll(e => e.Contains("Tutorial")).ToArray());
