@@ -18,6 +18,7 @@ public static class TestGame
 	{
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
+		UnityEngine.Random.seed = 7;	// the same dragons' moves on every run
 		Application.dataPath = AssetsFolder();
 		Host.SaveFolder = SaveFolder;
 		Host.Start(newSave);
