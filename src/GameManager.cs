@@ -29,7 +29,7 @@ public class GameManager : MonoBehaviour
 	public static TimeSpan ENERGY_REGEN_DELAY = new TimeSpan(0, 10, 0);
 	public static TimeSpan MIN_CITY_DRAGON_ATTACK_DELAY = new TimeSpan(4, 0, 0);
 	
-	public static int ENERGY_REFILL_GEM_COST = 5;
+	public static int ENERGY_REFILL_GEM_COST = 3;
 	public static int REVIVE_HARDCASH_COST = 3;
 	public static int MAX_CITY_STAR_RATING = 3;
 	/// <summary>

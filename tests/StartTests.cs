@@ -38,8 +38,8 @@ public class StartTests : IDisposable
 		Assert.InRange((gm.netSyncClock.NowTime - DateTime.UtcNow - TimeSpan.FromHours(3)).TotalSeconds, -60, 60);
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "GameData_CharacterData.dat")));
 		Assert.NotEmpty(gm._characterDataList);
-		Assert.Equal(10, IAPManager.Instance.ConvertCashHardCashCost);	// Currency table: 10 gems swap for 1500 cash
-		Assert.Equal(1500, IAPManager.Instance.ConvertCashSoftCashReturn);
+		Assert.Equal(2, IAPManager.Instance.ConvertCashHardCashCost);	// Currency table: 2 gems swap for 300 cash
+		Assert.Equal(300, IAPManager.Instance.ConvertCashSoftCashReturn);
 		Assert.False(title.lblLoadingText.enabled);
 		Assert.True(ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Character, 0));
 		foreach(int id in GameManager.BINARY_INCLUDED_HERO_IDS)

@@ -111,22 +111,22 @@ public class StoreTests : IDisposable
 	public void GemsSwapForGoldAtTheTableRateAndNotWithoutEnoughGems()
 	{
 		GameManager gm = StartStore();
-		gm.AwardHardCash(10 - gm.playerData.HardCash);
+		gm.playerData.HardCash = 2;
 		int gold = gm.playerData.SoftCash;
 		MenuManager.Instance.BtnAction_OpenIAPWin_Currency();
 		Run();
-		Assert.Equal("10", Label("lblCashConvertHardCost"));
-		Assert.Equal("1,500", Label("lblCashConvertSoftReturn"));
+		Assert.Equal("2", Label("lblCashConvertHardCost"));
+		Assert.Equal("300", Label("lblCashConvertSoftReturn"));
 
 		Tap("Button_SwapHardForSoftCash");
 
 		Assert.Equal(0, gm.playerData.HardCash);
-		Assert.Equal(gold + 1500, gm.playerData.SoftCash);
+		Assert.Equal(gold + 300, gm.playerData.SoftCash);
 		Assert.Contains(FlurryManager.EVENT_GEM_TO_CASH_SWAP, Prime31.FlurryAndroid.loggedEvents);
 
 		Tap("Button_SwapHardForSoftCash");
 
-		Assert.Equal(gold + 1500, gm.playerData.SoftCash);
+		Assert.Equal(gold + 300, gm.playerData.SoftCash);
 		Assert.Equal("Not enough Gems.", Label("lblCashTypePhrase"));
 		Tap("Button_OpenCashShop");
 		Assert.Equal(1, Shown("Panel_IAPWin_Currency"));
@@ -146,6 +146,7 @@ public class StoreTests : IDisposable
 		Assert.Equal(PlayerData.STARTING_HARD_CASH, gm.playerData.HardCash);
 
 		gm.playerData.PlayerEnergy = 4;
+		gm.playerData.HardCash = GameManager.ENERGY_REFILL_GEM_COST - 1;
 		Tap("Button_GemEnergyRefill");
 		Assert.Equal("Not enough Gems.", Label("lblCashTypePhrase"));
 		Assert.Equal(4, gm.playerData.PlayerEnergy);
@@ -155,7 +156,7 @@ public class StoreTests : IDisposable
 		Run();
 		Tap("Button_GemEnergyRefill");
 		Assert.Equal(PlayerData.MAX_ENERGY, gm.playerData.PlayerEnergy);
-		Assert.Equal(PlayerData.STARTING_HARD_CASH, gm.playerData.HardCash);
+		Assert.Equal(GameManager.ENERGY_REFILL_GEM_COST - 1, gm.playerData.HardCash);
 	}
 
 	[Fact]
