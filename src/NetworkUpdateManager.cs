@@ -10,10 +10,9 @@ using System.IO;
 public class NetworkUpdateManager : MonoBehaviour
 {
 	/// <summary>
-	/// Root of the remote files, without a trailing '/'. The environment variable GAME_SERVER_URL
-	/// overrides the default when the class is first used.
+	/// Root of the remote files, without a trailing '/': the game server of PHPHandler.SERVER_URL.
 	/// </summary>
-	public static string BASE_REMOTE_FOLDER = ReadServerFolder();
+	public static string BASE_REMOTE_FOLDER = PHPHandler.SERVER_URL.TrimEnd('/');
 	public static string CSV_REMOTE_FOLDER = BASE_REMOTE_FOLDER;
 	
 	/// <summary>
@@ -45,16 +44,6 @@ public class NetworkUpdateManager : MonoBehaviour
 			}
 			return _instance;
 		}
-	}
-	
-	private static string ReadServerFolder()
-	{
-		string url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		if (string.IsNullOrEmpty(url))
-		{
-			url = "http://127.0.0.1:8642";
-		}
-		return url.TrimEnd('/');
 	}
 	
 	/// <summary>
