@@ -193,7 +193,7 @@ public class BattleTests : IDisposable
 		dragon.ApplyDamage(1000f, ElementType.Physical);
 		ItemDrop coin = null;
 		Assert.True(TestGame.RunUntil(() => (coin = Array.Find(GameObject.FindObjectsOfType<ItemDrop>(), d => d.IsActive)) != null, 5f), "no gold dropped");
-		TestGame.RunUntil(() => false, 1f);
+		Host.Wait(1f);
 		Assert.True(Host.Touch(coin.gameObject));
 		Assert.Equal(softCash + gold, gm.playerData.SoftCash);
 		Assert.False(coin.IsActive);
@@ -221,7 +221,7 @@ public class BattleTests : IDisposable
 		Assert.True(TestGame.Shown("Panel_GamePauseScreen"));
 		Assert.Equal(GameState.RoundPaused, gm.gameState);
 		Vector3 dragonAt = round.Enemies[0].transform.position;
-		TestGame.RunUntil(() => false, 3f);
+		Host.Wait(3f);
 		Assert.Equal(dragonAt, round.Enemies[0].transform.position);
 		TestGame.Tap("Button_Resume");
 		Assert.False(round.IsPaused);
@@ -236,7 +236,7 @@ public class BattleTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => round._curWaveIndex == 1, 10f), "the first wave did not come again");
 		Assert.Equal(2, round.PlayerCount);
 		float countdown = round._tmrWaveCountdown;
-		TestGame.RunUntil(() => false, 1f);
+		Host.Wait(1f);
 		Assert.Equal(countdown - 1f, round._tmrWaveCountdown, 1);
 		HitAll(round.Enemies, 1000f);
 		Assert.True(TestGame.RunUntil(() => round._curWaveIndex == 2, 15f), "beating the first wave again did not bring the second");

@@ -12,11 +12,6 @@ public class ExtrasTests : IDisposable
 
 	public void Dispose() { Host.Stop(); }
 
-	private static T Find<T>() where T : Component
-	{
-		return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
-	}
-
 	/// <summary>What the game printed while pAction ran.</summary>
 	private static string Printed(Action pAction)
 	{
@@ -33,7 +28,7 @@ public class ExtrasTests : IDisposable
 	{
 		GameManager gm = TestGame.Start(pNewSave);
 		Assert.True(TestGame.RunUntil(() => ExpansionPackManager.Instance.IsExpansionPackDownloaded(ExpansionType.Zone, 0), 20f), "the shipped packs were not cached");
-		TestGame.RunUntil(() => false, 0.2f);
+		Host.Wait(0.2f);
 		return gm;
 	}
 
@@ -41,15 +36,15 @@ public class ExtrasTests : IDisposable
 	{
 		MenuManager.Instance.DisplayCharacterMainHUD();
 		MenuManager.Instance.DisplayMetaMap();
-		Assert.True(TestGame.RunUntil(() => Find<MetaMapInterface>() != null && Find<MetaMapInterface>().IsMetaMapLoaded && !TestGame.Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
-		return Find<MetaMapInterface>();
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<MetaMapInterface>() != null && TestGame.Find<MetaMapInterface>().IsMetaMapLoaded && !TestGame.Shown("Panel_CloudScreenSwipe"), 30f), "the map did not load");
+		return TestGame.Find<MetaMapInterface>();
 	}
 
 	private static AchievementsWindow OpenAchievements()
 	{
 		TestGame.Tap("Button_Achievements");
-		TestGame.RunUntil(() => false, 0.5f);
-		AchievementsWindow window = Find<AchievementsWindow>();
+		Host.Wait(0.5f);
+		AchievementsWindow window = TestGame.Find<AchievementsWindow>();
 		Assert.NotNull(window);
 		return window;
 	}
@@ -61,7 +56,7 @@ public class ExtrasTests : IDisposable
 		pGm.playerData.LastLoginBonusUTC = pGm.netSyncClock.NowTime.AddDays(-pDays);
 		int cash = pGm.playerData.SoftCash + pGm.playerData.HardCash;
 		pGm.DailyLoginBonusCheck();
-		DailyBonusInterface bonus = Find<DailyBonusInterface>();
+		DailyBonusInterface bonus = TestGame.Find<DailyBonusInterface>();
 		Assert.NotNull(bonus);
 		Assert.False(bonus.btnOk.isEnabled);
 		Assert.Equal(cash, pGm.playerData.SoftCash + pGm.playerData.HardCash);	// paid once the stars have run
@@ -83,7 +78,7 @@ public class ExtrasTests : IDisposable
 		int softCash = gm.playerData.SoftCash;
 
 		OpenMap();
-		DailyBonusInterface bonus = Find<DailyBonusInterface>();
+		DailyBonusInterface bonus = TestGame.Find<DailyBonusInterface>();
 		Assert.NotNull(bonus);
 		Assert.Equal("x100", bonus.lblCashValue.text);
 		Assert.Equal("Icon_SoftCash", bonus.icoCashType.spriteName);
@@ -96,12 +91,12 @@ public class ExtrasTests : IDisposable
 		Assert.False(bonus.icoRanks[1].gameObject.activeSelf);
 		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
 		TestGame.Tap("btnOk");
-		TestGame.RunUntil(() => false, 0.2f);
+		Host.Wait(0.2f);
 		Assert.False(TestGame.Shown("Panel_DailyLoginBonusWindow"));
 
 		gm.netSyncClock.SetServerTime(gm.netSyncClock.NowTime.AddHours(20));
 		gm.DailyLoginBonusCheck();
-		TestGame.RunUntil(() => false, 2f);
+		Host.Wait(2f);
 		Assert.False(TestGame.Shown("Panel_DailyLoginBonusWindow"));
 		Assert.Equal(softCash + 100, gm.playerData.SoftCash);
 	}
@@ -192,7 +187,7 @@ public class ExtrasTests : IDisposable
 		printed = Printed(delegate
 		{
 			TestGame.Tap("Button_Leaderboards");
-			TestGame.RunUntil(() => false, 1f);
+			Host.Wait(1f);
 		});
 		Assert.DoesNotContain("Social.", printed);	// neither sign-in nor the leaderboards asked for
 		Assert.False(Social.localUser.authenticated);
@@ -235,7 +230,7 @@ public class ExtrasTests : IDisposable
 		DownloadGarrowsPack();
 		Assert.True(TestGame.RunUntil(() => ExpansionPackManager.Instance.CanDownload, 20f), "the download did not end");
 		TestGame.Tap("Button_OK");	// the notification closes itself
-		TestGame.RunUntil(() => false, 1f);
+		Host.Wait(1f);
 		Assert.Equal("Download failed. Please try again later.", GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text);
 		Assert.False(TestGame.Shown("Panel_ExpansionDownloadDoneWindow"));
 		Assert.False(TestGame.Shown("Panel_ExpansionDownloadNotificationWindow"));
@@ -297,7 +292,7 @@ public class ExtrasTests : IDisposable
 		string printed = Printed(delegate
 		{
 			robot.GetAssetVersions();
-			TestGame.RunUntil(() => false, 1f);
+			Host.Wait(1f);
 		});
 		Assert.Contains("Starting download: " + NetworkUpdateManager.CSV_REMOTE_FOLDER + "/data/AssetVersions_Characters.csv", printed);
 		Assert.Contains("Download complete", printed);

@@ -49,16 +49,16 @@ public class HeroTests : IDisposable
 		int index = pMenu._iCharList.FindIndex(element => element.charID == pCharID);
 		TestGame.Tap("Button_Hero_0" + index);
 		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == pCharID, 10f), "hero " + pCharID + " not shown");
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 	}
 
 	private static void Recruit(HeroMenuInterface pMenu, int pCharID)
 	{
 		SelectHero(pMenu, pCharID);
 		TestGame.Tap("Button_RecruitConfirm");
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 		TestGame.Tap("Button_Close");
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 	}
 
 	private static void AdvanceClock(GameManager pGm, double pMinutes)
@@ -150,11 +150,11 @@ public class HeroTests : IDisposable
 		CharacterData rime = gm.GetCharacterData(RIME);
 		Assert.Equal(RecruitState.UnDelivered, rime.recruiteState);
 		Assert.True(Enabled("Button_InstantRecruit"));
-		TestGame.RunUntil(() => false, 1.5f);
+		Host.Wait(1.5f);
 		Assert.StartsWith("00:29:", Text("lblDeliveryTime"));	// the countdown shows the time left
 
 		AdvanceClock(gm, 29);
-		TestGame.RunUntil(() => false, 2f);
+		Host.Wait(2f);
 		Assert.Equal(RecruitState.UnDelivered, rime.recruiteState);
 
 		AdvanceClock(gm, 1.1);
@@ -176,7 +176,7 @@ public class HeroTests : IDisposable
 		AdvanceClock(gm, 12);	// 18 of 30 minutes left: ceil(5 * 0.6) = 3 gems
 
 		TestGame.Tap("Button_InstantRecruit");
-		TestGame.RunUntil(() => false, 1.5f);
+		Host.Wait(1.5f);
 		Assert.Equal("3", Text("lblInstantRecruitCostValue"));
 		TestGame.Tap("Button_RecruitNow");
 		Assert.Equal(7, gm.playerData.HardCash);
@@ -247,7 +247,7 @@ public class HeroTests : IDisposable
 
 		Assert.True(Enabled("Button_InstantRecovery"));
 		Assert.False(Enabled("Button_AddToParty"));
-		TestGame.RunUntil(() => false, 1.5f);
+		Host.Wait(1.5f);
 		Assert.InRange(menu.progRecoveryBar.sliderValue, 0.19f, 0.22f);	// 1 of 5 minutes passed
 
 		AdvanceClock(gm, 4.1);
@@ -266,7 +266,7 @@ public class HeroTests : IDisposable
 		SelectHero(menu, CINDER);
 
 		TestGame.Tap("Button_InstantRecovery");
-		TestGame.RunUntil(() => false, 1.5f);
+		Host.Wait(1.5f);
 		Assert.Equal("3", Text("lblInstantRecoveryCostValue"));
 		TestGame.Tap("Button_RecoverNow");
 		Assert.Equal(7, gm.playerData.HardCash);
@@ -315,7 +315,7 @@ public class HeroTests : IDisposable
 		Recruit(menu, WREN);
 		OpenUpgrades(menu, WREN);
 		TestGame.Tap("Upgrade_ShotPower");
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 		int gems = int.Parse(Text("lblUpgradeHardCostValue"));
 		Assert.True(gems > 0);
 
@@ -344,7 +344,7 @@ public class HeroTests : IDisposable
 		{
 			Assert.True(TestGame.RunUntil(() => Text("lblNextUpgradeName_Inst2").StartsWith("Stage " + rank), 3f));
 			TestGame.Tap("Button_SoftBuyUpgrade");
-			TestGame.RunUntil(() => false, 0.5f);
+			Host.Wait(0.5f);
 		}
 		Assert.Equal(UpgradeData.MAX_UPGRADE_RANK, gm.playerData.GetCharacterUpgradeRank(WREN, UpgradeType.Health));
 		Assert.Equal(120f + 15 + 20 + 25 + 30, gm.GetCharacterData(WREN).health);
@@ -448,7 +448,7 @@ public class HeroTests : IDisposable
 
 		TestGame.Tap("Button_Inventory");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("Panel_HeroMenu") && GameObject.FindObjectOfType(typeof(PlayerController)) != null, 10f));
-		TestGame.RunUntil(() => false, 1f);
+		Host.Wait(1f);
 		Assert.Equal(WREN, GameObject.Find("Panel_CharacterSelect").GetComponent<CharacterStoreInterface>()._currentCharData.charID);
 		Assert.False(Enabled("Button_AddToParty"));
 		Assert.False(Enabled("Button_RecruitConfirm"));
@@ -456,7 +456,7 @@ public class HeroTests : IDisposable
 
 		TestGame.Tap("Button_HeroMenu");
 		menu = OpenHeroMenu();
-		TestGame.RunUntil(() => false, 1f);
+		Host.Wait(1f);
 		Assert.Equal("Wren", Text("lblCharName"));
 		Assert.True(Enabled("Button_RemoveFromParty"));
 		Assert.False(Enabled("Button_AddToParty"));

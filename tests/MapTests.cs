@@ -29,15 +29,10 @@ public class MapTests : IDisposable
 		return UnityEngine.Object.FindObjectOfType(typeof(MetaMapInterface)) as MetaMapInterface;
 	}
 
-	private static T Find<T>() where T : Component
-	{
-		return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
-	}
-
 	private static void Touch(string pName)
 	{
 		Assert.True(Host.Touch(GameObject.Find(pName)), pName + " is not on screen");
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 	}
 
 	private static void Tap(string pName)
@@ -45,7 +40,7 @@ public class MapTests : IDisposable
 		GameObject go = GameObject.Find(pName);
 		Assert.NotNull(go);
 		Host.Tap(go);
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 	}
 
 	private static int FirstHero(GameManager pGM)
@@ -71,20 +66,20 @@ public class MapTests : IDisposable
 		Assert.NotNull(GameManager.FindRecursively(map.GetMetaMapCity(1).gameObject, "MapCity_01_Upgrade_00(Clone)"));
 
 		Touch("MapCity_02");
-		UICityInfoPopupInterface popup = Find<UICityInfoPopupInterface>();
+		UICityInfoPopupInterface popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.Equal("Stonehollow", popup.lblCityName.text);
 		Assert.Equal("Locked", popup.lblCurrentActionState.text);
 		Assert.False(popup.btnPlayCity.isEnabled);
 
 		Touch("MapCity_01");
-		popup = Find<UICityInfoPopupInterface>();
+		popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.Equal("Millbrook", popup.lblCityName.text);
 		Assert.Equal("12/Min", popup.lblCurCoinProduction.text);	// 0.2 coins a second
 		Assert.True(popup.btnPlayCity.isEnabled);
 		Assert.Equal(1, gm.playerData.LoadLastCityPlayed());
 
 		Touch("Ground");
-		Assert.Null(Find<UICityInfoPopupInterface>());
+		Assert.Null(TestGame.Find<UICityInfoPopupInterface>());
 	}
 
 	[Fact]
@@ -107,7 +102,7 @@ public class MapTests : IDisposable
 		int expected = (int)(0.2f * (float)(gm.netSyncClock.NowTime - lastCollect).TotalSeconds);
 		Assert.InRange(gm.playerData.SoftCash - cash, expected - 1, expected);
 		Assert.Null(GameObject.Find("CityCoin(Clone)"));
-		Assert.Null(Find<UICityInfoPopupInterface>());	// a collecting touch opens no popup
+		Assert.Null(TestGame.Find<UICityInfoPopupInterface>());	// a collecting touch opens no popup
 		Assert.True(GameManager.StringToDateTime(gm.playerData.LoadCityLastCollectTime(1)) > lastCollect);
 		Assert.Null(Engine.LastException);
 	}
@@ -135,7 +130,7 @@ public class MapTests : IDisposable
 		MetaMapInterface map = OpenMap();
 		MetaMapCity city = map.GetMetaMapCity(1);
 		Touch("MapCity_01");
-		UICityInfoPopupInterface popup = Find<UICityInfoPopupInterface>();
+		UICityInfoPopupInterface popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.Equal("x5", popup.lblUpgradeHardCost.text);
 		Assert.Equal("18/Min", popup.lblUpgradeCoinProduction.text);
 		Assert.Equal("150", popup.lblUpgradeMaxCoins.text);
@@ -143,13 +138,13 @@ public class MapTests : IDisposable
 		Tap("btnUpgradeCity");
 		Assert.Equal(15, gm.playerData.HardCash);
 		Assert.True(city.IsUpgrading);
-		Assert.Null(Find<UICityInfoPopupInterface>());
+		Assert.Null(TestGame.Find<UICityInfoPopupInterface>());
 		Assert.NotEqual("N/A", gm.playerData.LoadCityUpgradeTime(1));
 		UILabel timeLeft = GameObject.Find("Label_UpgradeTimeLeft").GetComponent<UILabel>();
 		Assert.StartsWith("00:09:", timeLeft.text);	// 10 minutes delivery
 
 		Touch("MapCity_01");
-		popup = Find<UICityInfoPopupInterface>();
+		popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.Equal("Upgrading!", popup.lblCurrentActionState.text);
 		Assert.StartsWith("0:9:", popup.lblUpgradeTime.text);
 		Assert.True(popup.btnUpgradeInstant.isEnabled);
@@ -178,7 +173,7 @@ public class MapTests : IDisposable
 		OpenMap();
 		Touch("MapCity_01");
 
-		UICityInfoPopupInterface popup = Find<UICityInfoPopupInterface>();
+		UICityInfoPopupInterface popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.Equal("42/Min", popup.lblCurCoinProduction.text);	// the top rate, 0.7 a second
 		Assert.Equal("400", popup.lblCurCapacityCoins.text);
 		Assert.True(popup.lblMaxUpgradeText.enabled);
@@ -216,7 +211,7 @@ public class MapTests : IDisposable
 		Touch("MapCity_01");
 		Tap("btnUpgradeCity");
 		Touch("MapCity_01");
-		Assert.Equal("x5", Find<UICityInfoPopupInterface>().lblInstantUpgradeHardCost.text);
+		Assert.Equal("x5", TestGame.Find<UICityInfoPopupInterface>().lblInstantUpgradeHardCost.text);
 
 		Tap("btnUpgradeInstant");
 		Assert.Equal(10, gm.playerData.HardCash);
@@ -237,7 +232,7 @@ public class MapTests : IDisposable
 		Tap("btnUpgradeCity");
 		Assert.Equal(4, gm.playerData.HardCash);
 		Assert.False(map.GetMetaMapCity(1).IsUpgrading);
-		Assert.NotNull(Find<OutOfCashInterface>());
+		Assert.NotNull(TestGame.Find<OutOfCashInterface>());
 	}
 
 	[Fact]
@@ -252,7 +247,7 @@ public class MapTests : IDisposable
 			gm.playerData.SaveCityLastWinTime(id, GameManager.DateTimeToString(gm.netSyncClock.NowTime - TimeSpan.FromHours(5)));
 		}
 		MetaMapInterface map = OpenMap();
-		TestGame.RunUntil(() => false, 3f);
+		Host.Wait(3f);
 
 		Assert.False(gm.playerData.LoadCityIsUnderAttack(1));	// the first city is never attacked
 		Assert.True(gm.playerData.LoadCityIsUnderAttack(2));
@@ -264,7 +259,7 @@ public class MapTests : IDisposable
 		Assert.Equal(0, map.GetMetaMapCity(3).spawnPoint_Dragon.childCount);
 
 		Touch("MapCity_02");
-		UICityInfoPopupInterface popup = Find<UICityInfoPopupInterface>();
+		UICityInfoPopupInterface popup = TestGame.Find<UICityInfoPopupInterface>();
 		Assert.True(popup.lblCityUnderAttack1.enabled);
 		Assert.False(popup.btnUpgradeCity.isEnabled);
 		Assert.True(popup.btnPlayCity.isEnabled);
@@ -295,20 +290,20 @@ public class MapTests : IDisposable
 		OpenMap();
 		Touch("MapCity_01");
 		Tap("btnPlayCity");
-		LevelStartWindow window = Find<LevelStartWindow>();
+		LevelStartWindow window = TestGame.Find<LevelStartWindow>();
 		Assert.Equal("Level 1", window.lblLevelName.text);
 		Assert.Equal("1 Energy", window.lblEnergyCostValue.text);
 		Assert.Equal("250", window.lblRewardGoldValue.text);
 
 		Tap("Button_Enemy_00");
-		Assert.Equal("Scorchling", Find<UICharInfoPopupInterface>().lblCharName.text);
+		Assert.Equal("Scorchling", TestGame.Find<UICharInfoPopupInterface>().lblCharName.text);
 		Tap("Button_CloseInfo");
 
 		int energy = gm.playerData.PlayerEnergy;
 		Host.Tap(GameObject.Find("btnPlay"));
 		Assert.Equal(energy - 1, gm.playerData.PlayerEnergy);
 		Assert.Equal(energy - 1, PlayerPrefs.GetInt(PlayerData.PP_PLAYER_ENERGY));
-		Assert.Equal((energy - 1) + "/" + PlayerData.MAX_ENERGY, Find<CharacterMainHUDInterface>().lblEnergyValue.text);
+		Assert.Equal((energy - 1) + "/" + PlayerData.MAX_ENERGY, TestGame.Find<CharacterMainHUDInterface>().lblEnergyValue.text);
 		Assert.True(TestGame.RunUntil(() => Application.loadedLevelName == Scenes.GAME_WORLD, 5f));
 	}
 
@@ -323,10 +318,10 @@ public class MapTests : IDisposable
 
 		Host.Tap(GameObject.Find("btnPlay"));
 		Assert.Equal("Create your party", GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text);
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 		Assert.Equal(energy, gm.playerData.PlayerEnergy);
-		Assert.Null(Find<LevelStartWindow>());
-		Assert.True(TestGame.RunUntil(() => Find<HeroMenuInterface>() != null, 5f));
+		Assert.Null(TestGame.Find<LevelStartWindow>());
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<HeroMenuInterface>() != null, 5f));
 		Assert.Equal(Scenes.MAIN, Application.loadedLevelName);
 	}
 
@@ -344,7 +339,7 @@ public class MapTests : IDisposable
 		Assert.Equal("Not enough energy!", GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text);
 		Assert.Equal(0, gm.playerData.PlayerEnergy);
 		Assert.NotNull(GameObject.Find("Panel_IAPWin_Energy"));
-		TestGame.RunUntil(() => false, 2f);
+		Host.Wait(2f);
 		Assert.Equal(Scenes.MAIN, Application.loadedLevelName);
 	}
 
@@ -358,17 +353,17 @@ public class MapTests : IDisposable
 		Assert.Equal("Mugshot_Unknown", GameObject.Find("Button_PartySlot_01").GetComponent<UISprite>().spriteName);
 
 		Tap("Button_Achievements");
-		Assert.Equal("First Coins", Find<AchievementsWindow>().achievementButtons[0].lblTitle.text);
+		Assert.Equal("First Coins", TestGame.Find<AchievementsWindow>().achievementButtons[0].lblTitle.text);
 		Tap("Button_CloseAchievements");
-		Assert.Null(Find<AchievementsWindow>());
+		Assert.Null(TestGame.Find<AchievementsWindow>());
 
 		Tap("Button_PartySlot_00");
-		Assert.True(TestGame.RunUntil(() => Find<CharacterUpgradeInterface>() != null, 5f));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<CharacterUpgradeInterface>() != null, 5f));
 		OpenMap();
 		Tap("Button_PartySlot_01");	// an empty slot
-		Assert.True(TestGame.RunUntil(() => Find<HeroMenuInterface>() != null, 5f));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<HeroMenuInterface>() != null, 5f));
 		OpenMap();
 		Tap("Button_GameTitle");
-		Assert.True(TestGame.RunUntil(() => Find<GameTitleInterface>() != null && Map() == null, 5f));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<GameTitleInterface>() != null && Map() == null, 5f));
 	}
 }

@@ -85,7 +85,7 @@ public class StartTests : IDisposable
 	{
 		TestGame.Start();
 		Host.Tap(TitleWithButtons().btnOptions.gameObject);
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 		Assert.True(GameObject.Find("Checkbox_Music").GetComponent<UICheckbox>().isChecked);
 		Host.Tap(GameObject.Find("Checkbox_Music"));
 		Assert.True(AudioManager.Instance.isMusicMuted);
@@ -93,7 +93,7 @@ public class StartTests : IDisposable
 		TestGame.Start(false);
 		Assert.True(AudioManager.Instance.isMusicMuted);
 		Host.Tap(TitleWithButtons().btnOptions.gameObject);
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 		Assert.False(GameObject.Find("Checkbox_Music").GetComponent<UICheckbox>().isChecked);
 	}
 }

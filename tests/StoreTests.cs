@@ -26,7 +26,7 @@ public class StoreTests : IDisposable
 
 	private static void Run()
 	{
-		TestGame.RunUntil(() => false, 0.5f);
+		Host.Wait(0.5f);
 	}
 
 	private static int Shown(string pName)
@@ -216,7 +216,7 @@ public class StoreTests : IDisposable
 		Assert.Equal("2,000", Label("lblSoftCashAmount"));
 
 		Tap("btnSoftCashOffer");
-		TestGame.RunUntil(() => false, NativeXManager.VIDEO_TIMEOUT_DELAY + 1f);
+		Host.Wait(NativeXManager.VIDEO_TIMEOUT_DELAY + 1f);
 		Assert.Equal(1, Shown("Panel_NoVideosAvailable"));
 		Assert.Equal(gold, gm.playerData.SoftCash);
 		Tap("Button_CloseNoVideos");

@@ -41,6 +41,11 @@ public static class TestGame
 		Engine.Step(Program.FRAME_TIME);
 	}
 
+	public static T Find<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+	}
+
 	public static bool Shown(string pName)
 	{
 		return GameObject.Find(pName) != null;

@@ -25,7 +25,7 @@ public class TutorialTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part1_Step0"), 20f), "no tutorial step over the hero menu");
 		Assert.True(TestGame.Shown("Panel_HeroMenu"));
 		Vector3 scale = GameObject.Find("Button_Next").transform.localScale;
-		TestGame.RunUntil(() => false, 0.2f);
+		Host.Wait(0.2f);
 		Assert.NotEqual(scale, GameObject.Find("Button_Next").transform.localScale);	// it pulses
 
 		TestGame.Tap("Button_Next");
@@ -46,13 +46,13 @@ public class TutorialTests : IDisposable
 		Host.Stop();
 
 		gm = TestGame.Start(false);
-		TestGame.RunUntil(() => false, 2f);
+		Host.Wait(2f);
 		Assert.False(gm.isTutorialActive);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialControl)));
 
 		TestGame.Tap("btnPlay");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_MetaMapNEW"), 20f), "the title did not lead to the map");
-		TestGame.RunUntil(() => false, 3f);
+		Host.Wait(3f);
 		Assert.False(TestGame.Shown("Tutorial_Part3_Step0(Clone)"));
 		Assert.False(TestGame.Shown("Panel_TutorialStart"));
 		Assert.False(TestGame.Shown("Panel_HeroMenu"));
