@@ -48,6 +48,7 @@ public static class Host
 		switch(words[0])
 		{
 		case "quit":
+			Engine.Quit();
 			return false;
 		case "wait":
 			Wait(float.Parse(arg, CultureInfo.InvariantCulture));

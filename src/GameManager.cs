@@ -821,18 +821,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public CharUpgradesData GetCharacterUpgradesData(string pInternalCharName)
 	{
-		CharUpgradesData upgrades = _charUpgradesDataList.Find(element => element.characterName == pInternalCharName);
-		if(upgrades == null)
-		{
-			CharacterData charData = _characterDataList.Find(element => element.internalCharName == pInternalCharName);
-			if(charData == null)
-			{
-				return new CharUpgradesData();
-			}
-			upgrades = CSVLoader.LoadCharUpgradeData(charData.classType.ToString(), charData.internalCharName);
-			_charUpgradesDataList.Add(upgrades);
-		}
-		return upgrades;
+		return _charUpgradesDataList.Find(element => element.characterName == pInternalCharName);
 	}
 	
 	#endregion
@@ -972,17 +961,7 @@ public class GameManager : MonoBehaviour
 		if(AchievementManager.Instance != null)
 		{
 			AchievementManager.Instance.TrackAction(pAction, pAmount);
-			return;
 		}
-		
-		switch(pAction)
-		{
-		case AchievementActionType.EarnSC: playerData.TotalSoftCashEarned += pAmount; break;
-		case AchievementActionType.EarnHC: playerData.TotalHardCashEarned += pAmount; break;
-		case AchievementActionType.SpendSC: playerData.TotalSoftCashSpent += pAmount; break;
-		case AchievementActionType.SpendHC: playerData.TotalHardCashSpent += pAmount; break;
-		}
-		playerData.SavePlayerAchievementData();
 	}
 	
 	private bool _IsHUDShowing()

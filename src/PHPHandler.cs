@@ -13,8 +13,7 @@ public class PHPHandler : MonoBehaviour
 	public enum Action
 	{
 		RequestUTCNowTime,
-		RequestVersionCode,
-		RequestAssetVersionCode
+		RequestVersionCode
 	}
 	
 	/// <summary>

@@ -17,7 +17,8 @@ public class NetworkTests : IDisposable
 		php.onVersionCodeReceive = delegate(string pCode) { received = pCode; };
 		php.SendRequest_GetVersionCode();
 		Assert.True(TestGame.RunUntil(() => received != null, 5f));
-		Assert.Equal("312E302E30", received);	// the server's version text, hex-coded
+		string version = System.IO.File.ReadAllLines(System.IO.Path.Combine(Application.dataPath, "Server", "version.txt"))[0].Trim();
+		Assert.Equal(Convert.ToHexString(System.Text.Encoding.UTF8.GetBytes(version)), received);	// the version text under Assets/Server, hex-coded
 	}
 
 	[Fact]

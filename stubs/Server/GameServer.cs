@@ -12,19 +12,16 @@ using System.Threading;
 /// <summary>
 /// GET/POST /connect.php answers "Success". POST /request.php with the fields connect_id and action
 /// answers "&lt;connect_id&gt;;&lt;payload&gt;": RequestUTCNowTime the server's UTC now (plus ClockOffset) as
-/// "yyyy-MM-dd HH:mm:ss", RequestVersionCode the hex of the UTF-8 bytes of VersionString,
-/// RequestAssetVersionCode DependenciesVersion; anything else answers "". Any other GET path is a
-/// file under the served folder, or 404.
+/// "yyyy-MM-dd HH:mm:ss", RequestVersionCode the hex of the UTF-8 bytes of the first line of version.txt
+/// in the served folder; anything else answers "". Any other GET path is a file under the served folder, or 404.
 /// </summary>
 public static class GameServer
 {
 	public const string UTC_TIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
 	public const int DEFAULT_PORT = 8642;
 
-	public static string VersionString = "1.0.0";
 	/// <summary>How far the server's clock runs ahead of this machine's (RequestUTCNowTime answers UtcNow + this).</summary>
 	public static TimeSpan ClockOffset = TimeSpan.Zero;
-	public static int DependenciesVersion = 1;
 
 	static HttpListener _listener;
 	static Thread _thread;
@@ -91,8 +88,7 @@ public static class GameServer
 		switch (action)
 		{
 			case "RequestUTCNowTime": payload = (DateTime.UtcNow + ClockOffset).ToString(UTC_TIME_FORMAT, CultureInfo.InvariantCulture); break;
-			case "RequestVersionCode": payload = Convert.ToHexString(Encoding.UTF8.GetBytes(VersionString)); break;
-			case "RequestAssetVersionCode": payload = DependenciesVersion.ToString(CultureInfo.InvariantCulture); break;
+			case "RequestVersionCode": payload = Convert.ToHexString(Encoding.UTF8.GetBytes(File.ReadAllLines(Path.Combine(_folder, "version.txt"))[0].Trim())); break;
 			default: return string.Empty;
 		}
 		return id + ";" + payload;

@@ -127,11 +127,6 @@ namespace UnityEngine
 		{
 			Console.WriteLine("OpenURL: " + url);
 		}
-
-		public static void Quit()
-		{
-			Engine.QuitRequested = true;
-		}
 	}
 
 	public enum RuntimePlatform

@@ -16,8 +16,6 @@ namespace UnityEngine
 		/// <summary>The scenes of the build, in order (Application.levelCount, LoadLevel(int)). Set by the host.</summary>
 		public static string[] LevelNames = new string[0];
 
-		/// <summary>Set by Application.Quit.</summary>
-		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>The last exception thrown by game code inside a message, coroutine or Invoke (they are logged, not rethrown, as in Unity).</summary>
 		public static Exception LastException { get; private set; }
@@ -102,6 +100,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Ends the app as the engine does: every awake behaviour gets OnApplicationQuit.</summary>
+		public static void Quit()
+		{
+			foreach(MonoBehaviour b in _behaviours.ToArray())
+			{
+				if(b._awoken && !b._destroyed) CallMessage(b, Messages.Get(b.GetType()).OnApplicationQuit, null);
+			}
+		}
+
 		/// <summary>Destroys every object (with OnDisable/OnDestroy), and clears time, coroutines, timers,
 		/// the Resources cache, the loaded level, PlayerPrefs' memory and the other stand-ins' static state.</summary>
 		public static void Reset()
@@ -123,7 +130,6 @@ namespace UnityEngine
 			Application.ResetLevelState();
 			PlayerPrefs.ResetCache();
 			Physics.Reset();
-			QuitRequested = false;
 			LastException = null;
 			if(Resetting != null) Resetting();
 		}
@@ -335,7 +341,7 @@ namespace UnityEngine
 		{
 			static readonly Dictionary<Type, Messages> _cache = new Dictionary<Type, Messages>();
 
-			internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy, OnLevelWasLoaded;
+			internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy, OnLevelWasLoaded, OnApplicationQuit;
 
 			internal static Messages Get(Type t)
 			{
@@ -352,6 +358,7 @@ namespace UnityEngine
 				m.OnDisable = Find(t, "OnDisable", 0);
 				m.OnDestroy = Find(t, "OnDestroy", 0);
 				m.OnLevelWasLoaded = Find(t, "OnLevelWasLoaded", 1);
+				m.OnApplicationQuit = Find(t, "OnApplicationQuit", 0);
 				_cache[t] = m;
 				return m;
 			}
@@ -795,7 +802,7 @@ namespace UnityEngine
 		{
 			c._destroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
-			if(mb == null) return;
+			if(ReferenceEquals(mb, null)) return;
 			StopRoutines(mb, null);
 			CancelInvokes(mb, null);
 			_behaviours.Remove(mb);

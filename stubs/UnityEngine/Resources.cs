@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources (Unity 4 engine): Load reads the text view Assets/Resources/<path>.prefab (see ViewLoader)
-// into a cached template GameObject; art (Texture2D, AudioClip, Material...) and missing views are blank placeholders. Never throws.
+// into a cached template GameObject; art (Texture2D, AudioClip, Material...) is a blank placeholder; a missing or unreadable view is null, as in Unity. Never throws.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,7 +48,7 @@ namespace UnityEngine
 				catch(Exception ex)
 				{
 					Debug.LogError("Resources.Load: " + path + ": " + ex.Message);
-					found = new GameObject(name, false);
+					found = null;
 				}
 				finally
 				{
@@ -57,10 +57,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				Debug.LogWarning("Resources.Load: no view Assets/Resources/" + path + ".prefab; using an empty object.");
-				GameObject blank = new GameObject(name, false);
-				if(typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) Engine.AddComponent(blank, type, false);
-				found = blank;
+				Debug.LogWarning("Resources.Load: no view Assets/Resources/" + path + ".prefab");
 			}
 			if(found != null) _cache[key] = found;
 			return Pick(found, type);
