@@ -63,9 +63,11 @@ public static class Host
 			else { Tap(go); Engine.Step(Program.FRAME_TIME); }
 			break;
 		case "touch":
-			GameObject touched = GameObject.Find(arg);
+			string[] t = arg.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
+			GameObject touched = t.Length > 0 ? GameObject.Find(t[0]) : null;
 			if(touched == null) output.WriteLine("no active object named " + arg);
-			else if(!Touch(touched)) output.WriteLine(arg + " is not on screen");
+			else if(!Touch(touched, t.Length > 2 ? float.Parse(t[1], CultureInfo.InvariantCulture) : 0f, t.Length > 2 ? float.Parse(t[2], CultureInfo.InvariantCulture) : 0f))
+				output.WriteLine(t[0] + " is not on screen");
 			break;
 		case "aim":
 			string[] a = arg.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
@@ -78,13 +80,26 @@ public static class Host
 			clock.SetServerTime(clock.NowTime.AddHours(double.Parse(arg, CultureInfo.InvariantCulture)));
 			output.WriteLine("clock " + GameManager.DateTimeToString(clock.NowTime) + " UTC");
 			break;
+		case "versions":
+			// The editor's part: the exporter object holds the export list, the helper and the robot.
+			GameObject exporter = new GameObject("AssetBundleExporter");
+			exporter.AddComponent<ExportList>();
+			AssetBundleExporterHelper helper = exporter.AddComponent<AssetBundleExporterHelper>();
+			helper.Initialize();
+			foreach(string table in NetworkUpdateManager.ASSET_VERSION_DATA_FILE_NAMES)
+			{
+				foreach(KeyValuePair<string, int> pair in helper.DownloadAssetVersions(table)) output.WriteLine(table + ": " + pair.Key + " " + pair.Value);
+			}
+			exporter.AddComponent<AssetBundleExporterRobot>().GetAssetVersions();
+			Wait(1f);
+			break;
 		case "server":
 			if(arg == "stop") GameServer.Stop();
 			else if(arg == "start") StartServer();
 			output.WriteLine("game server " + (GameServer.IsRunning ? "running on " + PHPHandler.SERVER_URL : "stopped"));
 			break;
 		default:
-			output.WriteLine("commands: tap NAME | touch NAME | aim HERO DX DY [HOLD] | wait SECONDS | clock HOURS | print | server stop|start | quit");
+			output.WriteLine("commands: tap NAME | touch NAME [DX DY] | aim HERO DX DY [HOLD] | wait SECONDS | clock HOURS | print | versions | server stop|start | quit");
 			break;
 		}
 		return true;
@@ -96,9 +111,10 @@ public static class Host
 		UICamera.Tap(go);
 	}
 
-	/// <summary>A finger put on the screen where the camera that draws go (highest depth) shows it, lifted a frame later:
-	/// for what the game reads from Input touches rather than NGUI, such as the map's cities.</summary>
-	public static bool Touch(GameObject go)
+	/// <summary>A finger put on the screen where the camera that draws go (highest depth) shows it, moved dx, dy pixels
+	/// over DRAG_FRAMES frames if asked, then lifted: for what the game reads from Input touches rather than NGUI,
+	/// such as the map's cities and its drag.</summary>
+	public static bool Touch(GameObject go, float dx = 0f, float dy = 0f)
 	{
 		Camera cam = null;
 		foreach(Camera c in Camera.allCameras)
@@ -113,11 +129,22 @@ public static class Host
 		finger.phase = TouchPhase.Began;
 		Input.SetTouches(finger);
 		Engine.Step(Program.FRAME_TIME);
+		for(int i = 1; i <= DRAG_FRAMES && (dx != 0f || dy != 0f); i++)
+		{
+			finger.deltaPosition = new Vector2(dx, dy) / DRAG_FRAMES;
+			finger.position += finger.deltaPosition;
+			finger.phase = TouchPhase.Moved;
+			Input.SetTouches(finger);
+			Engine.Step(Program.FRAME_TIME);
+		}
+		finger.deltaPosition = Vector2.zero;
 		finger.phase = TouchPhase.Ended;
 		Input.SetTouches(finger);
 		Engine.Step(Program.FRAME_TIME);
 		return true;
 	}
+
+	const int DRAG_FRAMES = 10;
 
 	/// <summary>Aims a hero in battle as the finger does: put on the hero's drag handle, dragged dx, dy pixels
 	/// (which moves the hero), held for hold seconds while the shot charges, then lifted, which fires.</summary>
@@ -155,10 +182,13 @@ public static class Host
 	{
 		StringBuilder sb = new StringBuilder();
 		GameManager gm = GameManager.Instance;
+		MetaMapInterface map = UnityEngine.Object.FindObjectOfType(typeof(MetaMapInterface)) as MetaMapInterface;
 		if(gm != null)
 		{
 			sb.AppendLine("game: " + (gm.IsGameDataLoaded ? "data loaded" : "loading data") + "; clock " + GameManager.DateTimeToString(gm.netSyncClock.NowTime) + " UTC"
-				+ (PHPConnectManager.Instance != null && PHPConnectManager.Instance.IsConnected ? "; connected" : "; not connected"));
+				+ (PHPConnectManager.Instance != null && PHPConnectManager.Instance.IsConnected ? "; connected" : "; not connected")
+				+ (AudioManager.Instance.sourceAmbient != null && AudioManager.Instance.IsAmbiencePlaying ? "; music playing" : "; music stopped")
+				+ (map != null ? "; map camera " + map.metaMapCam.transform.position : string.Empty));
 		}
 		MenuManager mm = MenuManager.Instance;
 		if(mm == null || mm.uiPanelSpawnRoot == null)

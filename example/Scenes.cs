@@ -104,6 +104,7 @@ public static class Scenes
 		particles.dizzySparklesPrefab = Prefab("Particles/DizzySparkles");
 		particles.boostShieldEffectPrefab = Prefab("Particles/BoostShield");
 		particles.boostRageEffectPrefab = Prefab("Particles/BoostRage");
+		gm.transform.Find("AudioManager").GetComponent<AudioManager>().musicTracks = new AudioClip[] { Resources.Load("Music/MainTheme", typeof(AudioClip)) as AudioClip };
 		gm.SetActive(true);
 	}
 

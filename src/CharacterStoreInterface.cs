@@ -459,7 +459,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 	
 	/// <summary>
 	/// Orders the store list in four groups: played heroes, newest play first; heroes that are
-	/// recruited but never played, highest unlock level first; Unlocked or UnDelivered heroes,
+	/// recruited (or on delivery) but never played, highest unlock level first; Unlocked heroes,
 	/// highest level first; Locked heroes, lowest level first. A default DateTime marks a hero that
 	/// has never been played.
 	/// </summary>
@@ -467,8 +467,6 @@ public class CharacterStoreInterface : MonoBehaviour {
 		
 		// Grab 'Recruited' or 'Recovering' Characters
 		List<CharacterData> pRecruitedCharacters = pCharList.FindAll( delegate(CharacterData element) {	
-			// UnDelivered passes this filter and the Unlocked/UnDelivered filter below, so such a
-			// hero can appear twice in the result.
 			return (element.recruiteState != RecruitState.Locked 
 			        && element.recruiteState != RecruitState.Unlocked 
 			        && element.curLastPlayTime != default(DateTime));
@@ -499,7 +497,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 		
 		// Grab 'Unlocked' Characters
 		List<CharacterData> pUnlockedCharacters = pCharList.FindAll( delegate(CharacterData element) {
-			return element.recruiteState == RecruitState.Unlocked || element.recruiteState == RecruitState.UnDelivered;
+			return element.recruiteState == RecruitState.Unlocked;
 		});
 		// Sort the Recruited characters list based on Unlocked level
 		pUnlockedCharacters.Sort( delegate(CharacterData p1, CharacterData p2) {
@@ -787,6 +785,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 				
 				progRecoveryBar.gameObject.SetActive(false);
 				_charSelectDisplayList[_curDisplayListIndex].SetRecruitState(RecruitState.Recruited, false);
+				GameManager.Instance.playerData.SaveCharacterRecruitState(_currentCharData.charID, RecruitState.Recruited);
 			}
 			
 		}

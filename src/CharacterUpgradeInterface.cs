@@ -90,12 +90,10 @@ public class CharacterUpgradeInterface : MonoBehaviour
 		if(charData != null)
 		{
 			DisplayCharacter(charData, false);
-			// Reads the name from _selectedCharacter, which is still the previous hero here
-			// because DisplayCharacter loads the new one in a coroutine. That upgrade set is then
-			// passed under the new charID.
-			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(_selectedCharacter.myData.internalCharName);
+			// The name comes from charData: DisplayCharacter loads the new hero in a coroutine, whose
+			// end (__SetCharacter) shows the upgrade.
+			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(charData.internalCharName);
 			_selectedCharUpgradeData = GameManager.Instance.playerData.LoadCharacterUpgrades(charData.charID, charUpgrades);
-			SetCurrentUpgradeType((UpgradeType)_curFocalBtnIndex);
 		}
 	}
 	
@@ -121,9 +119,8 @@ public class CharacterUpgradeInterface : MonoBehaviour
 		if(charData != null)
 		{
 			DisplayCharacter(charData, false);
-			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(_selectedCharacter.myData.internalCharName);
+			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(charData.internalCharName);
 			_selectedCharUpgradeData = GameManager.Instance.playerData.LoadCharacterUpgrades(charData.charID, charUpgrades);
-			SetCurrentUpgradeType((UpgradeType)_curFocalBtnIndex);
 		}
 	}
 	

@@ -432,7 +432,12 @@ public class GameManager : MonoBehaviour
 		}
 		
 		AudioManager audioManager = FindObjectOfType(typeof(AudioManager)) as AudioManager;
-		if(audioManager != null) audioManager.Initialize();
+		if(audioManager != null)
+		{
+			audioManager.Initialize();
+			audioManager.SetAmbienceSourceClip(audioManager.musicTracks[0]);
+			audioManager.PlayAmbience();
+		}
 		
 		ParticleManager particleManager = FindObjectOfType(typeof(ParticleManager)) as ParticleManager;
 		if(particleManager != null) particleManager.Initialize();
@@ -529,7 +534,8 @@ public class GameManager : MonoBehaviour
 				yield return new WaitForSeconds(DATA_RETRY_DELAY);
 				while(phpManager != null && !phpManager.IsConnected)
 				{
-					yield return null;
+					phpManager.Connect();	// a failure shows the reconnect window again
+					yield return new WaitForSeconds(DATA_RETRY_DELAY);
 				}
 			}
 		}
@@ -739,6 +745,11 @@ public class GameManager : MonoBehaviour
 			charData.curDeliveryTime = StringToDateTime(playerData.LoadCharDeliveryTime(charData.charID));
 			charData.curRecoveryTime = StringToDateTime(playerData.LoadCharRecoveryTime(charData.charID));
 			charData.curLastPlayTime = StringToDateTime(playerData.LoadCharLastPlayTime(charData.charID));
+			if(charData.recruiteState == RecruitState.Recovering && charData.curRecoveryTime <= netSyncClock.NowTime)
+			{
+				charData.recruiteState = RecruitState.Recruited;
+				playerData.SaveCharacterRecruitState(charData.charID, RecruitState.Recruited);
+			}
 			
 			if(charData.classType == ClassType.Dragon || charData.charID == 0)
 			{

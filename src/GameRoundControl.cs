@@ -763,7 +763,9 @@ public class GameRoundControl : MonoBehaviour
 		this._isPaused = false;
         this._isPlayerWinning = true;
         this._isGameLoopRunning = false;
-		StopCoroutine("__GameRoundLoop");
+		StopAllCoroutines();	// the old round's waves and boosts
+		this.isTweening = this._isAutoFireActive = this._isShieldActive = this._isRageActive = false;
+		this._tmrAutoFireLength = this._tmrShieldLength = this._tmrRageLength = 0.0f;
 		this._gameRoundState = GameRoundState.Initializing;
 		
 		//remove players
@@ -1140,6 +1142,11 @@ public class GameRoundControl : MonoBehaviour
 				_players[i].CanDrag = true;
 			}
 			
+			while(this._isPaused)
+			{
+				yield return new WaitForEndOfFrame();
+			}
+			
 			for(int i = 0; i < this._enemies.Count; i++)
 			{
 				if(this._enemies[i].IsDead)
@@ -1186,6 +1193,10 @@ public class GameRoundControl : MonoBehaviour
 		
 		for (int i = 0; i < pAmount; i++)
 		{			
+			while(this._isPaused)
+			{
+				yield return new WaitForEndOfFrame();
+			}
 			this._isEnemyPrefabsLoaded = false;
 			charData = GameManager.Instance.GetCharacterData(pCharID);
 			spawnPos.x = Random.Range((int) this.enemyCenterWall.transform.position.x, (int)this.rightWall.transform.position.x);

@@ -993,6 +993,7 @@ public class HeroMenuInterface : MonoBehaviour
                 progRecoveryBar.gameObject.SetActive(false);
 
                 SetCurHeroRecruitState(RecruitState.Recruited, false);
+                GameManager.Instance.playerData.SaveCharacterRecruitState(_currentCharData.charID, RecruitState.Recruited);
             }
 
             // Upgrades stay available whether or not recovery has finished.

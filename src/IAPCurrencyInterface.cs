@@ -49,6 +49,7 @@ public class IAPCurrencyInterface : MonoBehaviour
 	{
 		//enable the buttons
 		this.EnableButtons(true);
+		this._wasProductPurchased = true;
 	}
 	#endregion
 	

@@ -58,7 +58,7 @@ public class IAPSabotageInterface : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Every button is re-enabled here, including those locked by level in Initialize.
+	/// The buttons are enabled again, each keeping its level lock from Initialize.
 	/// </summary>
 	public void OnPurchaseComplete()
 	{
@@ -196,12 +196,12 @@ public class IAPSabotageInterface : MonoBehaviour
 	{
 		for(int i = 0; i < this.btnsSabotage.Count; i++)
 		{
-			this.btnsSabotage[i].btnMyBtnEx.isEnabled = pEnable;	
+			this.btnsSabotage[i].btnMyBtnEx.isEnabled = pEnable && GameManager.Instance.playerData.PlayerLevel >= this.btnsSabotage[i].mySabotageData.requiredLevel;
 		}
 		
 		for(int i = 0; i < this.btnsSabBundle.Count; i++)
 		{
-			this.btnsSabBundle[i].btnMyBtnEx.isEnabled = pEnable;	
+			this.btnsSabBundle[i].btnMyBtnEx.isEnabled = pEnable && GameManager.Instance.playerData.PlayerLevel >= this.btnsSabBundle[i].mySabBundleData.requiredLevel;
 		}
 	}
 }

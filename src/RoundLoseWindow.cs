@@ -21,10 +21,27 @@ public class RoundLoseWindow : MonoBehaviour
 	
 	public void BtnAction_TryAgain()
 	{
+		// Fallen heroes have left the party: with none left, as Play does, the player makes a party first.
+		if(System.Array.TrueForAll(GameManager.Instance.playerData.PartyMemberIDs, id => id < 0))
+		{
+			MenuManager.Instance.BtnAction_ExitGameRound();
+			MenuManager.Instance.StartCoroutine(__CreateParty());
+			return;
+		}
 		MenuManager.Instance.DisplayGameRoundGUI();
 		GameRoundInterface grInterface = FindObjectOfType(typeof(GameRoundInterface)) as GameRoundInterface;
 		grInterface.RestartGameRound(false);
 		MenuManager.Instance.BtnAction_CloseWindow();
+	}
+	
+	private static IEnumerator __CreateParty()
+	{
+		while(GameManager.Instance.gameState != GameState.Menu || GameObject.Find("Panel_CloudScreenSwipe") != null)
+		{
+			yield return new WaitForEndOfFrame();
+		}
+		MenuManager.Instance.DisplayHeroMenu();
+		MenuManager.Instance.DisplayTextLabel("Create your party", 2f);
 	}
 	
 	public void BtnAction_CloseWindow()

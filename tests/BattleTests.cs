@@ -109,6 +109,54 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void TryAgainWithNoHeroLeftAsksForAPartyInTheHeroMenu()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		HitAll(round.Players, 1000f);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_RoundLoseInterface"), 10f), "no lose window");
+		TestGame.Tap("Button_TryAgain");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TextLabel_Message") && GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text == "Create your party", 20f), "no party asked for");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_HeroMenu") && !TestGame.Shown("Panel_CloudScreenSwipe"), 20f), "no hero menu");
+		Assert.False(TestGame.Shown("Panel_RoundLoseInterface"));
+		Assert.Null(GameObject.FindObjectOfType<GameRoundControl>());
+	}
+
+	[Fact]
+	public void APausedRoundHoldsTheArrivingDragonsUntilResume()
+	{
+		GameManager gm = StartWithParty();
+		gm.RunLevel(gm.GetLevelDetails(LEVEL));
+		Assert.True(TestGame.RunUntil(() => GameObject.Find("Button_Fight") != null, 30f), "no boost window before the round");
+		GameRoundControl round = gm.currentRoundControl;
+		TestGame.Tap("Button_Fight");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TextLabel_Message") && GameObject.Find("TextLabel_Message").GetComponent<UILabel>().text.StartsWith("Dragons approaching!"), 20f), "no wave came");
+		TestGame.Tap("Button_Pause");
+		Host.Wait(20f);
+		Assert.Equal(0, round.EnemyCount);
+		foreach(PlayerController hero in round.Players) Assert.Equal(hero.HealthMax, hero.Health);
+		TestGame.Tap("Button_Resume");
+		Assert.True(TestGame.RunUntil(() => round.EnemyCount > 0, 10f), "the wave did not come after Resume");
+	}
+
+	[Fact]
+	public void RestartEndsTheOldRoundsBoostSoTheNewHeroesKeepTheirDamage()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		TestGame.Tap("Button_ToggleBoostMenu");
+		TestGame.Tap("Button_UseRage");
+		Host.Wait(1f);
+		TestGame.Tap("Button_Pause");
+		TestGame.Tap("Button_Restart");
+		Assert.True(TestGame.RunUntil(() => round.PlayerCount == 2 && round.CurrentGameRoundState == GameRoundState.RunningIdle, 20f), "the round did not start again");
+		float[] damage = Array.ConvertAll(round.Players, hero => hero.CurrentWeapon.myWeaponData.damage);
+		Assert.Equal(Array.ConvertAll(round.Players, hero => hero.myData.shotPower), damage);
+		Host.Wait(21f);	// past the old boost's end
+		Assert.Equal(damage, Array.ConvertAll(round.Players, hero => hero.CurrentWeapon.myWeaponData.damage));
+	}
+
+	[Fact]
 	public void BoostIsTakenFromTheStockAndHealsTheParty()
 	{
 		GameManager gm = StartWithParty();

@@ -274,26 +274,13 @@ public class ExtrasTests : IDisposable
 	}
 
 	[Fact]
-	public void TheEditorHelpersDownloadAndReadTheAssetVersionTable()
+	public void TheVersionsCommandPrintsEachAssetVersionTableAndTheRobotsDownload()
 	{
 		StartGame();
-		GameObject editor = new GameObject("AssetBundleExporter");
-		editor.AddComponent<ExportList>();
-		AssetBundleExporterHelper helper = editor.AddComponent<AssetBundleExporterHelper>();
-		AssetBundleExporterRobot robot = editor.AddComponent<AssetBundleExporterRobot>();
-		helper.Initialize();
-		Assert.NotNull(helper.exportList);
-
-		Dictionary<string, int> versions = helper.DownloadAssetVersions(NetworkUpdateManager.ASSET_VERSION_DATA_FILE_NAMES[0]);
-		Assert.Equal(8, versions.Count);
-		Assert.Equal(1, versions["PaladinGarrow"]);
-		Assert.Equal(1, versions["DragonAshmaw"]);
-
-		string printed = Printed(delegate
-		{
-			robot.GetAssetVersions();
-			Host.Wait(1f);
-		});
+		string printed = Printed(delegate { Host.Command("versions", Console.Out); });
+		Assert.Contains("AssetVersions_Characters: PaladinGarrow 1", printed);
+		Assert.Contains("AssetVersions_Characters: DragonAshmaw 1", printed);
+		Assert.Contains("AssetVersions_Cities: MapCity_03 1", printed);
 		Assert.Contains("Starting download: " + NetworkUpdateManager.CSV_REMOTE_FOLDER + "/data/AssetVersions_Characters.csv", printed);
 		Assert.Contains("Download complete", printed);
 	}

@@ -164,6 +164,27 @@ public class HeroTests : IDisposable
 	}
 
 	[Fact]
+	public void LeavingTheHeroMenuDuringADeliveryStopsItsCountdownAndTheInventoryListsTheHeroOnce()
+	{
+		GameManager gm = StartGame();
+		gm.playerData._playerLevel = 2;
+		HeroMenuInterface menu = OpenHeroMenu();
+		SelectHero(menu, RIME);
+		TestGame.Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_Close");
+		Host.Wait(1.5f);
+
+		MenuManager.Instance.BtnAction_OpenMenu_Inventory();
+		Assert.True(TestGame.RunUntil(() => Enabled("Button_NextChar"), 10f), "no inventory screen");
+		AdvanceClock(gm, 31);
+		Host.Wait(2f);
+		Assert.Null(Engine.LastException);
+		CharacterStoreInterface store = GameObject.Find("Panel_CharacterSelect").GetComponent<CharacterStoreInterface>();
+		Assert.Equal(5, store._charSelectDisplayList.Count);
+		Assert.Single(store._charSelectDisplayList.FindAll(display => display.lblCharName.text == "Rime"));
+	}
+
+	[Fact]
 	public void InstantRecruitChargesGemsByTheTimeLeftAndDeliversAtOnce()
 	{
 		GameManager gm = StartGame();
@@ -254,6 +275,21 @@ public class HeroTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => wren.recruiteState == RecruitState.Recruited, 2f), "not recovered on time");
 		Assert.Equal((int)RecruitState.Recruited, PlayerPrefs.GetInt(PlayerData.PP_CHAR_RECRUIT_STATE + WREN));
 		Assert.True(Enabled("Button_AddToParty"));
+	}
+
+	[Fact]
+	public void ARecoveryThatEndedWhileTheGameWasClosedIsSavedAsRecruited()
+	{
+		GameManager gm = StartGame();
+		CharacterData wren = HurtHero(gm, WREN, 4);
+		gm.playerData.SaveCharacterRecruitState(WREN, RecruitState.Recovering);
+		gm.playerData.SaveCharRecoveryTime(WREN, wren.curRecoveryTime);
+		Host.Stop();
+		GameServer.ClockOffset = TimeSpan.FromMinutes(5);
+		try { gm = TestGame.Start(false); }
+		finally { GameServer.ClockOffset = TimeSpan.Zero; }
+		Assert.Equal(RecruitState.Recruited, gm.GetCharacterData(WREN).recruiteState);
+		Assert.Equal((int)RecruitState.Recruited, PlayerPrefs.GetInt(PlayerData.PP_CHAR_RECRUIT_STATE + WREN));
 	}
 
 	[Fact]
@@ -363,13 +399,18 @@ public class HeroTests : IDisposable
 		Recruit(menu, CINDER);
 		OpenUpgrades(menu, WREN);
 		Assert.Equal("Wren", Text("lblCurCharName"));
+		TestGame.Tap("Button_SoftBuyUpgrade");
+		Host.Wait(1f);
 
 		TestGame.Tap("Button_NextChar");
 		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == CINDER && Enabled("Button_SoftBuyUpgrade"), 5f));
 		Assert.Equal("Cinder", Text("lblCurCharName"));
 		Assert.Equal("100", Text("lblHealthStatWithBoost"));
+		Assert.Equal("Current Toughness I - Base", Text("lblCurUpgradeName"));	// Cinder's own rank, not Wren's
 		TestGame.Tap("Button_PrevChar");
-		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == WREN && Text("lblHealthStatWithBoost") == "120", 5f));
+		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == WREN && Text("lblHealthStatWithBoost") == "135", 5f));
+		Assert.Equal("Current Toughness II - Stage 1", Text("lblCurUpgradeName"));
+		Assert.Null(Engine.LastException);
 	}
 
 	[Fact]

@@ -83,6 +83,19 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void DraggingTheGroundPansTheCameraAndItsInertiaCarriesItOn()
+	{
+		TestGame.Start();
+		MetaMapInterface map = OpenMap();
+		float startX = map.metaMapCam.transform.position.x;
+		Assert.True(Host.Touch(GameObject.Find("Ground"), -200f, 0f), "the ground is not on screen");
+		float draggedX = map.metaMapCam.transform.position.x;
+		Assert.True(draggedX > startX, "the camera did not follow the finger");
+		Host.Wait(1f);
+		Assert.True(map.metaMapCam.transform.position.x > draggedX, "no inertia");
+	}
+
+	[Fact]
 	public void AWonCityFillsWithCoinsThatATouchCollects()
 	{
 		GameManager gm = TestGame.Start();

@@ -60,8 +60,7 @@ public class StartTests : IDisposable
 		Assert.Equal(gm.playerData.PlayerEnergy + "/" + PlayerData.MAX_ENERGY, hud.lblEnergyValue.text);
 	}
 
-	[Fact]
-	public void WithTheServerDownTheReconnectWindowsRetryConnects()
+	private static void StartWithTheServerDown()
 	{
 		System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Engine.Reset();
@@ -70,6 +69,12 @@ public class StartTests : IDisposable
 		Host.Start(true);
 		GameServer.Stop();	// before the main scene connects
 		Assert.True(TestGame.RunUntil(() => GameObject.Find("Panel_ReconnectWindow") != null, 30f), "no reconnect window");
+	}
+
+	[Fact]
+	public void WithTheServerDownTheReconnectWindowsRetryConnects()
+	{
+		StartWithTheServerDown();
 		Assert.False(PHPConnectManager.Instance.IsConnected);
 		Assert.False(GameManager.Instance.IsGameDataLoaded);
 
@@ -81,19 +86,57 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void AClosedReconnectWindowComesBackWhileTheServerIsDownAndTheStartGoesOnOnceItIsUp()
+	{
+		StartWithTheServerDown();
+		GameTitleInterface title = UnityEngine.Object.FindObjectOfType(typeof(GameTitleInterface)) as GameTitleInterface;
+		Assert.True(TestGame.RunUntil(() => title.LoadingText == "Cannot reach the server", 30f), "the data download did not fail");
+		Host.Tap(GameObject.Find("Button_Close"));
+		Engine.Step(Program.FRAME_TIME);
+		Assert.Null(GameObject.Find("Panel_ReconnectWindow"));
+		Assert.True(TestGame.RunUntil(() => GameObject.Find("Panel_ReconnectWindow") != null, 15f), "the reconnect window did not come back");
+
+		Host.Tap(GameObject.Find("Button_Close"));
+		Host.StartServer();
+		TitleWithButtons();
+		Assert.True(PHPConnectManager.Instance.IsConnected);
+	}
+
+	[Fact]
 	public void AnOptionsToggleIsSavedAndReadBack()
 	{
 		TestGame.Start();
 		Host.Tap(TitleWithButtons().btnOptions.gameObject);
 		Host.Wait(0.5f);
 		Assert.True(GameObject.Find("Checkbox_Music").GetComponent<UICheckbox>().isChecked);
+		Assert.True(AudioManager.Instance.IsAmbiencePlaying);	// the first music track plays from the start
 		Host.Tap(GameObject.Find("Checkbox_Music"));
 		Assert.True(AudioManager.Instance.isMusicMuted);
+		Assert.False(AudioManager.Instance.IsAmbiencePlaying);
 
 		TestGame.Start(false);
 		Assert.True(AudioManager.Instance.isMusicMuted);
+		Assert.False(AudioManager.Instance.IsAmbiencePlaying);
 		Host.Tap(TitleWithButtons().btnOptions.gameObject);
 		Host.Wait(0.5f);
 		Assert.False(GameObject.Find("Checkbox_Music").GetComponent<UICheckbox>().isChecked);
+		Host.Tap(GameObject.Find("Checkbox_Music"));
+		Assert.True(AudioManager.Instance.IsAmbiencePlaying);
+	}
+
+	[Fact]
+	public void QuitEndsTheAnalyticsSessionAndSavesWhatIsOnlyInMemory()
+	{
+		TestGame.Start().playerData.SetMenuTutorialAsFinished();	// a new player's save is made again at each start
+		GameManager gm = TestGame.Start(false);
+		gm.playerData.SoftCash += 123;	// not saved yet
+		int gold = gm.playerData.SoftCash;
+		StringWriter printed = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(printed);
+		try { Assert.False(Host.Command("quit", printed)); }
+		finally { Console.SetOut(console); }
+		Assert.Contains("Flurry: onEndSession", printed.ToString());
+		Assert.Equal(gold, TestGame.Start(false).playerData.SoftCash);
 	}
 }

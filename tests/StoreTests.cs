@@ -60,6 +60,8 @@ public class StoreTests : IDisposable
 		Assert.Equal(0, Shown("Panel_ReconnectWindow"));
 		Assert.Equal(0, Shown("Panel_IAPWin_ConfirmCashDeal"));
 		Assert.Contains(FlurryManager.EVENT_CASH_ATTEMPT_299, Prime31.FlurryAndroid.loggedEvents);
+		Tap("Button_CloseShop");
+		Assert.Equal(0, Shown("Panel_CurrencyVidAdOffer"));	// the video offer is only for a shop closed unbought
 	}
 
 	[Fact]
@@ -193,6 +195,7 @@ public class StoreTests : IDisposable
 		Tap("Button_BuyHeal");
 		Assert.Equal("Purchase Canceled.", Label("TextLabel_Message"));
 		Assert.Equal(before[0], gm.playerData.SabotagesAvailable[0]);
+		Assert.False(GameObject.Find("Button_BuyShield").GetComponent<UIButtonEx>().isEnabled);	// level 2 boost, player level 1
 
 		GoogleIAB.testMarkNextPurchasePaid();
 		Tap("Button_BuyBundle");
@@ -211,7 +214,6 @@ public class StoreTests : IDisposable
 		int gold = gm.playerData.SoftCash;
 		MenuManager.Instance.BtnAction_OpenIAPWin_Currency();
 		Run();
-		Tap("Item_00_BuyBtn");
 		Tap("Button_CloseShop");
 		Assert.Equal("2,000", Label("lblSoftCashAmount"));
 
