@@ -137,16 +137,20 @@ public class HeroTests : IDisposable
 		Assert.Equal(new[] { -1, -1, -1 }, gm.playerData.PartyMemberIDs);
 	}
 
+	/// <summary>At level 2 Rime is recruited: he has a delivery time.</summary>
+	private static void RecruitRimeOnDelivery(GameManager pGm)
+	{
+		pGm.playerData._playerLevel = 2;
+		SelectHero(OpenHeroMenu(), RIME);
+		TestGame.Tap("Button_RecruitConfirm");
+		TestGame.Tap("Button_Close");
+	}
+
 	[Fact]
 	public void AHeroWithADeliveryTimeArrivesWhenTheCountdownEnds()
 	{
 		GameManager gm = StartGame();
-		gm.playerData._playerLevel = 2;
-		HeroMenuInterface menu = OpenHeroMenu();
-
-		SelectHero(menu, RIME);
-		TestGame.Tap("Button_RecruitConfirm");
-		TestGame.Tap("Button_Close");
+		RecruitRimeOnDelivery(gm);
 		CharacterData rime = gm.GetCharacterData(RIME);
 		Assert.Equal(RecruitState.UnDelivered, rime.recruiteState);
 		Assert.True(Enabled("Button_InstantRecruit"));
@@ -167,11 +171,7 @@ public class HeroTests : IDisposable
 	public void LeavingTheHeroMenuDuringADeliveryStopsItsCountdownAndTheInventoryListsTheHeroOnce()
 	{
 		GameManager gm = StartGame();
-		gm.playerData._playerLevel = 2;
-		HeroMenuInterface menu = OpenHeroMenu();
-		SelectHero(menu, RIME);
-		TestGame.Tap("Button_RecruitConfirm");
-		TestGame.Tap("Button_Close");
+		RecruitRimeOnDelivery(gm);
 		Host.Wait(1.5f);
 
 		MenuManager.Instance.BtnAction_OpenMenu_Inventory();
