@@ -2,8 +2,7 @@
 //
 // Host convenience (not NGUI API):
 //   UICamera.Tap(go)         a tap on go as NGUI sends it: OnHover(true), OnPress(true), OnPress(false), OnClick(), OnHover(false).
-//   UICamera.Drag(go, delta) a swipe starting on go: OnPress(true), OnDrag(delta), OnPress(false), no click.
-// Both send like SendMessage with DontRequireReceiver, only while go is active. A go whose collider is disabled gets nothing
+// It sends like SendMessage with DontRequireReceiver, only while go is active. A go whose collider is disabled gets nothing
 // (NGUI's ray would not hit it); a go without any collider is still sent to.
 // Input: the first UICamera (highest camera depth) reads mouse button 0 (the engine maps the first touch onto it) each frame,
 // casts a ray through every UICamera's camera against colliders on eventReceiverMask, and sends the same messages; a press
@@ -47,16 +46,6 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnClick", null);
 		hoveredObject = null;
 		Notify(go, "OnHover", false);
-	}
-
-	public static void Drag(GameObject go, Vector2 delta)
-	{
-		if (!CanHit(go)) return;
-		hoveredObject = go;
-		Notify(go, "OnPress", true);
-		Notify(go, "OnDrag", delta);
-		hoveredObject = null;
-		Notify(go, "OnPress", false);
 	}
 
 	static bool CanHit(GameObject go)

@@ -9,7 +9,6 @@ namespace UnityEngine
 		static string _dataPath;
 		static string _streamingAssetsPath;
 		static string _persistentDataPath;
-		static string _temporaryCachePath;
 		static string _createdPath;
 
 		/// <summary>The checkout's Assets folder, found by walking up from the current directory or the program's folder.</summary>
@@ -47,18 +46,6 @@ namespace UnityEngine
 			set { _persistentDataPath = value; }
 		}
 
-		public static string temporaryCachePath
-		{
-			get
-			{
-				if(_temporaryCachePath == null)
-					_temporaryCachePath = Path.Combine(Path.GetTempPath(), "unity_cache_" + Environment.ProcessId);
-				Directory.CreateDirectory(_temporaryCachePath);
-				return _temporaryCachePath;
-			}
-			set { _temporaryCachePath = value; }
-		}
-
 		static string FindAssetsFolder()
 		{
 			foreach(string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
@@ -73,10 +60,6 @@ namespace UnityEngine
 		}
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
-		public static bool isEditor { get { return false; } }
-
-		public static bool isPlaying { get { return true; } }
 
 		// ---- Levels ----
 
@@ -94,17 +77,6 @@ namespace UnityEngine
 		{
 			isLoadingLevel = true;
 			Engine.RequestLoadLevel(name, Engine.LevelNames == null ? -1 : Array.IndexOf(Engine.LevelNames, name));
-		}
-
-		public static void LoadLevel(int index)
-		{
-			if(index < 0 || index >= levelCount)
-			{
-				Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
-				return;
-			}
-			isLoadingLevel = true;
-			Engine.RequestLoadLevel(Engine.LevelNames[index], index);
 		}
 
 		internal static void LevelLoaded(string name, int index)

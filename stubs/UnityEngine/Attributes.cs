@@ -18,11 +18,6 @@ namespace UnityEngine
 	{
 		public readonly float height;
 
-		public SpaceAttribute()
-		{
-			height = 8f;
-		}
-
 		public SpaceAttribute(float height)
 		{
 			this.height = height;
@@ -48,31 +43,5 @@ namespace UnityEngine
 		public Type m_Type0;
 		public Type m_Type1;
 		public Type m_Type2;
-
-		public RequireComponent(Type requiredComponent)
-		{
-			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class ContextMenu : Attribute
-	{
-		public ContextMenu(string name)
-		{
-		}
 	}
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float depth;
 		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
 		public DepthTextureMode depthTextureMode = DepthTextureMode.None;
 		// Normalized viewport rectangle on the screen.
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -57,9 +55,6 @@ namespace UnityEngine
 			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
 
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
-
 		// Width over height of the pixel rectangle unless set.
 		public float aspect
 		{
@@ -71,8 +66,6 @@ namespace UnityEngine
 			}
 			set { _aspect = value; }
 		}
-
-		public void ResetAspect() { _aspect = -1f; }
 
 		// Half width and height of the view at distance z in front of the camera.
 		Vector2 HalfExtents(float z)

@@ -61,11 +61,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Physics.RaycastCollider(this, ray, distance, out hitInfo);
-		}
-
 		// Scale of the transform in world space (product of the local scales up the hierarchy).
 		internal Vector3 WorldScale()
 		{

@@ -4,9 +4,7 @@ namespace UnityEngine
 	public class Collision
 	{
 		internal Collider _collider;
-		internal Vector3 _relativeVelocity;
 
-		public Collider collider { get { return _collider; } }
 		public Rigidbody rigidbody { get { return _collider != null ? _collider.attachedRigidbody : null; } }
 		// As Unity: the other rigidbody's object, else the other collider's.
 		public GameObject gameObject
@@ -17,7 +15,5 @@ namespace UnityEngine
 				return rb != null ? rb.gameObject : (_collider != null ? _collider.gameObject : null);
 			}
 		}
-		public Transform transform { get { GameObject go = gameObject; return go != null ? go.transform : null; } }
-		public Vector3 relativeVelocity { get { return _relativeVelocity; } }
 	}
 }

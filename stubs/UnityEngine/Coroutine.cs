@@ -63,7 +63,6 @@ namespace UnityEngine
 
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; }
 
 		public override bool keepWaiting { get { return !isDone; } }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public enum DepthTextureMode
 	{
 		None = 0,
-		Depth = 1,
-		DepthNormals = 2
+		Depth = 1
 	}
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 		/// DontDestroyOnLoad has been destroyed; the host builds that scene's objects.</summary>
 		public static Action<string> LoadLevelHandler;
 
-		/// <summary>The scenes of the build, in order (Application.levelCount, LoadLevel(int)). Set by the host.</summary>
+		/// <summary>The scenes of the build, in order (Application.levelCount, the index LoadLevel passes to OnLevelWasLoaded). Set by the host.</summary>
 		public static string[] LevelNames = new string[0];
 
 
@@ -685,15 +685,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach(InvokeEntry e in _invokes)
-			{
-				if(!e.done && e.owner == (object)owner && (methodName == null || e.methodName == methodName)) return true;
-			}
-			return false;
-		}
-
 		static void RunInvokes()
 		{
 			foreach(InvokeEntry e in _invokes.ToArray())
@@ -839,7 +830,6 @@ namespace UnityEngine
 				catch(Exception ex) { LogException(ex); }
 			}
 			Application.LevelLoaded(name, index);
-			Time.LevelLoaded();
 			foreach(MonoBehaviour mb in _behaviours.ToArray())
 			{
 				if(mb._destroyed || !mb._gameObject.activeInHierarchy) continue;

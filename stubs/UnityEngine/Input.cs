@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity 4 engine): touches, mouse and keys that the host sets; edges computed once a frame.
+// Stand-in for UnityEngine.Input (Unity 4 engine): touches that the host sets (mouse button 0 follows the first touch); edges computed once a frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,7 +20,6 @@ namespace UnityEngine
 		static bool _mouseHeld, _mouseDown, _mouseUp;
 		static HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
 		static HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-		static HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
 		public static int touchCount { get { return _touches.Length; } }
@@ -33,9 +32,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
 
-		public static bool GetKey(KeyCode key) { return _keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
 
 		public static bool anyKey { get { return _keysHeld.Count > 0 || _mouseHeld; } }
 
@@ -56,27 +53,6 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches)
 		{
 			_pendingTouches = touches != null ? (Touch[])touches.Clone() : new Touch[0];
-		}
-
-		// A press and release between two frames still gives Down in one frame and Up in the next.
-		public static void SetMouse(Vector3 position, bool down)
-		{
-			_hostMouse = position;
-			_hostMouseDown = down;
-			if (down) _mouseLatch = true;
-		}
-
-		public static void SetKey(KeyCode key, bool down)
-		{
-			if (down)
-			{
-				_hostKeys.Add(key);
-				_keyLatch.Add(key);
-			}
-			else
-			{
-				_hostKeys.Remove(key);
-			}
 		}
 
 		// Called by Engine.Step at the start of each frame.
@@ -120,8 +96,6 @@ namespace UnityEngine
 			_keyLatch.Clear();
 			_keysDown = new HashSet<KeyCode>(now);
 			_keysDown.ExceptWith(_keysHeld);
-			_keysUp = new HashSet<KeyCode>(_keysHeld);
-			_keysUp.ExceptWith(now);
 			_keysHeld = now;
 		}
 
@@ -136,7 +110,6 @@ namespace UnityEngine
 			_keyLatch.Clear();
 			_keysHeld = new HashSet<KeyCode>();
 			_keysDown = new HashSet<KeyCode>();
-			_keysUp = new HashSet<KeyCode>();
 		}
 	}
 }

@@ -4,16 +4,11 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
 		D = 100,
-		F = 102,
 		H = 104,
 		T = 116,
 		F3 = 284,
 		F4 = 285,
-		F5 = 286,
-		Mouse0 = 323
+		F5 = 286
 	}
 }

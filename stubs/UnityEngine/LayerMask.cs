@@ -18,12 +18,6 @@ namespace UnityEngine
 
 		int _mask;
 
-		public int value
-		{
-			get { return _mask; }
-			set { _mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask._mask;
@@ -44,12 +38,6 @@ namespace UnityEngine
 				if(_names[i] != null && _names[i] == layerName) return i;
 			}
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if(layer < 0 || layer >= _names.Length) return "";
-			return _names[layer] ?? "";
 		}
 	}
 }

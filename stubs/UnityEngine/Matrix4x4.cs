@@ -6,7 +6,7 @@ namespace UnityEngine
 		public float m00, m01, m02, m03;
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
+		public float m33;
 
 		/// <summary>The affine matrix of a point mapping: columns are the images of the axes minus the origin's image.</summary>
 		internal static Matrix4x4 FromAffine(System.Func<Vector3, Vector3> map)

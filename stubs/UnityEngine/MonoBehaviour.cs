@@ -16,11 +16,6 @@ namespace UnityEngine
 			useGUILayout = true;
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		// ---- Coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -45,11 +40,6 @@ namespace UnityEngine
 			Engine.StopRoutines(this, methodName);
 		}
 
-		public void StopAllCoroutines()
-		{
-			Engine.StopRoutines(this, null);
-		}
-
 		// ---- Invoke ----
 
 		public void Invoke(string methodName, float time)
@@ -57,29 +47,9 @@ namespace UnityEngine
 			Engine.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvokes(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 	}
 }

@@ -36,17 +36,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
 		public static string GetString(string key)
 		{
 			return GetString(key, "");
@@ -59,11 +48,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			Set(key, value);
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			Set(key, value);
 		}
@@ -81,12 +65,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			if(Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
 		}
 
 		public static void Save()

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get { return _collider; } }
-		public Rigidbody rigidbody { get { return _collider != null ? _collider.attachedRigidbody : null; } }
 		public Transform transform { get { return _collider != null ? _collider.transform : null; } }
 	}
 }

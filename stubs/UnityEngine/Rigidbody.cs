@@ -12,8 +12,6 @@ namespace UnityEngine
 		// Force and acceleration wait for the next physics step; impulse and velocity change act at once.
 		internal Vector3 _pendingAcceleration;
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			float m = mass > 0f ? mass : 1f;
@@ -27,6 +25,5 @@ namespace UnityEngine
 		}
 
 		public void WakeUp() { }
-		public void Sleep() { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen (Unity 4 engine): the screen size, 1280x720 unless the host calls SetResolution.
+// Stand-in for UnityEngine.Screen (Unity 4 engine): the screen size, 1280x720.
 namespace UnityEngine
 {
 	public sealed class Screen
@@ -6,11 +6,5 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1280;
 
 		public static int height { get; private set; } = 720;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
 	}
 }

@@ -69,10 +69,6 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
@@ -92,11 +88,6 @@ namespace UnityEngine
 			return new Vector3(SafeDiv(p.x, _localScale.x), SafeDiv(p.y, _localScale.y), SafeDiv(p.z, _localScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
 		public Matrix4x4 worldToLocalMatrix
 		{
 			get { return Matrix4x4.FromAffine(InverseTransformPoint); }
@@ -109,27 +100,6 @@ namespace UnityEngine
 
 		// ---- Moving ----
 
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if(relativeTo == Space.World) position += translation;
-			else position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
 		public void Rotate(Vector3 eulerAngles)
 		{
 			Rotate(eulerAngles, Space.Self);
@@ -140,38 +110,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.Euler(eulerAngles);
 			if(relativeTo == Space.Self) _localRotation = _localRotation * q;
 			else rotation = q * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if(relativeTo == Space.Self) _localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
 		}
 
 		public void LookAt(Vector3 worldPosition)
@@ -193,11 +131,6 @@ namespace UnityEngine
 		{
 			get { return _parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -270,11 +203,6 @@ namespace UnityEngine
 				cur = next;
 			}
 			return cur;
-		}
-
-		public void DetachChildren()
-		{
-			foreach(Transform child in _children.ToArray()) child.parent = null;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -3,6 +3,5 @@ namespace UnityEngine
 {
 	public class UnityException : System.Exception
 	{
-		public UnityException(string message) : base(message) {}
 	}
 }

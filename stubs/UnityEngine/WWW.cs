@@ -50,8 +50,6 @@ namespace UnityEngine
 			return new WWW(url, null, Caching.FileFor(url, version));
 		}
 
-		public string url { get { return _url; } }
-
 		/// <summary>A poll gives a loopback request up to 200 ms of real time, so a download keeps pace with the stepped frames.</summary>
 		public bool isDone { get { if(!_done && _task != null) { try { _task.Wait(200); } catch(Exception) {} } return _done; } }
 
@@ -162,8 +160,6 @@ namespace UnityEngine
 	public enum ThreadPriority
 	{
 		Low = 0,
-		BelowNormal = 1,
-		Normal = 2,
-		High = 4
+		Normal = 2
 	}
 }

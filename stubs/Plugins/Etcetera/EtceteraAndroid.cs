@@ -6,8 +6,7 @@ public class EtceteraAndroid
 	public enum ScalingMode
 	{
 		None,
-		AspectFit,
-		Fill
+		AspectFit
 	}
 
 	public static void playMovie(string pathOrUrl, uint bgColor, bool showControls, ScalingMode scalingMode, bool closeOnTouch)

@@ -3,9 +3,6 @@ namespace Prime31
 {
 	public enum FacebookSessionDefaultAudience
 	{
-		None,
-		OnlyMe,
-		Friends,
-		Everyone
+		None
 	}
 }
