@@ -131,7 +131,7 @@ public static class Host
 		Engine.Step(Program.FRAME_TIME);
 		for(int i = 1; i <= DRAG_FRAMES && (dx != 0f || dy != 0f); i++)
 		{
-			finger.deltaPosition = new Vector2(dx, dy) / DRAG_FRAMES;
+			finger.deltaPosition = new Vector2(dx / DRAG_FRAMES, dy / DRAG_FRAMES);
 			finger.position += finger.deltaPosition;
 			finger.phase = TouchPhase.Moved;
 			Input.SetTouches(finger);

@@ -40,6 +40,11 @@ namespace UnityEngine
 			Engine.StopRoutines(this, methodName);
 		}
 
+		public void StopAllCoroutines()
+		{
+			Engine.StopRoutines(this, null);
+		}
+
 		// ---- Invoke ----
 
 		public void Invoke(string methodName, float time)
