@@ -940,6 +940,11 @@ public class GameRoundInterface : MonoBehaviour
 	public void RestartGameRound(bool pUseContinue)
 	{
 		_gameRoundControl.RestartGameRound(pUseContinue);
+		// The old round's boosts have ended with it.
+		for(int i = 0; i < btnSabotages.Length; i++)
+		{
+			btnSabotages[i].lblBoostTimer.text = string.Empty;
+		}
 	
 		if(pUseContinue == false)
 		{

@@ -152,6 +152,7 @@ public class BattleTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => round.PlayerCount == 2 && round.CurrentGameRoundState == GameRoundState.RunningIdle, 20f), "the round did not start again");
 		float[] damage = Array.ConvertAll(round.Players, hero => hero.CurrentWeapon.myWeaponData.damage);
 		Assert.Equal(Array.ConvertAll(round.Players, hero => hero.myData.shotPower), damage);
+		Assert.Equal(string.Empty, GameObject.Find("Button_UseRage/lblBoostTimer").GetComponent<UILabel>().text);
 		Host.Wait(21f);	// past the old boost's end
 		Assert.Equal(damage, Array.ConvertAll(round.Players, hero => hero.CurrentWeapon.myWeaponData.damage));
 	}
