@@ -89,11 +89,9 @@ public class CharacterUpgradeInterface : MonoBehaviour
 		CharacterData charData = GameManager.Instance.GetCharacterData(charToLoad);
 		if(charData != null)
 		{
+			// DisplayCharacter loads this hero's own upgrades; the upgrade is shown once its model has
+			// loaded (__SetCharacter).
 			DisplayCharacter(charData, false);
-			// The name comes from charData: DisplayCharacter loads the new hero in a coroutine, whose
-			// end (__SetCharacter) shows the upgrade.
-			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(charData.internalCharName);
-			_selectedCharUpgradeData = GameManager.Instance.playerData.LoadCharacterUpgrades(charData.charID, charUpgrades);
 		}
 	}
 	
@@ -119,8 +117,6 @@ public class CharacterUpgradeInterface : MonoBehaviour
 		if(charData != null)
 		{
 			DisplayCharacter(charData, false);
-			CharUpgradesData charUpgrades = GameManager.Instance.GetCharacterUpgradesData(charData.internalCharName);
-			_selectedCharUpgradeData = GameManager.Instance.playerData.LoadCharacterUpgrades(charData.charID, charUpgrades);
 		}
 	}
 	
