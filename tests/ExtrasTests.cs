@@ -2,7 +2,6 @@
 // (inactive on this build), expansion pack downloads, the intro movie and the editor's asset-version helpers.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,16 +12,6 @@ public class ExtrasTests : IDisposable
 	public void Dispose() { Host.Stop(); }
 
 	/// <summary>What the game printed while pAction ran.</summary>
-	private static string Printed(Action pAction)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { pAction(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
-
 	/// <summary>Starts the game and waits until the title is ready (the shipped packs cached).</summary>
 	private static GameManager StartGame(bool pNewSave = true)
 	{
@@ -178,13 +167,13 @@ public class ExtrasTests : IDisposable
 	[Fact]
 	public void GameCenterIsInactiveSoTheLeaderboardButtonDoesNothingElse()
 	{
-		string printed = Printed(() => StartGame());
+		string printed = TestGame.Printed(() => StartGame());
 		Assert.Contains("Game Center not active.", printed);
 		Assert.False(GameCenterManager.Instance.IsGameCenterActive());
 		OpenMap();
 		OpenAchievements();
 
-		printed = Printed(delegate
+		printed = TestGame.Printed(delegate
 		{
 			TestGame.Tap("Button_Leaderboards");
 			Host.Wait(1f);
@@ -261,7 +250,7 @@ public class ExtrasTests : IDisposable
 	public void TheIntroMoviePlaysForANewPlayerAndTheGameGoesOn()
 	{
 		StartGame();
-		string printed = Printed(delegate
+		string printed = TestGame.Printed(delegate
 		{
 			TestGame.Tap("btnPlay");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("Panel_Cinematic_Background"), 5f));
@@ -277,7 +266,7 @@ public class ExtrasTests : IDisposable
 	public void TheVersionsCommandPrintsEachAssetVersionTableAndTheRobotsDownload()
 	{
 		StartGame();
-		string printed = Printed(delegate { Host.Command("versions", Console.Out); });
+		string printed = TestGame.Printed(delegate { Host.Command("versions", Console.Out); });
 		Assert.Contains("AssetVersions_Characters: PaladinGarrow 1", printed);
 		Assert.Contains("AssetVersions_Characters: DragonAshmaw 1", printed);
 		Assert.Contains("AssetVersions_Cities: MapCity_03 1", printed);

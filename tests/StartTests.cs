@@ -131,12 +131,7 @@ public class StartTests : IDisposable
 		GameManager gm = TestGame.Start(false);
 		gm.playerData.SoftCash += 123;	// not saved yet
 		int gold = gm.playerData.SoftCash;
-		StringWriter printed = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(printed);
-		try { Assert.False(Host.Command("quit", printed)); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("Flurry: onEndSession", printed.ToString());
+		Assert.Contains("Flurry: onEndSession", TestGame.Printed(delegate { Assert.False(Host.Command("quit", Console.Out)); }));
 		Assert.Equal(gold, TestGame.Start(false).playerData.SoftCash);
 	}
 }

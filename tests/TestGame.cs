@@ -51,6 +51,17 @@ public static class TestGame
 		return GameObject.Find(pName) != null;
 	}
 
+	/// <summary>What the action prints on the console.</summary>
+	public static string Printed(Action pAction)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { pAction(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
 	/// <summary>Steps frames until the condition holds or the game time runs out.</summary>
 	public static bool RunUntil(Func<bool> condition, float seconds)
 	{
