@@ -119,6 +119,13 @@ public class AchievementManager : MonoBehaviour
 			else
 			{ fAmount = 0; }
 			break;
+		case AchievementActionType.FullyTrainBlitz:
+			fCharData = GameManager.Instance._characterDataList.Find(delegate(CharacterData element) { return element.charID == pObjectID; });
+			if(fCharData.blitzStrRank >= UpgradeData.MAX_UPGRADE_RANK)
+			{ fAmount = 1; }
+			else
+			{ fAmount = 0; }
+			break;
 		case AchievementActionType.FlawlessBattle:
 			break;
 		}
@@ -243,6 +250,10 @@ public class AchievementManager : MonoBehaviour
 
 			break;
 		case AchievementActionType.FullyTrainReload:
+			fPlayerTotalAmount = 1;
+			break;
+		case AchievementActionType.FullyTrainAOEDOTDuration:
+		case AchievementActionType.FullyTrainAOERadius:
 			fPlayerTotalAmount = 1;
 			break;
 		}

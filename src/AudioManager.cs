@@ -156,8 +156,8 @@ public class  AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes the first free source; if none is free it replaces the lowest-priority source, but
-	/// only when the new priority value is higher.
+	/// Takes the first free source; if none is free it replaces the lowest-priority source (the
+	/// largest priority value), but only when the new clip's priority is higher (a smaller value).
 	/// </summary>
 	public IEnumerator __PlaySFXClip(AudioClip pAudioClip, AudioPriority pPriority, float pPitchRange, bool pIsLooping, float pVolume, bool pManuallySetPitch, float pDelay, float pPanValue)
 	{
@@ -173,7 +173,7 @@ public class  AudioManager : MonoBehaviour
 					freeIndex = i;
 					break;
 				}
-				else if(sourceSFXList[i].priority < sourceSFXList[lowestPriorityIndex].priority)
+				else if(sourceSFXList[i].priority > sourceSFXList[lowestPriorityIndex].priority)
 				{
 					lowestPriorityIndex = i;
 				}
@@ -191,8 +191,8 @@ public class  AudioManager : MonoBehaviour
 				sourceSFXList[freeIndex].pitch 		= pManuallySetPitch ? pPitchRange : 1 + UnityEngine.Random.Range(-pPitchRange, pPitchRange);
 				sourceSFXList[freeIndex].volume 	= globalSFXVolume * pVolume;
 				sourceSFXList[freeIndex].pan		= pPanValue;
-				// The delay is counted in samples at 48000 Hz, so 0.5 s becomes 24000 samples.
-				sourceSFXList[freeIndex].Play(((ulong)(pDelay * 48000.0f)));
+				// The delay is counted in samples at 44100 Hz, so 0.5 s becomes 22050 samples.
+				sourceSFXList[freeIndex].Play(((ulong)(pDelay * 44100.0f)));
 
 				while(sourceSFXList[freeIndex].isPlaying)
 				{
@@ -201,7 +201,7 @@ public class  AudioManager : MonoBehaviour
 
 				DeactivateAudioSource(sourceSFXList[freeIndex]);
 			}
-			else if((int)pPriority > sourceSFXList[lowestPriorityIndex].priority)
+			else if((int)pPriority < sourceSFXList[lowestPriorityIndex].priority)
 			{
 				ResetAudioSourceData(sourceSFXList[lowestPriorityIndex]);
 
@@ -439,7 +439,7 @@ public class  AudioManager : MonoBehaviour
      */
     public float GetAmbienceLength()
     {
-		if(sourceAmbient)
+		if(sourceAmbient && sourceAmbient.clip)
         {
 			return sourceAmbient.clip.length;
         }

@@ -65,13 +65,15 @@ public class EnergyConsume : BaseParticleEffect
 		// Offsets the label by its own scale: one unit of x, and one tenth of y.
 		lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
 				
-		// The label follows the square and takes its alpha until both emitters have no particles
-		// left.
+		// The label follows the square and takes its alpha while the square has particles, until
+		// both emitters have no particles left.
 		while(greenSquare.particleCount > 0 || primaryFlare.particleCount > 0)
 		{
-			
-			lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
-			lblEnergySpent.color = new Color(lblEnergySpent.color.r, lblEnergySpent.color.g, lblEnergySpent.color.b, greenSquare.particles[0].color.a);
+			if(greenSquare.particleCount > 0)
+			{
+				lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
+				lblEnergySpent.color = new Color(lblEnergySpent.color.r, lblEnergySpent.color.g, lblEnergySpent.color.b, greenSquare.particles[0].color.a);
+			}
 			
 			yield return new WaitForEndOfFrame();
 		}

@@ -121,7 +121,7 @@ public class FlurryManager : AbstractManager
     
     public static string EVENT_VIDEO_OFFER_COMPLETE_ENERGY = "VideoOfferComplete_Energy";          
     public static string EVENT_VIDEO_OFFER_COMPLETE_HARDCASH = "VideoOfferComplete_HardCash";
-    public static string EVENT_VIDEO_OFFER_COMPLETE_SOFTCASH = "VideoOfferComplete_SoftGold";
+    public static string EVENT_VIDEO_OFFER_COMPLETE_SOFTCASH = "VideoOfferComplete_SoftCash";
 
     /// <summary>
     /// event that fires when the an FlurrySpace is exited

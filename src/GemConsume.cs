@@ -64,17 +64,19 @@ public class GemConsume : BaseParticleEffect
 		yield return new WaitForEndOfFrame();
 		greenSquare.emit = false;
 		
-		lblEnergySpent.enabled = false;
+		lblEnergySpent.enabled = true;
 		// Offsets the label by its own scale: one unit of x, and one tenth of y.
 		lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
 				
 		// Runs until both emitters have no particles left, copying the square's alpha onto the
-		// label each frame.
+		// label each frame while the square has particles.
 		while(greenSquare.particleCount > 0 || primaryFlare.particleCount > 0)
 		{
-			
-			lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
-			lblEnergySpent.color = new Color(lblEnergySpent.color.r, lblEnergySpent.color.g, lblEnergySpent.color.b, greenSquare.particles[0].color.a);
+			if(greenSquare.particleCount > 0)
+			{
+				lblEnergySpent.transform.position = new Vector3(greenSquare.particles[0].position.x + lblEnergySpent.transform.localScale.x, greenSquare.particles[0].position.y + lblEnergySpent.transform.localScale.y * 0.1f, greenSquare.particles[0].position.z);
+				lblEnergySpent.color = new Color(lblEnergySpent.color.r, lblEnergySpent.color.g, lblEnergySpent.color.b, greenSquare.particles[0].color.a);
+			}
 			
 			yield return new WaitForEndOfFrame();
 		}

@@ -83,12 +83,14 @@ public class ImageEffectManager : MonoBehaviour
 		
 		// Cameras are collected once, so cameras created during the shake are not moved.
 		Camera[] camObjs = FindObjectsOfType(typeof(Camera)) as Camera[];
+		Vector3[] camPositions = new Vector3[camObjs.Length];
+		for(int i = 0, imax = camObjs.Length; i < imax; ++i)
+			camPositions[i] = camObjs[i].transform.position;
 		
 		while (isShaking) {
-			// Each camera is placed within pShakeStrength of the world origin, not offset from its
-			// own position.
+			// Each camera is placed within pShakeStrength of its own position before the shake.
 			for(int i = 0, imax = camObjs.Length; i < imax; ++i)
-				camObjs[i].transform.position = Random.insideUnitSphere * pShakeStrength;
+				camObjs[i].transform.position = camPositions[i] + Random.insideUnitSphere * pShakeStrength;
 			
 			shakeTimer += Time.deltaTime;
 
@@ -98,5 +100,8 @@ public class ImageEffectManager : MonoBehaviour
 
 			yield return new WaitForEndOfFrame();
 		}
+		
+		for(int i = 0, imax = camObjs.Length; i < imax; ++i)
+			camObjs[i].transform.position = camPositions[i];
 	}
 }

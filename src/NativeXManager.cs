@@ -214,6 +214,7 @@ public class NativeXManager : MonoBehaviour
 			NativeXCore.dismissAd(_currentAd);
 			NativeXHandler.CancelVideo();
 		}
+		_isVideoLoading = false;
 		MenuManager.Instance.HideNativeLoadingSpinnner();
 	}
 	

@@ -35,6 +35,8 @@ public class ParticleManager : MonoBehaviour {
     // Instance
     public static int INSTANCES_PER_EFFECT = 3; //How many instances of a looping particle effect to have pooled
     private static ParticleManager _instance;
+    // The latest playback of each effect; an older playback of a reused instance leaves it alone.
+    private Dictionary<BaseParticleEffect, object> _currentPlaybacks = new Dictionary<BaseParticleEffect, object>();
     public static ParticleManager Instance
     {
         get
@@ -260,12 +262,11 @@ public class ParticleManager : MonoBehaviour {
         UnityEngine.Object particleObj = Resources.Load("Particles/" + pParticleName);
         GameObject newParticleObj = Instantiate(particleObj) as GameObject;
         newParticleObj.transform.position = pPosition;
-        // The object's own layer is set from pLayer before the pLayer > -1 check. Only children
-        // depend on that check.
-        newParticleObj.layer = pLayer;
 
+        // A layer of -1 means keep the prefab's layers.
         if (pLayer > -1)
         {
+            newParticleObj.layer = pLayer;
             GameManager.SetLayerRecursively(newParticleObj, pLayer);
         }
 
@@ -278,6 +279,7 @@ public class ParticleManager : MonoBehaviour {
         yield return StartCoroutine(__HandleParticlePlayback(particleEffect, null, false));
 
         Destroy(particleEffect.gameObject);
+        _currentPlaybacks.Remove(particleEffect);
         yield return new WaitForEndOfFrame();
     }
 
@@ -310,13 +312,15 @@ public class ParticleManager : MonoBehaviour {
     /// <summary>
     /// Shared playback loop for pooled and resource-loaded effects. It runs until the effect stops
     /// playing, then stops it, deactivates it and reparents it under the pool parent so it can be
-    /// handed out again.
+    /// handed out again. A playback whose instance was stopped and handed out again just ends.
     /// </summary>
     public IEnumerator __HandleParticlePlayback(BaseParticleEffect pEffect, Transform pTrans, bool pAttachedAsChild)
     {
+        object playback = new object();
+        _currentPlaybacks[pEffect] = playback;
         pEffect.Play();
 
-        while (pEffect.IsPlaying)
+        while (pEffect.IsPlaying && _currentPlaybacks[pEffect] == playback)
         {
             // Only attached effects follow pTrans each frame. If that transform is destroyed, the
             // effect is stopped and the loop ends on its next check.
@@ -332,6 +336,11 @@ public class ParticleManager : MonoBehaviour {
                 }
             }
             yield return new WaitForEndOfFrame();
+        }
+        // An instance stopped and handed out again belongs to its newer playback.
+        if (_currentPlaybacks[pEffect] != playback)
+        {
+            yield break;
         }
         // Stop runs even after IsPlaying turns false, so every instance returns to the pool in the
         // same stopped state.

@@ -184,6 +184,96 @@ public class ExtrasTests : IDisposable
 		Assert.True(TestGame.Shown("Panel_AchievementsWindow"));
 	}
 
+	private static ParticleEmitter Emitter(BaseParticleEffect pEffect, float pLifetime)
+	{
+		GameObject go = new GameObject("emitter");
+		go.transform.parent = pEffect.transform;
+		ParticleEmitter emitter = go.AddComponent<ParticleEmitter>();
+		emitter.minEnergy = emitter.maxEnergy = pLifetime;
+		return emitter;
+	}
+
+	[Fact]
+	public void TheConsumeEffectsShowTheirLabelAndEndWhenTheSquaresDieFirst()
+	{
+		Engine.Reset();
+		GemConsume gem = new GameObject("GemConsume").AddComponent<GemConsume>();
+		EnergyConsume energy = new GameObject("EnergyConsume").AddComponent<EnergyConsume>();
+		gem.primaryFlare = Emitter(gem, 3f);	// the squares burst at 1.5 s and are gone at 2 s, the flares at 3 s
+		gem.greenSquare = Emitter(gem, 0.5f);
+		gem.lblEnergySpent = new GameObject("lblEnergySpent").AddComponent<UILabel>();
+		energy.primaryFlare = Emitter(energy, 3f);
+		energy.greenSquare = Emitter(energy, 0.5f);
+		energy.lblEnergySpent = new GameObject("lblEnergySpent").AddComponent<UILabel>();
+		gem.Initialize();
+		energy.Initialize();
+		gem.Play();
+		energy.Play();
+
+		Assert.True(TestGame.RunUntil(() => gem.lblEnergySpent.enabled && energy.lblEnergySpent.enabled, 1.8f), "the spent label is not shown");
+		Assert.True(TestGame.RunUntil(() => !gem.IsPlaying && !energy.IsPlaying, 3f), "the effects did not end");
+		Assert.Null(Engine.LastException);
+		Assert.False(gem.lblEnergySpent.enabled);
+		Assert.False(energy.lblEnergySpent.enabled);
+	}
+
+	[Fact]
+	public void AnAudioSourceIsTakenOverOnlyByAMoreImportantSound()
+	{
+		Engine.Reset();
+		AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+		audio.Initialize();
+		AudioClip menu = AudioClip.Create("menu", 441000, 1, 44100, false, false);	// 10 s each
+		for(int i = 0; i < 8; i++)
+			audio.PlaySFXClip(menu, AudioPriority.Menu);
+		Engine.Step(Program.FRAME_TIME);
+
+		audio.PlaySFXClip(AudioClip.Create("voice", 441000, 1, 44100, false, false), AudioPriority.Voice);
+		AudioClip powerup = AudioClip.Create("powerup", 441000, 1, 44100, false, false);
+		audio.PlaySFXClip(powerup, AudioPriority.Powerup);
+		Engine.Step(Program.FRAME_TIME);
+
+		Assert.Equal(7, audio.sourceSFXList.FindAll(s => s.clip == menu && s.isPlaying).Count);
+		Assert.True(audio.sourceSFXList.Exists(s => s.clip == powerup && s.isPlaying));
+	}
+
+	[Fact]
+	public void ACameraShakeStaysAroundTheCameraAndPutsItBack()
+	{
+		Engine.Reset();
+		Camera cam = new GameObject("Camera").AddComponent<Camera>();
+		cam.transform.position = new Vector3(3f, 4f, -10f);
+		ImageEffectManager effects = new GameObject("ImageEffectManager").AddComponent<ImageEffectManager>();
+
+		effects.ShakeCamera(0.5f, 0.2f);
+		Host.Wait(0.2f);
+		Assert.True(Vector3.Distance(new Vector3(3f, 4f, -10f), cam.transform.position) <= 0.2f);
+		Host.Wait(0.5f);
+		Assert.Equal(new Vector3(3f, 4f, -10f), cam.transform.position);
+	}
+
+	[Fact]
+	public void AGlitterHandedOutAgainFollowsOnlyItsNewButtonAndAResourceEffectKeepsItsLayer()
+	{
+		StartGame();
+		Transform oldButton = new GameObject("OldButton").transform;
+		Transform newButton = new GameObject("NewButton").transform;
+		newButton.position = new Vector3(0f, 2f, 0f);
+		ParticleManager.Instance.StartLoopingParticleEffect(ParticleEffectType.ButtonGlitter, oldButton, true, -1);
+		Engine.Step(Program.FRAME_TIME);
+
+		ParticleManager.Instance.StopAllButtonGlitter();	// as a new button starts to pulse
+		BaseParticleEffect glitter = ParticleManager.Instance.StartLoopingParticleEffect(ParticleEffectType.ButtonGlitter, newButton, true, -1);
+		UnityEngine.Object.Destroy(oldButton.gameObject);
+		Host.Wait(0.5f);
+		Assert.True(glitter.IsPlaying);
+		Assert.Equal(newButton.position, glitter.transform.position);
+
+		ParticleManager.Instance.LoadParticleFromResources("Gold_Collect", Vector3.zero, -1, 0f);
+		Host.Wait(0.1f);
+		Assert.Equal((Resources.Load("Particles/Gold_Collect") as GameObject).layer, GameObject.Find("Gold_Collect(Clone)").layer);
+	}
+
 	[Fact]
 	public void APackDownloadShowsItsProgressAndThePackStaysOwned()
 	{
