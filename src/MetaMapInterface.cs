@@ -197,7 +197,7 @@ public class MetaMapInterface: MonoBehaviour
 			Destroy( oldCharacters[ i ].gameObject );
 		}
 		
-		if( !GameManager.Instance.IsGameDataLoaded )
+		while( !GameManager.Instance.IsGameDataLoaded )
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -335,6 +335,7 @@ public class MetaMapInterface: MonoBehaviour
 		//SPAWN HEROES HERE
 		_curHeroes = new List<PlayerController>(0);
 		_partyMemberCount = 0;
+		_isAllHeroesLoaded = false;
 		
 		CharacterData cData = null;
 		

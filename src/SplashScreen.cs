@@ -120,9 +120,12 @@ public class SplashScreen : MonoBehaviour {
 				}
 			}
 			
-			// Without the load type, the old camera object is destroyed when the fade-out
-			// finishes.
+			// When the fade-out finishes, the fade-out type loads the level and the load type
+			// destroys the old camera object. The fade then stops, so this runs once.
 			if (alpha < 0f) {
+				status = FadeStatus.Paused;
+				alpha = 0f;
+				
 				if (splashType == SplashType.FadeOutThenLoadNextLevel) {
 					 { if (Application.levelCount >= 1 && levelToLoad != string.Empty) { Application.LoadLevel(levelToLoad); } }
 				}

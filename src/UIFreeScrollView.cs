@@ -144,11 +144,11 @@ public class UIFreeScrollView : MonoBehaviour
 
         if (closest != null)
         {
+            bool isNewFocus = mCenteredObject != closest.gameObject;
             mCenteredObject = closest.gameObject;
 
-            // This fires whenever a closest child exists, which means every frame, not only when a
-            // spring ends.
-            if (onFinished != null)
+            // This fires once each time another child becomes the closest, not on every frame.
+            if (onFinished != null && isNewFocus)
                 onFinished();
         }
         else mCenteredObject = null;

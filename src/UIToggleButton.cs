@@ -36,9 +36,11 @@ public class UIToggleButton : MonoBehaviour
 	
 	public void SetToggle( bool pIsToggledOn )
 	{
+		_isToggledOn = pIsToggledOn;
+		
 		if( _isToggledOn )
-			_buttonSprite.spriteName = toggleOffSpriteName;
-		else
 			_buttonSprite.spriteName = toggleOnSpriteName;
+		else
+			_buttonSprite.spriteName = toggleOffSpriteName;
 	}
 }

@@ -83,6 +83,77 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void AMapOpenedBeforeTheDataIsLoadedWaitsForIt()
+	{
+		TestGame.Start();
+		Engine.Reset();
+		Host.Start(true);
+		GameServer.Stop();	// the data cannot load until it is back
+		Assert.True(TestGame.RunUntil(() => MenuManager.Instance != null && GameObject.Find("Panel_ReconnectWindow") != null, 30f));
+		MenuManager.Instance.DisplayMetaMap();
+		Host.Wait(3f);
+		Assert.Null(Engine.LastException);
+
+		Host.StartServer();
+		Host.Tap(GameObject.Find("Button_Retry"));
+		Assert.True(TestGame.RunUntil(() => GameManager.Instance.IsGameDataLoaded, 30f), "data did not load after retry");
+		Host.Wait(1f);
+		Assert.NotNull(GameObject.Find("Tutorial_Part3_Step0(Clone)"));	// the map's tutorial, for the player the data loaded
+		Assert.Null(Engine.LastException);
+	}
+
+	[Fact]
+	public void TheMapLoadedAgainShowsThePartyAgain()
+	{
+		GameManager gm = TestGame.Start();
+		gm.playerData.PartyMemberIDs[0] = FirstHero(gm);
+		MetaMapInterface map = OpenMap();
+		Func<bool> heroShown = () => {
+			MetaMapCity city = map.GetMetaMapCity(1);
+			return city != null && city.spawnPoint_Hero.childCount == 1 && city.spawnPoint_Hero.GetChild(0).gameObject.activeSelf;
+		};
+		Assert.True(TestGame.RunUntil(heroShown, 5f), "no hero at the city");
+
+		map.gameObject.SetActive(false);
+		Host.Wait(0.5f);
+		map.gameObject.SetActive(true);
+		map.Initialize();
+		Assert.True(TestGame.RunUntil(heroShown, 5f), "no hero at the city after the second load");
+	}
+
+	[Fact]
+	public void AFreeScrollViewTellsOnceWhenAnotherSectionComesIntoFocus()
+	{
+		Engine.Reset();
+		GameObject panel = new GameObject("Panel");
+		panel.transform.parent = new GameObject("UI Root").transform;
+		UIDraggablePanel drag = panel.AddComponent<UIDraggablePanel>();
+		GameObject view = new GameObject("Sections");
+		view.transform.parent = panel.transform;
+		for(int i = 0; i < 2; i++)
+		{
+			GameObject section = new GameObject("Section_" + i);
+			section.transform.parent = view.transform;
+			section.transform.localPosition = new Vector3(i * 100f, 0f, 0f);
+			section.AddComponent<MetaMapSectionContainer>().mapSectionID = i;
+		}
+		UIFreeScrollView scroll = view.AddComponent<UIFreeScrollView>();
+		int told = 0;
+		scroll.onFinished = delegate { told++; };
+		scroll.Initialize(SwipeAxis.Horizontal);
+		Host.Wait(0.5f);
+		Assert.Equal("Section_0", scroll.centeredObject.name);
+		int toldAtRest = told;
+		Host.Wait(0.5f);
+		Assert.Equal(toldAtRest, told);	// nothing new while the panel rests
+
+		drag.MoveRelative(new Vector3(-100f, 0f, 0f));
+		Host.Wait(0.5f);
+		Assert.Equal("Section_1", scroll.centeredObject.name);
+		Assert.Equal(toldAtRest + 1, told);
+	}
+
+	[Fact]
 	public void DraggingTheGroundPansTheCameraAndItsInertiaCarriesItOn()
 	{
 		TestGame.Start();

@@ -125,6 +125,28 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void AToggleButtonShowsTheSpriteOfItsState()
+	{
+		Engine.Reset();
+		GameObject go = new GameObject("ToggleButton");
+		UISprite sprite = go.AddComponent<UISprite>();
+		go.SetActive(false);
+		UIToggleButton toggle = go.AddComponent<UIToggleButton>();
+		toggle.startToggledOn = true;
+		toggle.toggleOnSpriteName = "On";
+		toggle.toggleOffSpriteName = "Off";
+		go.SetActive(true);
+		Assert.Equal("On", sprite.spriteName);
+		toggle.OnClick();
+		Assert.Equal("Off", sprite.spriteName);
+
+		toggle.SetToggle(true);
+		Assert.Equal("On", sprite.spriteName);
+		toggle.OnClick();	// from on to off
+		Assert.Equal("Off", sprite.spriteName);
+	}
+
+	[Fact]
 	public void QuitEndsTheAnalyticsSessionAndSavesWhatIsOnlyInMemory()
 	{
 		TestGame.Start().playerData.SetMenuTutorialAsFinished();	// a new player's save is made again at each start
