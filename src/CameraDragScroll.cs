@@ -22,13 +22,13 @@ public class CameraDragScroll : MonoBehaviour {
 			Plane plane = new Plane(normal, point);
 
       if (isDragging) {
-				plane.Raycast(mouseRay, out enter);
+				if (!plane.Raycast(mouseRay, out enter)) return;	// a ray that misses the ground moves nothing
 				Vector3 mouseWorldPos = mouseRay.GetPoint(enter);
         // Moving the camera by the grab point minus the current hit point keeps the grabbed ground
         // point under the finger.
         Camera.main.transform.position += cursorDownPos - mouseWorldPos;
       } else {
-				plane.Raycast(mouseRay, out enter);
+				if (!plane.Raycast(mouseRay, out enter)) return;
         cursorDownPos = mouseRay.GetPoint(enter);
         isDragging = true;
       }

@@ -644,9 +644,10 @@ public class MenuManager : MonoBehaviour
 		{
 			bkgTexture.enabled = true;
 			
-			// Resources.Load yields null for a missing file; the result is passed straight to
-			// Instantiate, which must not be handed null for the false branch to be reached.
-			Texture2D newTex = Instantiate(Resources.Load("Backgrounds/BG_"+pBkgName, typeof(Texture2D))) as Texture2D;
+			// Resources.Load yields null for a missing file, which is not handed to Instantiate, so
+			// the false branch is reached.
+			UnityEngine.Object bkgRes = Resources.Load("Backgrounds/BG_"+pBkgName, typeof(Texture2D));
+			Texture2D newTex = bkgRes != null ? Instantiate(bkgRes) as Texture2D : null;
 
 			QualitySettings.masterTextureLimit = GameManager.Instance.MasterTextureLimit;
 			
@@ -1862,7 +1863,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(pGameObject.active && !HOTween.IsTweening(pGameObject.transform))
 		{
-			StartCoroutine(__PulseObjects(pGameObject));
+			StartCoroutine(__PulseObject(pGameObject));
 		}
 	}
 	
@@ -1870,7 +1871,7 @@ public class MenuManager : MonoBehaviour
 	/// Grows to 115 % over 0.1 s and back over 0.1 s, then forces the original scale to remove
 	/// rounding left by the tween; a 20 by 20 label peaks at 23 by 23.
 	/// </summary>
-	IEnumerator __PulseObjects(GameObject pGameObject)
+	IEnumerator __PulseObject(GameObject pGameObject)
 	{
 		Vector3 originalScale = pGameObject.transform.localScale;
 		Vector3 goalScale = originalScale * 1.15f;
@@ -1911,9 +1912,7 @@ public class MenuManager : MonoBehaviour
 			}
 		}
 		
-		// Started by name so it can be stopped by name. The name is shared with the single-object
-		// pulse, but only coroutines started by string are stopped by StopCoroutine with that
-		// string.
+		// Started by name so it can be stopped by name.
 		StartCoroutine("__PulseObjects", pGameObjects);
 		
 		return originalScales;

@@ -31,6 +31,7 @@ public class TypeWriterNumber : MonoBehaviour
 		// With an override text the label shows only that text and no count runs.
 		if (overrideText != string.Empty)
 		{
+			StopCoroutine("__StartTyping");
 			labelComponent.text = pOverrideText;
 		}
 		else
