@@ -812,13 +812,13 @@ public class GameRoundControl : MonoBehaviour
 			this._roundScore = 0;
 			this._onScoreUpdateCallback(this._roundScore);
 			
-			//remove enemies
-			EnemyController[] enemies = this._enemies.ToArray();
+			//remove enemies, back to the pool (with those still dying)
+			EnemyController[] enemies = this._enemyPool.ToArray();
 			for(int i = 0; i < enemies.Length; i++)
 			{
 				if(enemies[i] != null)
 				{
-					Destroy(enemies[i].gameObject);
+					enemies[i].Deactivate();
 				}
 			}
 			
@@ -1035,7 +1035,7 @@ public class GameRoundControl : MonoBehaviour
 			}else
 			{
 				spawnPos.x = Random.Range((int)this.leftWall.transform.position.x + 2.0f, (int)this.playerCenterWall.transform.position.x - 2.0f);
-				spawnPos.y = prefab.transform.position.y;
+				spawnPos.y = 0;
 				spawnPos.z = Random.Range((int)this.bottomWall.transform.position.z + 2.0f, (int)this.topWall.transform.position.z - 2.0f);
 			}
 			
@@ -1373,6 +1373,7 @@ public class GameRoundControl : MonoBehaviour
 		float tmrFlickerLength = flickerLengthMin;
 		bool isFlickering = false;
 		
+		PlayerController[] players = this._players.ToArray();	// a hero who dies keeps his own boost to remove
 		float[][] defMatrix = new float[_players.Count][];
 		GenericLoopingParticleEffect[] particleEffects = new GenericLoopingParticleEffect[_players.Count];
 		for(int i = 0; i < this._players.Count; i++)
@@ -1447,13 +1448,13 @@ public class GameRoundControl : MonoBehaviour
 			
 			yield return new WaitForEndOfFrame();
 		}
-		for(int i = 0; i < this._players.Count; i++)
+		for(int i = 0; i < players.Length; i++)
 		{
 			//remove defence boosts
-			this._players[i].ApplyDefenceBoost(-defMatrix[i][0], ElementType.Fire);
-			this._players[i].ApplyDefenceBoost(-defMatrix[i][1], ElementType.Ice);
-			this._players[i].ApplyDefenceBoost(-defMatrix[i][2], ElementType.Physical);
-			this._players[i].ApplyDefenceBoost(-defMatrix[i][3], ElementType.Poison);
+			players[i].ApplyDefenceBoost(-defMatrix[i][0], ElementType.Fire);
+			players[i].ApplyDefenceBoost(-defMatrix[i][1], ElementType.Ice);
+			players[i].ApplyDefenceBoost(-defMatrix[i][2], ElementType.Physical);
+			players[i].ApplyDefenceBoost(-defMatrix[i][3], ElementType.Poison);
 		}
 		
 		pTimerLabel.text = string.Empty;

@@ -416,8 +416,8 @@ public class GameRoundInterface : MonoBehaviour
 	
 	public void Update()
 	{
-		// Touches are handled with the finger's array index as its id. The mouse is handled as
-		// touch 0 only when there are no touches.
+		// Touches are handled by their finger id. The mouse is handled as touch 0 only when there
+		// are no touches.
 		if(Input.touchCount > 0 )
 		{
 			for (int i = 0; i < Input.touches.Length ; i++)
@@ -427,16 +427,16 @@ public class GameRoundInterface : MonoBehaviour
 				case TouchPhase.Began:
 				// A stationary touch calls OnDown again on every frame that it does not move.
 				case TouchPhase.Stationary:
-					OnDown(Input.touches[i].position, i);
+					OnDown(Input.touches[i].position, Input.touches[i].fingerId);
 					break;
 				case TouchPhase.Ended:
-					OnUp(i);
+					OnUp(Input.touches[i].fingerId);
 					break;
 				case TouchPhase.Moved:
 				
 					if(_isDragging && _curPlayerTouchIndex > -1)
 					{
-						OnDrag(Input.touches[i].position, i);
+						OnDrag(Input.touches[i].position, Input.touches[i].fingerId);
 					}
 					break;
 				}
@@ -564,7 +564,7 @@ public class GameRoundInterface : MonoBehaviour
 			}
 			else
 			{
-				finaly = pStartPosition.y;
+				finaly = velocity * t * Mathf.Sin(angle * Mathf.Deg2Rad);
 			}
 			
 			if(finaly > minVal)

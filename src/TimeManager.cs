@@ -13,6 +13,7 @@ TimeManager.RemoveAllTimedFunctions();
 public class TimeManager
 {
     private static List<_TimedObject> _aTimedFunction;
+    private const BindingFlags METHOD_FLAGS = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
     public TimeManager()
     {
@@ -35,67 +36,71 @@ public class TimeManager
 
     private static void _UpdateTimedCalls(int pDeltaMsec)
     {
-        for (int i = 0; i < _aTimedFunction.Count; i++)
+        // A call may add or remove timed functions, or clear them all, so this frame's entries are
+        // gone through from a copy, and those removed meanwhile are skipped.
+        foreach (_TimedObject timed in _aTimedFunction.ToArray())
         {
-            // Objects destroyed on the Unity side compare equal to null here. The index is not
-            // stepped back after removal, so the entry that slides into slot i is skipped this
-            // frame.
-            if (_aTimedFunction[i].myCaller == null)
+            if (!_aTimedFunction.Contains(timed))
             {
-                _aTimedFunction.RemoveAt(i);
+                continue;
+            }
+
+            // Objects destroyed on the Unity side compare equal to null here.
+            if (timed.myCaller == null)
+            {
+                _aTimedFunction.Remove(timed);
                 Debug.Log("Remove timed function, caller null");
                 continue;
             }
 
-            if (_aTimedFunction[i].isPaused)
+            if (timed.isPaused)
             {
                 continue;
             }
 
-            _aTimedFunction[i].myMsecDelay -= pDeltaMsec;
+            timed.myMsecDelay -= pDeltaMsec;
 
-            if (_aTimedFunction[i].myMsecDelay <= 0)
+            if (timed.myMsecDelay <= 0)
             {
                 // Call the function based on the info
-                if (_aTimedFunction[i].myParams != null)
+                if (timed.myParams != null)
                 {
                     // Only calls that carry arguments are guarded; a failing call without
                     // arguments still throws out of Update.
-                    if (_aTimedFunction[i].myParams.Length > 0)
+                    if (timed.myParams.Length > 0)
                     {
                         // Must catch exceptions here, reflection is naughty!
                         try
                         {
-                            _aTimedFunction[i].myMethod.Invoke(_aTimedFunction[i].myCaller, _aTimedFunction[i].myParams);
+                            timed.myMethod.Invoke(timed.myCaller, timed.myParams);
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-                            Debug.Log("Timed Param Function Error: ");
-                            Debug.Log("Caller: " + _aTimedFunction[i].myCaller + ", Params: " + _aTimedFunction[i].myParams.Length);
+                            Debug.Log("Timed Param Function Error: " + e);
+                            Debug.Log("Caller: " + timed.myCaller + ", Params: " + timed.myParams.Length);
                         }
                         
                     }
                     else
                     {
-                        _aTimedFunction[i].myMethod.Invoke(_aTimedFunction[i].myCaller, null);
+                        timed.myMethod.Invoke(timed.myCaller, null);
                     }
                 }
                 else
                 {
-                    _aTimedFunction[i].myMethod.Invoke(_aTimedFunction[i].myCaller, null);
+                    timed.myMethod.Invoke(timed.myCaller, null);
                 }
 
                 // Should we remove this object?
-                if( !_aTimedFunction[i].repeat )
+                if( !timed.repeat )
                 {
-                    _aTimedFunction.RemoveAt(i);
-                    i--;
+                    _aTimedFunction.Remove(timed);
                 }
                 else
                 {
                     // Repeating calls restart from the full delay, so any overshoot of this frame
                     // is dropped.
-                    _aTimedFunction[i].myMsecDelay = _aTimedFunction[i].originalDelay;
+                    timed.myMsecDelay = timed.originalDelay;
                 }
             }
         }
@@ -125,25 +130,25 @@ public class TimeManager
             throw new System.Exception("Could not add new timed function: " + _aTimedFunction + " : " + pMyCaller);
         }
 
-        // GetMethod finds public methods only and returns null for a missing name, which only
-        // fails when the call comes due.
-        _aTimedFunction.Add(new _TimedObject(pMyCaller.GetType().GetMethod(pStrMethod), pMyCaller, pSecDelay, pIsRealTimeBased, pRepeat, pParams));
+        // GetMethod finds public and private methods of the caller and returns null for a missing
+        // name, which only fails when the call comes due.
+        _aTimedFunction.Add(new _TimedObject(pMyCaller.GetType().GetMethod(pStrMethod, METHOD_FLAGS), pMyCaller, pSecDelay, pIsRealTimeBased, pRepeat, pParams));
     }
 
     /// <summary>
-    /// Only the first entry with this caller is checked; if its method differs, nothing is removed
-    /// even when a later entry matches.
+    /// Removes the first entry with this caller and method.
     /// </summary>
     public static void RemoveTimedFunction(string pStrMethod, object pMyCaller)
     {
+        MethodInfo method = pMyCaller.GetType().GetMethod(pStrMethod, METHOD_FLAGS);
         System.Predicate<_TimedObject> isCaller = delegate(_TimedObject element)
         {
-            return element.myCaller == pMyCaller;
+            return element.myCaller == pMyCaller && element.myMethod == method;
         };
 
         _TimedObject tmpObject = _aTimedFunction.Find(isCaller);
 
-        if (tmpObject != null && tmpObject.myMethod == pMyCaller.GetType().GetMethod(pStrMethod))
+        if (tmpObject != null)
         {
             _aTimedFunction.Remove(tmpObject);
         }

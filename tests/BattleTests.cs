@@ -158,6 +158,17 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void RestartPlacesHeroesBeyondTheSpawnPointsToo()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		round.playerSpawnPoints = new Transform[] { round.playerSpawnPoints[0] };	// one point for two heroes
+		TestGame.Tap("Button_Pause");
+		TestGame.Tap("Button_Restart");
+		Assert.True(TestGame.RunUntil(() => round.PlayerCount == 2, 20f), "the second hero did not come");
+	}
+
+	[Fact]
 	public void BoostIsTakenFromTheStockAndHealsTheParty()
 	{
 		GameManager gm = StartWithParty();
@@ -290,6 +301,58 @@ public class BattleTests : IDisposable
 		HitAll(round.Enemies, 1000f);
 		Assert.True(TestGame.RunUntil(() => round._curWaveIndex == 2, 15f), "beating the first wave again did not bring the second");
 		Assert.NotEqual(GameState.LevelComplete, gm.gameState);
+	}
+
+	[Fact]
+	public void RestartPutsTheDragonsBackInThePool()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		EnemyController dying = round.Enemies[0];
+		dying.ApplyDamage(1000f, ElementType.Physical);
+		Assert.True(TestGame.RunUntil(() => Array.IndexOf(round.Enemies, dying) < 0, 5f));	// still dying at the restart
+		TestGame.Tap("Button_Pause");
+		TestGame.Tap("Button_Restart");
+		Assert.True(TestGame.RunUntil(() => round._curWaveIndex == 1, 10f), "the first wave did not come again");
+		foreach(EnemyController dragon in round._enemyPool)
+		{
+			Assert.True(dragon != null, "a destroyed dragon is left in the pool");
+			Assert.True(!dragon.IsActive || Array.IndexOf(round.Enemies, dragon) >= 0, "an old dragon is left on the field");
+		}
+	}
+
+	private class TimedCalls
+	{
+		public string calls = "";
+		public void Tick() { calls += "T"; }
+		public void Other() { calls += "O"; }
+		private void Hidden() { calls += "H"; }
+		public void ClearAll() { calls += "C"; TimeManager.RemoveAllTimedFunctions(); }
+	}
+
+	private static string RunTimedCalls(TimedCalls pCaller)
+	{
+		Engine.Step(0.1f);
+		TimeManager.Update();
+		return pCaller.calls;
+	}
+
+	[Fact]
+	public void TimedCallsRunPrivateMethodsAndMayChangeTheSchedule()
+	{
+		Engine.Reset();
+		TimeManager.Init();
+		TimedCalls caller = new TimedCalls();
+		TimeManager.AddTimedFunction("ClearAll", caller, 0.05f);
+		TimeManager.AddTimedFunction("Tick", caller, 0.05f);
+		Assert.Equal("C", RunTimedCalls(caller));
+
+		caller.calls = "";
+		TimeManager.AddTimedFunction("Hidden", caller, 0.05f);
+		TimeManager.AddTimedFunction("Tick", caller, 0.05f);
+		TimeManager.AddTimedFunction("Other", caller, 0.05f);
+		TimeManager.RemoveTimedFunction("Other", caller);
+		Assert.Equal("HT", RunTimedCalls(caller));
 	}
 
 	[Fact]
