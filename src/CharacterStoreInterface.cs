@@ -100,6 +100,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 					charIndex = (int)panelMsgScript.pParam[0];
 					if(charIndex < _iCharList.Count) {
 						_curCharIndex = charIndex;
+						_curDisplayListIndex = charIndex;
 						// Back stays disabled until OnNewPanelCharLoad reports that the model has
 						// finished loading.
 						btnBack.enabled = false;

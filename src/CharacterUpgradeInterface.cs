@@ -532,7 +532,7 @@ public class CharacterUpgradeInterface : MonoBehaviour
 			{
 				if (_selectedCharacter.myData.charID != pCharData.charID)
 				{
-					_isCharLoaded = true;
+					_isCharLoaded = false;
 					_isCharUnloaded = false;
 					btnBack.enabled = false;
 					UnloadCurrentHero();

@@ -61,9 +61,8 @@ public class DailyBonusInterface : MonoBehaviour
         Debug.Log(whatsNewText.ToString());
 
         // Must be read before HideBanner below, otherwise it would always record false.
-        _wasIAdsActive = AdManager.Instance.IsBannerShowing;
+        _wasIAdsActive = AdManager.Instance != null && AdManager.Instance.IsBannerShowing;
 
-        AdManager.Instance.HideBanner();
         if (AdManager.Instance != null)
         {
             AdManager.Instance.HideBanner();

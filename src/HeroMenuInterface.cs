@@ -513,7 +513,7 @@ public class HeroMenuInterface : MonoBehaviour
                 lblHeroLvl.text = "Lv" + _iCharList[i].lvlUnlocked;
             }
 
-            mugshotSprite.spriteName = "Mugshot_" + _iCharList[i].displayCharName.Replace(" ", string.Empty);
+            mugshotSprite.spriteName = "Mugshot_" + _iCharList[i].internalCharName.Replace(" ", string.Empty);
             _icoHeroMugshots[i] = mugshotSprite;
             _icoMugshotScale[i] = _heroBtnList[i].GetComponent<UIButtonScaleEx>();
             _icoHeroLock[i] = lockedSprite;

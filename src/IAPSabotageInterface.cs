@@ -47,12 +47,10 @@ public class IAPSabotageInterface : MonoBehaviour
 		this.EnableButtons(false);
 		int index = (int)pParams[0];
 		
-		if(index < this.btnsSabotage.Count)
+		if(index < this.btnsSabBundle.Count)
 		{
 			Log.Instance.Add("Request Sabotage Bundle Purchase");
-			// The bundle bought is always the first entry of _sabotageBundleList, whatever the
-			// index.
-			SabotageBundleData bundleData = GameManager.Instance._sabotageBundleList[0];
+			SabotageBundleData bundleData = GameManager.Instance._sabotageBundleList[index];
 			IAPManager.Instance.PurchaseSabotageBundle(bundleData, 1);
 		}
 	}

@@ -43,6 +43,7 @@ public class UICharInfoPopupInterface : MonoBehaviour
 
 		// set character info
 		lblCharName.text = pCharData.displayCharName;
+		lblClassType.text = pCharData.classType.ToString();
 		lblHealthValue.text = pCharData.health.ToString();
 		icoElementType.spriteName = "StrengthElement_" + pCharData.elementType;
 

@@ -113,6 +113,16 @@ public class ExtrasTests : IDisposable
 	}
 
 	[Fact]
+	public void TheDailyBonusOpensAndGesturesWithoutTheAdManager()
+	{
+		GameManager gm = StartGame();
+		UnityEngine.Object.Destroy(AdManager.Instance);
+		Host.Wait(0.1f);
+		DailyBonusInterface bonus = TakeBonus(gm, 1, 1.1);
+		Assert.True(bonus.narrativeModelControl.narAnimControl.myAnimation.IsPlaying("Gesture"));
+	}
+
+	[Fact]
 	public void AnAchievementMadeReadyIsClaimedAndOpensTheNextInItsChain()
 	{
 		GameManager gm = StartGame();

@@ -89,6 +89,15 @@ public class HeroTests : IDisposable
 	}
 
 	[Fact]
+	public void TheRosterMugshotIsNamedAfterTheInternalName()
+	{
+		GameManager gm = StartGame();
+		gm.GetCharacterData(WREN).displayCharName = "Wren the Keen";
+		OpenHeroMenu();
+		Assert.Equal("Mugshot_Wren", GameObject.Find("Button_Hero_00/Icon_HeroMugshot").GetComponent<UISprite>().spriteName);
+	}
+
+	[Fact]
 	public void RecruitingPaysSoftCashAndAddsTheHeroToTheParty()
 	{
 		GameManager gm = StartGame();
@@ -414,6 +423,25 @@ public class HeroTests : IDisposable
 	}
 
 	[Fact]
+	public void BuyAndNextWaitWhileTheNextHeroLoadsInTheUpgradeScreen()
+	{
+		GameManager gm = StartGame();
+		HeroMenuInterface menu = OpenHeroMenu();
+		Recruit(menu, WREN);
+		Recruit(menu, CINDER);
+		OpenUpgrades(menu, WREN);
+		int gold = gm.playerData.SoftCash;
+
+		TestGame.Tap("Button_NextChar");
+		TestGame.Tap("Button_SoftBuyUpgrade");
+		TestGame.Tap("Button_NextChar");
+		Assert.Null(Engine.LastException);
+		Assert.Equal(gold, gm.playerData.SoftCash);
+		Assert.True(TestGame.RunUntil(() => PreviewHero() != null && PreviewHero().myData.charID == CINDER && Enabled("Button_SoftBuyUpgrade"), 5f));
+		Assert.Equal("Cinder", Text("lblCurCharName"));
+	}
+
+	[Fact]
 	public void AHeroOfAPackNotDownloadedOffersThePackAndTheDownloadMakesItSelectable()
 	{
 		GameManager gm = StartGame();
@@ -478,6 +506,24 @@ public class HeroTests : IDisposable
 		TestGame.Tap("PartySlot_00");
 		Assert.Equal(new[] { -1, -1, -1 }, gm.playerData.PartyMemberIDs);
 		Assert.True(Enabled("Button_AddToParty"));
+	}
+
+	[Fact]
+	public void NextAfterASwipeInTheInventoryGoesOnFromTheSwipedHero()
+	{
+		StartGame();
+		MenuManager.Instance.DisplayCharacterMainHUD();
+		MenuManager.Instance.BtnAction_OpenMenu_Inventory();
+		Assert.True(TestGame.RunUntil(() => Enabled("Button_NextChar") && GameObject.FindObjectOfType(typeof(PlayerController)) != null, 10f), "no inventory screen with a model");
+		CharacterStoreInterface store = GameObject.Find("Panel_CharacterSelect").GetComponent<CharacterStoreInterface>();
+		UIDraggablePanel gallery = GameObject.Find("HeroScroll").GetComponent<UIDraggablePanel>();
+		gallery.Press(true);
+		gallery.Drag(new Vector2(-300f, 0f));
+		gallery.Press(false);
+		Assert.True(TestGame.RunUntil(() => store._currentCharData == store._iCharList[3] && Enabled("Button_NextChar"), 10f), "the swipe did not settle on the fourth hero");
+
+		TestGame.Tap("Button_NextChar");
+		Assert.Equal(store._iCharList[4].charID, store._currentCharData.charID);
 	}
 
 	[Fact]

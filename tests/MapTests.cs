@@ -321,6 +321,17 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void TheDragonInfoPopupShowsItsClass()
+	{
+		TestGame.Start();
+		OpenMap();
+		Touch("MapCity_01");
+		Tap("btnPlayCity");
+		Tap("Button_Enemy_00");
+		Assert.Equal("Dragon", TestGame.Find<UICharInfoPopupInterface>().lblClassType.text);
+	}
+
+	[Fact]
 	public void PlayWithAnEmptyPartyOpensTheHeroMenu()
 	{
 		GameManager gm = TestGame.Start();
