@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Drives one character's legacy Animation component. While isBeingSabotaged is true, Walk, Idle
-/// and DoAnimation requests are ignored until a hit recovers.
+/// and DoAnimation requests are ignored until a hit recovers or Win or Lose ends it.
 /// </summary>
 public class CharacterAnimationControl : MonoBehaviour
 {
@@ -156,8 +156,9 @@ public class CharacterAnimationControl : MonoBehaviour
             myAnimation.CrossFade(pAnimName, 0.3f);
             isAnimating = true;
             // isAnimating, and so IsBusy, clears when the clip reaches 90% of its length, not at
-            // its end. While sabotaged nothing plays and isAnimating is left as it was.
-            while (myAnimation[pAnimName].time < (animLength * 0.9f))
+            // its end, or when a hit or star power stops it. While sabotaged nothing plays and
+            // isAnimating is left as it was.
+            while (myAnimation.IsPlaying(pAnimName) && myAnimation[pAnimName].time < (animLength * 0.9f))
             {
                 yield return new WaitForSeconds(0);
             }
@@ -245,6 +246,9 @@ public class CharacterAnimationControl : MonoBehaviour
         }
         else
         {
+            // The hit stops here, so its coroutine ends and walk and idle are let through again.
+            StopCoroutine("__DoSabotageAnimation");
+            isBeingSabotaged = false;
             myAnimation.CrossFade("Win", 0.2f, PlayMode.StopAll);
         }
 
@@ -274,6 +278,9 @@ public class CharacterAnimationControl : MonoBehaviour
         }
         else
         {
+            // The hit stops here, so its coroutine ends and walk and idle are let through again.
+            StopCoroutine("__DoSabotageAnimation");
+            isBeingSabotaged = false;
             myAnimation.CrossFade("Lose", 0.2f, PlayMode.StopAll);
         }
 

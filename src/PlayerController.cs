@@ -747,9 +747,14 @@ public class PlayerController : BaseCharacter
     public void SetIsBeingMoved(bool isBeingMoved)
     {
         _isBeingMoved = isBeingMoved;
-        // The flag is still recorded while stunned, but no charging or AI changes are made.
+        // The flag is still recorded while stunned, but no charging or AI changes are made other
+        // than a release's, which waits for the stun to end and then restarts the AI timer.
         if (_isStunned)
         {
+            if (!isBeingMoved)
+            {
+                SetIsChargingWeapon(false);
+            }
             return;
         }
 

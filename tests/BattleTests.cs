@@ -319,6 +319,73 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void AHeroLetGoWhileStunnedFromAHitWandersAgainAfterTheStun()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		PlayerController cinder = Array.Find(round.Players, p => p.myData.charID == 2);
+		Vector3 handle = round.gameWorldCam.WorldToScreenPoint(cinder.playerHandle.collider.bounds.center);
+		UnityEngine.Touch finger = new UnityEngine.Touch();
+		finger.position = new Vector2(handle.x, handle.y);
+		finger.phase = TouchPhase.Began;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		finger.phase = TouchPhase.Stationary;
+		Input.SetTouches(finger);
+		Assert.True(TestGame.RunUntil(() => cinder.IsChargingWeapon, 1f), "the grab did not charge");
+		cinder.ApplyDamage(1f, ElementType.Physical);
+		Assert.True(cinder.IsStunned);
+		finger.phase = TouchPhase.Ended;
+		Input.SetTouches(finger);
+		Engine.Step(Program.FRAME_TIME);
+		Assert.True(TestGame.RunUntil(() => !cinder.IsStunned, 5f));
+		Assert.True(TestGame.RunUntil(() => cinder.IsAIControlled, 4f), "the hero never wandered again");
+		Assert.False(cinder.IsChargingWeapon);
+		Assert.Equal("Handle_Inactive", cinder.handleSprite.spriteName);
+	}
+
+	/// <summary>A character's animation control on its own, with these 1 s clips.</summary>
+	private static CharacterAnimationControl AnimatedCharacter(params string[] pClips)
+	{
+		Engine.Reset();
+		GameObject character = new GameObject("Character");
+		Animation animation = character.AddComponent<Animation>();
+		foreach(string clip in pClips)
+		{
+			animation.clip = new AnimationClip { name = clip };
+			Assert.True(animation[clip]);
+		}
+		CharacterAnimationControl control = character.AddComponent<CharacterAnimationControl>();
+		control.myAnimation = animation;
+		return control;
+	}
+
+	[Fact]
+	public void AnAnimationCutShortByAStarPowerLeavesTheCharacterFree()
+	{
+		CharacterAnimationControl hero = AnimatedCharacter("PoseLeft", "StarPower1");
+		hero.DoAnimation("PoseLeft");
+		Engine.Step(Program.FRAME_TIME);
+		Assert.True(hero.IsBusy);
+		hero.DoStarPowerAnimation("StarPower1");
+		Host.Wait(2f);
+		Assert.False(hero.IsBusy);
+	}
+
+	[Fact]
+	public void WinDuringAHitEndsTheHitSoTheCharacterWalksAgain()
+	{
+		CharacterAnimationControl hero = AnimatedCharacter("Walk", "Win", "FireBomb", "Recovery");
+		hero.DoSabotageAnimation("FireBomb");
+		Engine.Step(Program.FRAME_TIME);
+		hero.DoWinAnimation();
+		Host.Wait(2f);
+		Assert.False(hero.isBeingSabotaged);
+		hero.Walk();
+		Assert.True(hero.myAnimation.IsPlaying("Walk"));
+	}
+
+	[Fact]
 	public void StarsFallWithEachHeroLostAndAReplayPaysHalf()
 	{
 		GameManager gm = StartWithParty();
