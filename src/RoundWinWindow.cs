@@ -58,6 +58,7 @@ public class RoundWinWindow : MonoBehaviour
 	public void Initialize(RoundOverDetails pRoundOverDetails, bool pDidUnlockNextLevel)
 	{
 		AdManager.Instance.ShowBanner(true);
+		_iAdsActiveOnOpen = true;
 
 		_roundOverDetails = pRoundOverDetails;
 		_didUnlockNextLevel = pDidUnlockNextLevel;

@@ -87,6 +87,27 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void NextOnTheWinWindowTakesItsBannerAway()
+	{
+		GameManager gm = StartWithParty();
+		int[] mastery = gm.playerData.CityMasteryLevel;
+		mastery[LEVEL - 1] = 3;
+		mastery[LEVEL] = 0;		// a replay: no level-up window follows
+		gm.playerData.CityMasteryLevel = mastery;
+		GameRoundControl round = StartRound(gm);
+		Assert.True(TestGame.RunUntil(() =>
+		{
+			HitAll(round.Enemies, 1000f);
+			return TestGame.Shown("Panel_RoundWinInterface");
+		}, 120f), "no win window");
+		Assert.True(AdManager.Instance.IsBannerShowing);
+		Assert.True(TestGame.RunUntil(() => GameObject.Find("btnNext").GetComponent<UIButtonEx>().isEnabled, 5f));
+		TestGame.Tap("btnNext");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("Panel_RoundWinInterface"), 2f));
+		Assert.False(AdManager.Instance.IsBannerShowing);
+	}
+
+	[Fact]
 	public void RoundLostOffersReviveAndSendsFallenHeroesToRecover()
 	{
 		GameManager gm = StartWithParty();
