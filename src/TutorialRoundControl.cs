@@ -168,7 +168,9 @@ public class TutorialRoundControl : MonoBehaviour
 
 	public void ReplayTutorialStep()
 	{
-		StartCoroutine(__ReplayTutorialStep());
+		// Started by name so a new replay replaces one still waiting to show its step.
+		StopCoroutine("__ReplayTutorialStep");
+		StartCoroutine("__ReplayTutorialStep");
 	}
 
 	private IEnumerator __ReplayTutorialStep()
@@ -179,12 +181,14 @@ public class TutorialRoundControl : MonoBehaviour
 			GameObject oldTutObj = _curTutorialPanel;
 			Destroy(oldTutObj);
 			Resources.UnloadUnusedAssets();
+			_curTutorialPanel = null;
 		}
 		
-		// The fail panel replaces the step panel; the wait afterward changes nothing.
+		// The fail panel replaces the step panel for 3 seconds, then the failed step shows again.
 		LoadTutorialPanel( "Tutorial_FailPose" );
 
 		yield return new WaitForSeconds(3);
+		ActivateCurrentTutorialRoundStep();
 	}
 
 	//Is called after all of the steps are successfully completed.

@@ -77,6 +77,27 @@ public class TutorialTests : IDisposable
 	}
 
 	[Fact]
+	public void AFailedBattleTutorialStepShowsTheFailPanelThenTheStepAgain()
+	{
+		GameManager gm = TestGame.Start();
+		gm.playerData.SetCharRecruitStatus(1, RecruitState.Recruited);
+		gm.playerData.PartyMemberIDs = new int[] { 1, -1, -1 };
+		Assert.True(TestGame.RunUntil(() => gm.isTutorialActive, 10f));
+		gm.RunLevel(gm.GetLevelDetails(1));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part2_Step0"), 30f), "no battle tutorial");
+		TutorialRoundControl tutorial = UnityEngine.Object.FindObjectOfType(typeof(TutorialRoundControl)) as TutorialRoundControl;
+		tutorial.ReplayTutorialStep();
+		Host.Wait(1f);
+		tutorial.ReplayTutorialStep();		// failed again while the fail panel shows
+		Host.Wait(1f);
+		Assert.True(TestGame.Shown("Tutorial_FailPose"), "no fail panel");
+		Assert.False(TestGame.Shown("Tutorial_Part2_Step0"));
+		Host.Wait(2.5f);
+		Assert.False(TestGame.Shown("Tutorial_FailPose"));
+		Assert.True(TestGame.Shown("Tutorial_Part2_Step0"), "the failed step did not show again");
+	}
+
+	[Fact]
 	public void TheBattleTutorialOpensTheBoostMenuAndFinishingItStartsTheRound()
 	{
 		GameManager gm = TestGame.Start();
