@@ -117,8 +117,8 @@ public class EnemyController : BaseCharacter {
 				  ChooseTarget();
 				  if (Random.Range(0,2) == 1) 
 				  {
-					  MoveVertically();
 					  _prevState = BEHAVIOUR_STATES.MOVING_VERT;
+					  MoveVertically();
 				  } 
 				  else 
 				  {
@@ -129,6 +129,7 @@ public class EnemyController : BaseCharacter {
 			  case BEHAVIOUR_STATES.SHOOTING:
 				  ChooseTarget();
 				  _opposite = Random.Range(0,2) == 1?true:false;
+				  _prevState = BEHAVIOUR_STATES.MOVING_VERT;
 				  if (_opposite) 
 				  {
 					    MoveVertically();
@@ -137,10 +138,10 @@ public class EnemyController : BaseCharacter {
 				  {
 					  MoveHorizontally();
 				  }
-				  _prevState = BEHAVIOUR_STATES.MOVING_VERT;
 				  break;
 			  case BEHAVIOUR_STATES.MOVING_VERT:
 				  _opposite = Random.Range(0,2) == 1?true:false;
+				  _prevState = BEHAVIOUR_STATES.MOVING_HOR;
 				  if (_opposite) 
 				  {
 					  MoveVertically();
@@ -149,7 +150,6 @@ public class EnemyController : BaseCharacter {
 				  {
 					  MoveHorizontally();
 				  }
-				  _prevState = BEHAVIOUR_STATES.MOVING_HOR;
 				  break;
 			  case BEHAVIOUR_STATES.MOVING_HOR:
 				  Shoot();

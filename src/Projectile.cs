@@ -162,7 +162,7 @@ public class Projectile : MonoBehaviour {
 		_destroyMeOnImpact = false;
         _explodeOnGroundImpact = false;
 		// Explode sets an identity rotation, so Deactivate restores this one.
-		_originRot = transform.rotation;
+		_originRot = transform.localRotation;
 		
 		if (projectileEffect) {
 			projectileEffect.Stop();

@@ -45,6 +45,7 @@ public class RotateThrow : MonoBehaviour {
 		isClickDown = true;
 		tmrClick = 0;
 		clickStartRotation = transform.localRotation;
+		oldRotation = transform.rotation;
 	}
 	
 	public void OnMousePressUp() {
