@@ -66,8 +66,8 @@ public class AssetBundleLoader
 
     /// <summary>
     /// Counts down from pVersion to find a cached version, checking at most five. Example: pVersion
-    /// 7 with only v4 cached checks v7, v6, v5 and v4, then loads v4. Falling to version 0 sets
-    /// IsLoadError.
+    /// 7 with only v4 cached checks v7, v6, v5 and v4, then loads v4; with none of v7 to v3 cached
+    /// it downloads v2. Falling to version 0 sets IsLoadError.
     /// </summary>
     public IEnumerator __LoadFromCacheAsync<T>(string pAssetName, string pFolderURL, int pVersion) where T : Object
     {
@@ -102,6 +102,8 @@ public class AssetBundleLoader
 
             attempts++;
         }        
+        // After five misses versionToLoad is one below the last path checked; the path follows it.
+        fullPath = pFolderURL + pAssetName + "_v" + versionToLoad.ToString() + ".unity3d";
         
 
 
@@ -123,6 +125,12 @@ public class AssetBundleLoader
                 if (www.error == null)
                 {
                     assetBundle = www.assetBundle;
+                    if (assetBundle == null)
+                    {
+                        Log.Instance.Add("No Asset Bundle located at " + fullPath);
+                        _assetLoadError = true;
+                        yield break;
+                    }
                     
                     AssetBundleRequest request = assetBundle.LoadAsync(pAssetName, typeof(T));
 
@@ -136,7 +144,7 @@ public class AssetBundleLoader
                     _isAssetReady = true;
                     _isAssetLoading = false;
 
-                    Caching.MarkAsUsed(pFolderURL, pVersion);
+                    Caching.MarkAsUsed(fullPath, versionToLoad);
                 }
                 else
                 {
@@ -211,6 +219,8 @@ public class AssetBundleLoader
                     if (assetBundle == null)
                     {
                         Log.Instance.Add("No Asset Bundle located at " + pFolderURL);
+                        _assetLoadError = true;
+                        yield break;
                     }
 
                     AssetBundleRequest request = assetBundle.LoadAsync(pAssetName, typeof(T));
@@ -220,7 +230,7 @@ public class AssetBundleLoader
                     _isAssetLoading = false;
                     isDownloaded = true;
 
-                    Caching.MarkAsUsed(pFolderURL, pVersion);
+                    Caching.MarkAsUsed(pFolderURL + pAssetName + version, pVersion);
 
                 }
                 else
@@ -264,6 +274,11 @@ public class AssetBundleLoader
             if (www.error == null)
             {
                 assetBundle = www.assetBundle;
+                if (assetBundle == null)
+                {
+                    Debug.LogError("WWW download: no asset bundle at " + pURL);
+                    yield break;
+                }
 
                 asset = assetBundle.Load(pAssetName);
                 _isAssetReady = true;

@@ -84,9 +84,7 @@ public class AssetStreamingManager : MonoBehaviour
 		while(!isCurrSceneLoaded)
 			yield return new WaitForSeconds (0);
 
-		// currAssetBundle holds the last shared bundle, not this scene, so this overwrites the
-		// bundle the download coroutine just stored.
-		currSceneBundle = currAssetBundle;
+		// currSceneBundle already holds what the download coroutine stored.
 		isDownloading = false;
 
 		try
@@ -117,15 +115,20 @@ public class AssetStreamingManager : MonoBehaviour
             download = new WWW(pURL);
         }
 
-		// Web players fetch relative to the hosting page; the editor reads from the
-		// AssetBundles/Scenes folder next to the project.
-		if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
+		// Otherwise web players fetch relative to the hosting page, the editor reads from the
+		// AssetBundles/Scenes folder next to the project, and a device takes the name as given
+		// (a plain name then fails and the scene built into the player loads).
+		else if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
 		{ 
 			download = new WWW(@"../AssetBundles/" + pURL);
 		}
 		else if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 		{
 			download = new WWW(@"file://" + Application.dataPath + "/../AssetBundles/Scenes/" + pURL);
+		}
+		else
+		{
+			download = new WWW(pURL);
 		}
 
 		// Wait till download is done
@@ -245,13 +248,17 @@ public class AssetStreamingManager : MonoBehaviour
         }
 
 		// Same path rules as scene downloads, but editor builds read from the Shared folder.
-		if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
+		else if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
 		{ 
 			download = new WWW(@"../AssetBundles/" + pBundleContainer.bundleName + ".unity3d");
 		}
 		else if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 		{
 			download = new WWW(@"file://" + Application.dataPath + "/../AssetBundles/Shared/" + pBundleContainer.bundleName + ".unity3d");
+		}
+		else
+		{
+			download = new WWW(pBundleContainer.bundleName + ".unity3d");
 		}
 		Debug.Log(pBundleContainer.bundleName + ".unity3d");
 
@@ -308,7 +315,7 @@ public class AssetStreamingManager : MonoBehaviour
 
 				pBundleContainer.assets = tempGOList;
 
-				// Only a bundle that loaded is cached; on failure isCurrAssetLoaded stays false.
+				// Only a bundle that loaded is cached.
 				this.assetBundles.Add(pBundleContainer);
 			
 				this.isCurrAssetLoaded = true;
@@ -317,13 +324,14 @@ public class AssetStreamingManager : MonoBehaviour
 			{
 				this.isCurrAssetExisting = true;
 				Log.Instance.Add("Tried to download existing asset.", Log.EntryType.Warning);
+				// Releases the waiting request; its container keeps no assets.
+				this.isCurrAssetLoaded = true;
 			}
 		}
 		else // Reference this asset has already been read
 		{
-			// Reassigns only the local parameter, so the caller's container keeps its own empty
-			// asset list.
-			pBundleContainer = this.assetBundles.Find(element => element.bundleName == pBundleContainer.bundleName);
+			// The caller's container takes the assets of the one already loaded.
+			pBundleContainer.assets = this.assetBundles.Find(element => element.bundleName == pBundleContainer.bundleName).assets;
 			Debug.Log("Tried to download existing asset." + pBundleContainer.bundleName);
 			this.isCurrAssetLoaded = true;
 		}

@@ -13,6 +13,8 @@ public class ExpansionDownloadDoneWindow : MonoBehaviour
     public TypeWriterNumber lblGemAmount;
     public NarrativeModelControl narAnimControl;
 
+    private bool _pausedRound;
+
     //--------------------------------------
     // EVENT HANDLERS
     //--------------------------------------
@@ -23,7 +25,7 @@ public class ExpansionDownloadDoneWindow : MonoBehaviour
         GameManager.Instance.AwardHardCash(GameManager.HARD_CASH_AMOUNT_DOWNLOAD);
 
         //if the round has been paused because of Download confirmation, resume the round.
-        if (GameManager.Instance.gameState == GameState.RoundRunning || GameManager.Instance.gameState == GameState.RoundPaused)
+        if (_pausedRound && (GameManager.Instance.gameState == GameState.RoundRunning || GameManager.Instance.gameState == GameState.RoundPaused))
         {
             GameManager.Instance.currentRoundControl.UnpauseGameRound();
         }
@@ -47,10 +49,11 @@ public class ExpansionDownloadDoneWindow : MonoBehaviour
 
         lblGemAmount.ChangeNumber(GameManager.HARD_CASH_AMOUNT_DOWNLOAD, string.Empty, string.Empty);
 
-        // Only a running round is paused; a round already paused keeps its state until close.
+        // Only a running round is paused; a round already paused stays paused after close.
         if (GameManager.Instance.gameState == GameState.RoundRunning)
         {
             GameManager.Instance.currentRoundControl.PauseGameRound();
+            _pausedRound = true;
         }
     }
 }

@@ -306,11 +306,11 @@ public class ExpansionPackManager : MonoBehaviour
 		
 		// Determine Enemy Character ID's from the levels
 		List<CharacterData> enemyCharList = new List<CharacterData>( 0 );
-		// This scans every level passed in, not only lvlList. Character IDs that have no
-		// CharacterData are skipped, and each character is kept only once.
-		for( int i = 0; i < pLevelDetailsList.Count; i++ )
+		// Only this zone's levels are scanned. Character IDs that have no CharacterData are
+		// skipped, and each character is kept only once.
+		for( int i = 0; i < lvlList.Count; i++ )
 		{
-			int[] charIDsInThisBattlefield = pLevelDetailsList[i].GetAllCharIDsInLevel();
+			int[] charIDsInThisBattlefield = lvlList[i].GetAllCharIDsInLevel();
 			for( int j = 0; j < charIDsInThisBattlefield.Length; j++ )
 			{
 				CharacterData enemyChar = pEnemyCharList.Find( delegate( CharacterData element ) {
@@ -617,7 +617,7 @@ public class ExpansionPackManager : MonoBehaviour
 				{
 					// Only files that are already cached are marked as used. Missing files are
 					// fetched in order, one at a time.
-					Caching.MarkAsUsed( contentList[i].assetFolderURL, contentList[i].assetVersion );
+					Caching.MarkAsUsed( contentList[i].assetFolderURL + contentList[i].assetName + "_v" + contentList[i].assetVersion.ToString() + ".unity3d", contentList[i].assetVersion );
 				}
 			}
 		}
@@ -676,7 +676,7 @@ public class ExpansionPackManager : MonoBehaviour
 		{
 			if( IsFileCached( expContents[i] ) )
 			{
-				Caching.MarkAsUsed( expContents[i].assetFolderURL, expContents[i].assetVersion );
+				Caching.MarkAsUsed( expContents[i].assetFolderURL + expContents[i].assetName + "_v" + expContents[i].assetVersion.ToString() + ".unity3d", expContents[i].assetVersion );
 			}
 			else
 			{
