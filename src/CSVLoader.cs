@@ -67,7 +67,7 @@ public class CSVLoader
 					}
 					else if (row[k] == TEXT_DELIMITER && flag == 0) // Opens " - 
 					{
-						flag = k; // Set the flag to whatever character we're replacing
+						flag = k + 1; // One past the opening quote, so a quote at the first character opens too
 						rowChars[k] = ' ';
 					}
 					else if (row[k] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -146,7 +146,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -356,7 +356,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -380,8 +380,8 @@ public class CSVLoader
             {
 				upgradeType                     = columns[0];
 				charUpgradeData.upgradeName     = columns[1];
-				// Ranks are 1-based. Rank 1 goes into slot 0, and a rank past the array length is
-				// ignored. When two rows share a type and rank, the later row wins.
+				// Ranks are 1-based. Rank 1 goes into slot 0, and a rank below 1 or past the array
+				// length is ignored. When two rows share a type and rank, the later row wins.
 				charUpgradeData.rank            = (int)ParseString(columns[2]);
 				charUpgradeData.softCashCost    = (int)ParseMoneyValue(columns[3]);
 				charUpgradeData.hardCashCost    = (int)ParseMoneyValue(columns[4]);
@@ -419,42 +419,42 @@ public class CSVLoader
 			case "health":
 			case "hitpoints":
 				charUpgradeData.type=UpgradeType.Health;
-				if( (charUpgradeData.rank-1) < upgrades.health.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.health.Length )
 					upgrades.health[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "power":
 			case "shotpower":
 				charUpgradeData.type=UpgradeType.ShotPower;
-				if( (charUpgradeData.rank-1) < upgrades.shotPower.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.shotPower.Length )
 					upgrades.shotPower[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "range":
 			case "distance":
 				charUpgradeData.type=UpgradeType.Range;
-				if( (charUpgradeData.rank-1) < upgrades.range.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.range.Length )
 					upgrades.range[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "reloadspeed":
 				charUpgradeData.type=UpgradeType.ReloadSpeed;
-				if( (charUpgradeData.rank-1) < upgrades.reloadSpeed.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.reloadSpeed.Length )
 					upgrades.reloadSpeed[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "aoedotlength":
 			case "aoedotduration":
 				charUpgradeData.type=UpgradeType.AOEDOTDuration;
-				if( (charUpgradeData.rank-1) < upgrades.aoeDOTDuration.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.aoeDOTDuration.Length )
 					upgrades.aoeDOTDuration[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "aoeradius":
 				charUpgradeData.type=UpgradeType.AOERadius;
-				if( (charUpgradeData.rank-1) < upgrades.aoeRadius.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.aoeRadius.Length )
 					upgrades.aoeRadius[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "blitz":
 			case "blitzpower":
 			case "blitztraining":
 				charUpgradeData.type=UpgradeType.BlitzPower;
-				if( (charUpgradeData.rank-1) < upgrades.blitzPower.Length )
+				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.blitzPower.Length )
 					upgrades.blitzPower[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			}
@@ -506,7 +506,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -619,7 +619,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -770,7 +770,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -877,7 +877,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -977,7 +977,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -1113,7 +1113,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -1184,7 +1184,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -1254,7 +1254,7 @@ public class CSVLoader
 				}
 				else if (row[j] == TEXT_DELIMITER && flag == 0) // Opens " - 
 				{
-					flag = j; // Set the flag to whatever character we're replacing
+					flag = j + 1; // One past the opening quote, so a quote at the first character opens too
 					rowChars[j] = ' ';
 				}
 				else if (row[j] == FIELD_DELIMITER && flag == 0) // Replace , + with |
@@ -1321,7 +1321,7 @@ public class CSVLoader
 				}
 				
 				// Parse it!
-				result=float.Parse(pString);
+				result=float.Parse(pString, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch(System.Exception)
 			{

@@ -181,6 +181,7 @@ public class CharacterData : BaseAssetBundleData {
     recoveryTime = pCharacterData.recoveryTime;
     recoveryCost = pCharacterData.recoveryCost;
     elementType = pCharacterData.elementType;
+    elementBestAgainst = pCharacterData.elementBestAgainst;
     health = pCharacterData.health;
     shotPower = pCharacterData.shotPower;
     range = pCharacterData.range;
@@ -204,6 +205,7 @@ public class CharacterData : BaseAssetBundleData {
     rangeRank = pCharacterData.rangeRank;
     reloadSpeedRank = pCharacterData.reloadSpeedRank;
     aoeDOTDurationRank = pCharacterData.aoeDOTDurationRank;
+    aoeRadiusRank = pCharacterData.aoeRadiusRank;
     blitzStrRank = pCharacterData.blitzStrRank;
     maxHealth = pCharacterData.maxHealth;
     maxShotPower = pCharacterData.maxShotPower;
@@ -211,12 +213,14 @@ public class CharacterData : BaseAssetBundleData {
     maxReloadSpeed = pCharacterData.maxReloadSpeed;
     maxAOEDOTDuration = pCharacterData.maxAOEDOTDuration;
     maxAOERadius = pCharacterData.maxAOERadius;
+    maxBlitzStrength = pCharacterData.maxBlitzStrength;
     maxPhysicalDef = pCharacterData.maxPhysicalDef;
     maxPoisonDef = pCharacterData.maxPoisonDef;
     maxFireDef = pCharacterData.maxFireDef;
     maxIceDef = pCharacterData.maxIceDef;
     curDeliveryTime = pCharacterData.curDeliveryTime;
     curRecoveryTime = pCharacterData.curRecoveryTime;
+    curLastPlayTime = pCharacterData.curLastPlayTime;
 		
 		recruiteState = pCharacterData.recruiteState;
 		this.isLoaded = pCharacterData.isLoaded;

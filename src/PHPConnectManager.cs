@@ -137,12 +137,13 @@ public class PHPConnectManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only an empty string counts as a failure. The flag errorReadingStream is set and is never
-	/// reset here.
+	/// An empty reply, or one whose first field is no connect ID number (such as an error text),
+	/// counts as a failure. The flag errorReadingStream is set and is never reset here.
 	/// </summary>
 	public bool CheckIncomingData(string pData)
 	{
-		if(pData.ToString() == String.Empty)
+		int connectID;
+		if(pData.ToString() == String.Empty || !Int32.TryParse(pData.Split(ARRAY_DELIMITER.ToCharArray())[0], out connectID))
         {
             Log.Instance.Warning("Error trying to read incoming data from stream.");
             errorReadingStream = true;
@@ -155,8 +156,8 @@ public class PHPConnectManager : MonoBehaviour
 	{}
 	
 	/// <summary>
-	/// Expects "connectID;time". Replies with fewer than two fields, or with an unissued ID, are
-	/// dropped without a callback.
+	/// Expects "connectID;time". Replies with a number but no second field, or with an unissued ID,
+	/// are dropped without a callback.
 	/// </summary>
 	public void PutUTCNow(string pData)
     {

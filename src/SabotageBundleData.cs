@@ -49,6 +49,6 @@ public class SabotageBundleData
     public SabotageBundleData Clone()
     {
         return new SabotageBundleData() { id = this.id, title = this.title, description = this.description, requiredLevel = this.requiredLevel, iconName = iconName, healAmount = healAmount, 
-		autoFireAmount = autoFireAmount, shieldAmount = shieldAmount, rageAmount = rageAmount, rainOfFireAmount = rainOfFireAmount, isLoaded = this.isLoaded };
+		autoFireAmount = autoFireAmount, shieldAmount = shieldAmount, rageAmount = rageAmount, rainOfFireAmount = rainOfFireAmount, cost = cost, sabotageBundleType = sabotageBundleType, isLoaded = this.isLoaded };
     }
 }
