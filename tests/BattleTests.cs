@@ -281,6 +281,18 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void ADownloadDoneWindowClosedInAPausedBattleLeavesTheRoundPaused()
+	{
+		GameManager gm = StartWithParty();
+		GameRoundControl round = StartRound(gm);
+		TestGame.Tap("Button_Pause");
+		MenuManager.Instance.DisplayExpansionDownloadDoneWindow(true);	// a pack's download ends meanwhile
+		TestGame.Tap("Button_Close");
+		Assert.True(round.IsPaused);
+		Assert.True(TestGame.Shown("Panel_GamePauseScreen"));
+	}
+
+	[Fact]
 	public void PauseHoldsTheRoundAndRestartBeginsItAgain()
 	{
 		GameManager gm = StartWithParty();

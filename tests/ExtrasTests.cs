@@ -395,28 +395,4 @@ public class ExtrasTests : IDisposable
 		Assert.Equal(new[] { "DragonScorchling", "DragonFrostwing" }, packs.expansionPackContents_Zones[0].FindAll(c => c.myData is CharacterData).ConvertAll(c => c.assetName).ToArray());
 		Assert.Equal(new[] { "DragonScorchling", "DragonFrostwing", "DragonAshmaw" }, packs.expansionPackContents_Zones[1].FindAll(c => c.myData is CharacterData).ConvertAll(c => c.assetName).ToArray());
 	}
-
-	[Fact]
-	public void ADownloadDoneWindowClosedInAPausedBattleLeavesTheRoundPaused()
-	{
-		GameManager gm = StartGame();
-		gm.playerData.SetMenuTutorialAsFinished();
-		gm = StartGame(false);
-		gm.playerData.SetCharRecruitStatus(1, RecruitState.Recruited);
-		gm.playerData.SaveCharacterRecruitState(1, RecruitState.Recruited);
-		gm.playerData.PartyMemberIDs = new int[] { 1, -1, -1 };
-		gm.playerData.SaveAllPartyMembers();
-		int[] mastery = gm.playerData.CityMasteryLevel;
-		mastery[0] = 1;	// Millbrook won: Stonehollow is open
-		gm.playerData.CityMasteryLevel = mastery;
-		gm.RunLevel(gm.GetLevelDetails(2));
-		Assert.True(TestGame.RunUntil(() => GameObject.Find("Button_Fight") != null, 30f), "no boost window before the round");
-		TestGame.Tap("Button_Fight");
-		Assert.True(TestGame.RunUntil(() => gm.currentRoundControl.CurrentGameRoundState == GameRoundState.RunningIdle, 20f), "the round did not start");
-		TestGame.Tap("Button_Pause");
-		MenuManager.Instance.DisplayExpansionDownloadDoneWindow(true);	// a pack's download ends meanwhile
-		TestGame.Tap("Button_Close");
-		Assert.True(gm.currentRoundControl.IsPaused);
-		Assert.True(TestGame.Shown("Panel_GamePauseScreen"));
-	}
 }

@@ -85,7 +85,7 @@ public class TutorialTests : IDisposable
 		Assert.True(TestGame.RunUntil(() => gm.isTutorialActive, 10f));
 		gm.RunLevel(gm.GetLevelDetails(1));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("Tutorial_Part2_Step0"), 30f), "no battle tutorial");
-		TutorialRoundControl tutorial = UnityEngine.Object.FindObjectOfType(typeof(TutorialRoundControl)) as TutorialRoundControl;
+		TutorialRoundControl tutorial = TestGame.Find<TutorialRoundControl>();
 		tutorial.ReplayTutorialStep();
 		Host.Wait(1f);
 		tutorial.ReplayTutorialStep();		// failed again while the fail panel shows
