@@ -17,7 +17,7 @@ public class PHPConnectManager : MonoBehaviour
 	/// <summary>
 	/// Equals int.MaxValue. Masking with it clears the sign bit so IDs are never negative.
 	/// </summary>
-	public static int INT_MAX = 2147483647;
+	public static int INT_MAX = int.MaxValue;
 	
 	public PHPHandler 	php;
 	
