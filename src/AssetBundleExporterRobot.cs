@@ -31,9 +31,9 @@ public class AssetBundleExporterRobot : MonoBehaviour
     /// </summary>
     public IEnumerator __GetAssetVersions()
     {
-        float _curFileLoadingProgress = 0;
+        float curFileLoadingProgress = 0;
         string remotePath = NetworkUpdateManager.CSV_REMOTE_FOLDER + "/data/" + NetworkUpdateManager.ASSET_VERSION_DATA_FILE_NAMES[0] + ".csv";
-        _curFileLoadingProgress = 0;
+        curFileLoadingProgress = 0;
         Debug.Log("Starting download: " + remotePath);
         Debug.Log(" - " + remotePath);
 
@@ -41,8 +41,8 @@ public class AssetBundleExporterRobot : MonoBehaviour
         {
             while (!www.isDone)
             {
-                _curFileLoadingProgress = www.progress;
-                Debug.Log("Progress: " + _curFileLoadingProgress.ToString());
+                curFileLoadingProgress = www.progress;
+                Debug.Log("Progress: " + curFileLoadingProgress.ToString());
                 yield return new WaitForEndOfFrame();
             }
 
