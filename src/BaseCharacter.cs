@@ -185,10 +185,10 @@ public class BaseCharacter : MonoBehaviour
 
 	}
 
-	public virtual void ApplyDamageBoost(float pDefBoost)
+	public virtual void ApplyDamageBoost(float pDamageBoost)
 	{
 		// Adds to the weapon data's base damage rather than to earlier boosts.
-		this.CurrentWeapon.SetWeaponDamage(this.CurrentWeapon.myWeaponData.damage + pDefBoost);
+		this.CurrentWeapon.SetWeaponDamage(this.CurrentWeapon.myWeaponData.damage + pDamageBoost);
 	}
 	
 	/// <summary>
