@@ -337,16 +337,16 @@ public class EnemyController : BaseCharacter {
 		myAnimation.CrossFade("Shoot", 0.1f);
 		// Two thirds of the Shoot clip. For example, a 1.5 s clip fires at 1 s and returns to IDLE
 		// at 2 s.
-		float shootTimeHalved = myAnimation["Shoot"].length / 3f * 2f;
+		float shootDelay = myAnimation["Shoot"].length / 3f * 2f;
 		
-		yield return new WaitForSeconds(shootTimeHalved);
+		yield return new WaitForSeconds(shootDelay);
 		// If the state changed during the wait, no shot is fired and the state is left alone.
 		if (_currentState == BEHAVIOUR_STATES.SHOOTING) {
 			PlayShootSFX();
 
 			_currentWeapon.ShootFixedCharge(_projectileSpeed);
 
-			yield return new WaitForSeconds(shootTimeHalved);
+			yield return new WaitForSeconds(shootDelay);
 	    ResetState();
 		}
 	}
