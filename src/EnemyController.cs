@@ -108,7 +108,7 @@ public class EnemyController : BaseCharacter {
 		}
 		if (_currentState == BEHAVIOUR_STATES.IDLE) 
 		{
-			bool _opposite = false;
+			bool shouldChangeDirection = false;
 			// _prevState names the next step, not the axis last moved. After the first pass the
 			// cycle is SHOOTING (retarget and move), MOVING_VERT (move), MOVING_HOR (shoot).
 			switch (_prevState) 
@@ -128,9 +128,9 @@ public class EnemyController : BaseCharacter {
 				  break;
 			  case BEHAVIOUR_STATES.SHOOTING:
 				  ChooseTarget();
-				  _opposite = Random.Range(0,2) == 1?true:false;
+				  shouldChangeDirection = Random.Range(0,2) == 1?true:false;
 				  _prevState = BEHAVIOUR_STATES.MOVING_VERT;
-				  if (_opposite) 
+				  if (shouldChangeDirection) 
 				  {
 					    MoveVertically();
 				  } 
@@ -140,9 +140,9 @@ public class EnemyController : BaseCharacter {
 				  }
 				  break;
 			  case BEHAVIOUR_STATES.MOVING_VERT:
-				  _opposite = Random.Range(0,2) == 1?true:false;
+				  shouldChangeDirection = Random.Range(0,2) == 1?true:false;
 				  _prevState = BEHAVIOUR_STATES.MOVING_HOR;
-				  if (_opposite) 
+				  if (shouldChangeDirection) 
 				  {
 					  MoveVertically();
 				  } 
