@@ -127,8 +127,7 @@ public class GameRoundInterface : MonoBehaviour
 			_gameRoundMode = GameRoundMode.Regular;
 			if(_lblBlitzMode != null)
 			{
-				GameObject go = _lblBlitzMode;
-				Destroy(go);
+				Destroy(_lblBlitzMode);
 				_lblBlitzMode = null;
 			}
 			return;
@@ -836,8 +835,7 @@ public class GameRoundInterface : MonoBehaviour
 		
 		if(_lblBlitzMode != null)
 		{
-			GameObject go = _lblBlitzMode;
-			Destroy(go);
+			Destroy(_lblBlitzMode);
 			_lblBlitzMode = null;
 		}
 		

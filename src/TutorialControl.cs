@@ -76,8 +76,7 @@ public class TutorialControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 
@@ -172,8 +171,7 @@ public class TutorialControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 		

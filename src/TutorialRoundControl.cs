@@ -67,10 +67,8 @@ public class TutorialRoundControl : MonoBehaviour
 	//Should be called when setting the new panel
 	public GameObject LoadTutorialPanel( string pPanelName )
 	{
-		string tutPanelName = pPanelName;
-		
 		//If current panel is same as new panel, then we stay the same
-		if (_curTutorialPanel != null && _curTutorialPanel.name == tutPanelName) 
+		if (_curTutorialPanel != null && _curTutorialPanel.name == pPanelName) 
 		{
 			return _curTutorialPanel;
 		}
@@ -78,13 +76,12 @@ public class TutorialRoundControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 		
-		GameObject newTutPanel = Instantiate(Resources.Load("TutorialObjects/" + tutPanelName)) as GameObject;
-		newTutPanel.name = tutPanelName;
+		GameObject newTutPanel = Instantiate(Resources.Load("TutorialObjects/" + pPanelName)) as GameObject;
+		newTutPanel.name = pPanelName;
 		newTutPanel.transform.parent = MenuManager.Instance.uiPanelSpawnRoot.transform;
 		newTutPanel.transform.localPosition = Vector3.zero;
 		newTutPanel.transform.localScale = Vector3.one;
@@ -151,8 +148,7 @@ public class TutorialRoundControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 		
@@ -178,8 +174,7 @@ public class TutorialRoundControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 			_curTutorialPanel = null;
 		}
