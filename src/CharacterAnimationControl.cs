@@ -147,7 +147,6 @@ public class CharacterAnimationControl : MonoBehaviour
 	{
         if (!isBeingSabotaged)
         {
-            AnimationState curAnimState = null;
             if (myAnimation.isPlaying)
             {
                 myAnimation.Play();
@@ -180,8 +179,6 @@ public class CharacterAnimationControl : MonoBehaviour
 
     IEnumerator __DoStarPowerAnimation(string pStarPowerName)
     {
-        AnimationState curBoostAnimState = null;
-
         myAnimation.CrossFade(pStarPowerName, 0.3f, PlayMode.StopAll);
         while (myAnimation[pStarPowerName].time < 0.5f)
         {

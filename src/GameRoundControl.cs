@@ -894,7 +894,6 @@ public class GameRoundControl : MonoBehaviour
 		this._isGameLoopRunning = true;
 		float delta = 0.0f;
 		float tmrStartingMark = 0.0f;
-		float tmrGameRoundTime = 0.0f;
 		
 		while(!this._isStageReady)
 		{
@@ -937,7 +936,6 @@ public class GameRoundControl : MonoBehaviour
 	                }
 					break;
 				case GameRoundState.RunningIdle:
-		            tmrGameRoundTime += delta;
 		            this._tmrWaveCountdown -= delta;
 		            if (this._tmrWaveCountdown <= 0.0f)
 		            {
@@ -1016,8 +1014,6 @@ public class GameRoundControl : MonoBehaviour
 	private IEnumerator __SpawnPlayers()
 	{
 		CharacterData charData = null;
-		GameObject prefab = null;
-		GameObject tempObj = null;
 		Vector3 spawnPos = Vector3.zero;
 		
 		int[] ids = GameManager.Instance.playerData.PartyMemberIDs;
@@ -1186,10 +1182,8 @@ public class GameRoundControl : MonoBehaviour
 	{
 		CharacterData charData = null;
 		EnemyController unusedObj = null;
-		GameObject tempObj = null;
 		Vector3 spawnPos = Vector3.zero;
 		Vector3 offScreenPos = Vector3.zero;
-		float offset = 0.0f;
 		
 		for (int i = 0; i < pAmount; i++)
 		{			
@@ -1206,7 +1200,6 @@ public class GameRoundControl : MonoBehaviour
 			offScreenPos.x = spawnPos.x + 7.5f;
 			offScreenPos.y = spawnPos.y;
 			offScreenPos.z = spawnPos.z;
-			offset = offScreenPos.x - spawnPos.x;
 			
 			unusedObj = this._enemyPool.Find((EnemyController element) =>
 			{
@@ -1360,7 +1353,6 @@ public class GameRoundControl : MonoBehaviour
 	{
 		this._isShieldActive = true;
 		
-		float defBoost = 0.0f;
 		float curDelta = 0.0f;
 		
 		//time when shield flickers
@@ -1484,7 +1476,6 @@ public class GameRoundControl : MonoBehaviour
 	private IEnumerator __ActivateRage(UILabel pTimerLabel)
 	{
 		this._isRageActive = true;
-		float rageBoost = 0.0f;
 		BaseParticleEffect[] particleEffects = new BaseParticleEffect[this._players.Count];
 		
 		for(int i = 0; i < this._players.Count; i++)

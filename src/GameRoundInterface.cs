@@ -754,10 +754,6 @@ public class GameRoundInterface : MonoBehaviour
 		if(_isDragging == true && _curPlayerTarget != null && _curPlayerTarget.IsDead == false && pDragTouch == _curPlayerTouchIndex 
 			&& _curPlayerTarget.CanDrag == true)
 		{
-			bool isPosionXValid			= false;
-			bool isPosionZValid			= false;
-			Vector3 prevPlayerPosition 	= Vector3.zero;
-			Vector3 curPlayerPosition 	= Vector3.zero;
 			Vector3 curMousePosition	= new Vector3();
 			Vector3 curTransformPosition	= new Vector3(_curPlayerTarget.transform.position.x, 
 										_curPlayerTarget.transform.position.y, _curPlayerTarget.transform.position.z);
@@ -869,7 +865,6 @@ public class GameRoundInterface : MonoBehaviour
 		roundOverDetails.totalRoundScore 	= _gameRoundControl.RoundScore + (pLevelDetails.playerSurvivalPoints * _gameRoundControl.PlayerCount);
 		roundOverDetails.rewardSoftCash 	= pLevelDetails.softCashReward;
 		roundOverDetails.survivalSoftCash	= pLevelDetails.playerSurvivalPoints * _gameRoundControl.PlayerCount;
-		int levelStarRating = 0;
 		
 		// levelID is 1-based and used as an index into CityMasteryLevel. A level already mastered
 		// pays its reward scaled by the replay modifier.

@@ -163,8 +163,6 @@ public class TutorialControl : MonoBehaviour
 		FlurryManager.Instance.LogEvent( FlurryManager.EVENT_COMPLETE_TUT_STEP + "_" + _curTutorialStep.ToString(), false );
 
 		MenuManager.Instance.StopPulseObjects(_curPulseGameObjects, _curPulseObjsOriginScale);
-
-		GameRoundInterface gri = null;
 		
 		_curTutorialStep++;
 		

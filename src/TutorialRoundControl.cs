@@ -124,7 +124,6 @@ public class TutorialRoundControl : MonoBehaviour
 	/// </summary>
 	public void ActivateCurrentTutorialRoundStep()
 	{
-		GameRoundControl grControl = Object.FindObjectOfType<GameRoundControl>();
 		//change pulse for boost tab
 		if (_curTutorialStep == MAX_TUTORIAL_STEPS - 1)
 		{
@@ -141,8 +140,6 @@ public class TutorialRoundControl : MonoBehaviour
 	/// </summary>
 	public void AdvanceTutorialStep()
 	{
-		UIButtonEx[] bnz = Object.FindObjectsOfType<UIButtonEx>();
-		
 		_curTutorialStep++;
 		
 		//If current panel exists, then we delete it
