@@ -108,7 +108,7 @@ public class EnemyController : BaseCharacter {
 		}
 		if (_currentState == BEHAVIOUR_STATES.IDLE) 
 		{
-			bool _opposite = false;
+			bool shouldChangeDirection = false;
 			// _prevState names the next step, not the axis last moved. After the first pass the
 			// cycle is SHOOTING (retarget and move), MOVING_VERT (move), MOVING_HOR (shoot).
 			switch (_prevState) 
@@ -128,9 +128,9 @@ public class EnemyController : BaseCharacter {
 				  break;
 			  case BEHAVIOUR_STATES.SHOOTING:
 				  ChooseTarget();
-				  _opposite = Random.Range(0,2) == 1?true:false;
+				  shouldChangeDirection = Random.Range(0,2) == 1?true:false;
 				  _prevState = BEHAVIOUR_STATES.MOVING_VERT;
-				  if (_opposite) 
+				  if (shouldChangeDirection) 
 				  {
 					    MoveVertically();
 				  } 
@@ -140,9 +140,9 @@ public class EnemyController : BaseCharacter {
 				  }
 				  break;
 			  case BEHAVIOUR_STATES.MOVING_VERT:
-				  _opposite = Random.Range(0,2) == 1?true:false;
+				  shouldChangeDirection = Random.Range(0,2) == 1?true:false;
 				  _prevState = BEHAVIOUR_STATES.MOVING_HOR;
-				  if (_opposite) 
+				  if (shouldChangeDirection) 
 				  {
 					  MoveVertically();
 				  } 
@@ -337,16 +337,16 @@ public class EnemyController : BaseCharacter {
 		myAnimation.CrossFade("Shoot", 0.1f);
 		// Two thirds of the Shoot clip. For example, a 1.5 s clip fires at 1 s and returns to IDLE
 		// at 2 s.
-		float shootTimeHalved = myAnimation["Shoot"].length / 3f * 2f;
+		float shootDelay = myAnimation["Shoot"].length / 3f * 2f;
 		
-		yield return new WaitForSeconds(shootTimeHalved);
+		yield return new WaitForSeconds(shootDelay);
 		// If the state changed during the wait, no shot is fired and the state is left alone.
 		if (_currentState == BEHAVIOUR_STATES.SHOOTING) {
 			PlayShootSFX();
 
 			_currentWeapon.ShootFixedCharge(_projectileSpeed);
 
-			yield return new WaitForSeconds(shootTimeHalved);
+			yield return new WaitForSeconds(shootDelay);
 	    ResetState();
 		}
 	}

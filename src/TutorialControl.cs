@@ -76,8 +76,7 @@ public class TutorialControl : MonoBehaviour
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 
@@ -164,16 +163,13 @@ public class TutorialControl : MonoBehaviour
 		FlurryManager.Instance.LogEvent( FlurryManager.EVENT_COMPLETE_TUT_STEP + "_" + _curTutorialStep.ToString(), false );
 
 		MenuManager.Instance.StopPulseObjects(_curPulseGameObjects, _curPulseObjsOriginScale);
-
-		GameRoundInterface gri = null;
 		
 		_curTutorialStep++;
 		
 		//If current panel exists, then we delete it
 		if (_curTutorialPanel != null)
 		{
-			GameObject oldTutObj = _curTutorialPanel;
-			Destroy(oldTutObj);
+			Destroy(_curTutorialPanel);
 			Resources.UnloadUnusedAssets();
 		}
 		
