@@ -808,7 +808,7 @@ public class MenuManager : MonoBehaviour
 		Handheld.StartActivityIndicator();
 	}
 	
-	public void HideNativeLoadingSpinnner()
+	public void HideNativeLoadingSpinner()
 	{	
 		Handheld.StopActivityIndicator();
 	}

@@ -67,13 +67,13 @@ public class NativeXManager : MonoBehaviour
 			NativeXCore.showAd(_currentAd);
 			Log.Instance.Add("Showing Ad");
 		}
-		MenuManager.Instance.HideNativeLoadingSpinnner();
+		MenuManager.Instance.HideNativeLoadingSpinner();
 	}
 	
 	private void OnNoAdLoaded(string pAdName)
 	{
 		_isVideoLoading = false;
-		MenuManager.Instance.HideNativeLoadingSpinnner();
+		MenuManager.Instance.HideNativeLoadingSpinner();
 	}
 	
 	private void OnActionCompleted(string pAdName)
@@ -215,7 +215,7 @@ public class NativeXManager : MonoBehaviour
 			NativeXHandler.CancelVideo();
 		}
 		_isVideoLoading = false;
-		MenuManager.Instance.HideNativeLoadingSpinnner();
+		MenuManager.Instance.HideNativeLoadingSpinner();
 	}
 	
 	private void _ShowVideo()
