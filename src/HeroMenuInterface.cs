@@ -387,7 +387,7 @@ public class HeroMenuInterface : MonoBehaviour
     public UISprite icoClassType;
     public UIGrid scrollView;
 
-    private static Predicate<CharacterData> PC = delegate(CharacterData element) { return !element.isHidden; };
+    private static Predicate<CharacterData> IsNotHidden = delegate(CharacterData element) { return !element.isHidden; };
 
     private RotateThrow _curRotatingChar;
     #endregion
@@ -455,7 +455,7 @@ public class HeroMenuInterface : MonoBehaviour
         }
 
         // Heroes marked isHidden are left out of the roster.
-        _iCharList = GameManager.Instance._characterDataList.FindAll(PC);
+        _iCharList = GameManager.Instance._characterDataList.FindAll(IsNotHidden);
 
         // During the tutorial the roster keeps the game's own list order.
         if (!GameManager.Instance.isTutorialActive)
