@@ -493,7 +493,7 @@ public class MenuManager : MonoBehaviour
 		
 		UISprite bkgSprite = null;
 		Color oldColor;
-		Color halfColor;
+		Color clearColor;
 		Color fullColor;
 		
 		menuWindow.name = pPanelName;
@@ -507,10 +507,10 @@ public class MenuManager : MonoBehaviour
 			if(bkgSprite)
 			{
 				oldColor = bkgSprite.color;
-				halfColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
+				clearColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
 				fullColor = new Color(oldColor.r, oldColor.g, oldColor.b, 1.0f);
 				
-				bkgSprite.color = halfColor;
+				bkgSprite.color = clearColor;
 				
 				HOTween.To(bkgSprite, PANEL_TWEEN_IN_TIME, new TweenParms().Prop("color", fullColor));
 			}
@@ -584,7 +584,7 @@ public class MenuManager : MonoBehaviour
 		
 		UISprite bkgSprite = null;
 		Color oldColor;
-		Color halfColor;
+		Color clearColor;
 		Color fullColor;
 		
 		if(bkgGO)
@@ -593,10 +593,10 @@ public class MenuManager : MonoBehaviour
 			if(bkgSprite)
 			{
 				oldColor = bkgSprite.color;
-				halfColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
+				clearColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
 				fullColor = new Color(oldColor.r, oldColor.g, oldColor.b, 1.0f);
 				
-				bkgSprite.color = halfColor;
+				bkgSprite.color = clearColor;
 				
 				HOTween.To(bkgSprite, PANEL_TWEEN_IN_TIME, new TweenParms().Prop("color", fullColor));
 			}
@@ -1220,9 +1220,9 @@ public class MenuManager : MonoBehaviour
 	public void DisplayAchievementsWindow()
 	{
 		GameObject achievementWin = _LoadNewUIWindow("Panel_AchievementsWindow");
-		AchievementsWindow schievementWin = achievementWin.GetComponent<AchievementsWindow>();
+		AchievementsWindow achievementsWindow = achievementWin.GetComponent<AchievementsWindow>();
 		
-		schievementWin.Initialize();
+		achievementsWindow.Initialize();
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
