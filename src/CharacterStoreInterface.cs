@@ -566,7 +566,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 		int reloadSpeedUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.ReloadSpeed);
 		int aoeDurationUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.AOEDOTDuration);
 		int aoeRadiusUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.AOERadius);	
-		int extraLVLupgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.BlitzPower);	
+		int blitzPowerUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.BlitzPower);	
 		
 		// Set up default progress bars while we update progress bars with proper values
 		healthProgBar.sliderValue = 0.01f;
@@ -597,8 +597,8 @@ public class CharacterStoreInterface : MonoBehaviour {
 		if(aoeRadiusUpgRank > 0) {
 			aoeRadiusProgBar.sliderValue = ((float)aoeRadiusUpgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
 		}
-		if(extraLVLupgRank > 0) {
-			blitzStrProgBar.sliderValue = ((float)extraLVLupgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
+		if(blitzPowerUpgRank > 0) {
+			blitzStrProgBar.sliderValue = ((float)blitzPowerUpgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
 		}
 		
 		// Set up buy button UI
