@@ -55,12 +55,12 @@ public class CharacterStoreInterface : MonoBehaviour {
 	private UIButtonScale _btnRecruitScale;
 	private UIButtonMessageEx _btnRecruitMsg;
 	private UIButtonEx _btnAddToParty;
-	private UIButtonEx _btnNextRank;
-	private UIButtonScale _btnNextRankScale;
-	private UIButtonMessageEx _btnNextRankMsg;
-	private UIButtonEx _btnPrevRank;
-	private UIButtonScale _btnPrevRankScale;
-	private UIButtonMessageEx _btnPrevRankMsg;
+	private UIButtonEx _btnNextChar;
+	private UIButtonScale _btnNextCharScale;
+	private UIButtonMessageEx _btnNextCharMsg;
+	private UIButtonEx _btnPrevChar;
+	private UIButtonScale _btnPrevCharScale;
+	private UIButtonMessageEx _btnPrevCharMsg;
 	private UILabel _lblBuyBtnCostValue;
 	private bool _isCountingDownDeliveryTime = false;
 	private bool _isCountingDownRecoveryTime = false;
@@ -300,14 +300,14 @@ public class CharacterStoreInterface : MonoBehaviour {
 		_btnAddToParty = go.GetComponent<UIButtonEx>();
 		
 		go = GameObject.Find("Button_NextChar");
-		_btnNextRank = go.GetComponent<UIButtonEx>();
-		_btnNextRankScale = go.GetComponent<UIButtonScale>();
-		_btnNextRankMsg = go.GetComponent<UIButtonMessageEx>();
+		_btnNextChar = go.GetComponent<UIButtonEx>();
+		_btnNextCharScale = go.GetComponent<UIButtonScale>();
+		_btnNextCharMsg = go.GetComponent<UIButtonMessageEx>();
 		
 		go = GameObject.Find("Button_PrevChar");
-		_btnPrevRank = go.GetComponent<UIButtonEx>();
-		_btnPrevRankScale = go.GetComponent<UIButtonScale>();
-		_btnPrevRankMsg = go.GetComponent<UIButtonMessageEx>();
+		_btnPrevChar = go.GetComponent<UIButtonEx>();
+		_btnPrevCharScale = go.GetComponent<UIButtonScale>();
+		_btnPrevCharMsg = go.GetComponent<UIButtonMessageEx>();
 		
 		go = GameObject.Find("Label_RecruitCostValue");		
 		_lblBuyBtnCostValue = go.GetComponent<UILabel>();
@@ -852,15 +852,15 @@ public class CharacterStoreInterface : MonoBehaviour {
 	}
 
 	public void EnableButton_NextCharacter(bool pEnable) {
-		_btnNextRank.isEnabled = pEnable;
-		_btnNextRankMsg.enabled = pEnable;
-		_btnNextRankScale.enabled = pEnable;
+		_btnNextChar.isEnabled = pEnable;
+		_btnNextCharMsg.enabled = pEnable;
+		_btnNextCharScale.enabled = pEnable;
 	}
 	
 	public void EnableButton_PrevCharacter(bool pEnable) {
-		_btnPrevRank.isEnabled = pEnable;	
-		_btnPrevRankMsg.enabled = pEnable;
-		_btnPrevRankScale.enabled = pEnable;
+		_btnPrevChar.isEnabled = pEnable;	
+		_btnPrevCharMsg.enabled = pEnable;
+		_btnPrevCharScale.enabled = pEnable;
 	}
 	
 	public void ContinueDeliveryCountdown() {
