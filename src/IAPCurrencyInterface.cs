@@ -73,15 +73,15 @@ public class IAPCurrencyInterface : MonoBehaviour
 			{
 				if((tmpBtn = tmpGO.GetComponent<UIButtonMessageEx>()) != null)
 				{
-					int cashAmt = (int)tmpBtn.pParam[0];
-					int priceCode = (int)tmpBtn.pParam[1];
+					int cashType = (int)tmpBtn.pParam[0];
+					int cashItem = (int)tmpBtn.pParam[1];
 					Transform tmpT = null;
 					UILabel tmpLabel = null;
 					tmpT = tmpBtn.transform.parent.Find("Label_CashReturn");
 					if(tmpT)
 					{
 						tmpLabel = tmpT.gameObject.GetComponent<UILabel>();
-						tmpLabel.text = GameManager.ToCurrencyString(IAPManager.Instance.GetRegularCashValue(cashAmt, priceCode));
+						tmpLabel.text = GameManager.ToCurrencyString(IAPManager.Instance.GetRegularCashValue(cashType, cashItem));
 					}
 					this.buttons.Add(tmpBtn);
 				}
