@@ -348,9 +348,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(isCharPreviewStageShowing)
 		{
-			HeroPreviewStage tempStage = heroPreviewStage;
-			
-			Destroy(tempStage.gameObject);
+			Destroy(heroPreviewStage.gameObject);
 			
 			heroPreviewStage = null;
 			isCharPreviewStageShowing = false;
@@ -386,8 +384,7 @@ public class MenuManager : MonoBehaviour
 		
 		if(isCharPreviewStageShowing)
 		{
-			HeroPreviewStage oldStage = heroPreviewStage;
-			Destroy(oldStage.gameObject);
+			Destroy(heroPreviewStage.gameObject);
 			
 			heroPreviewStage = null;
 			isCharPreviewStageShowing = false;
@@ -420,8 +417,7 @@ public class MenuManager : MonoBehaviour
 		// old panel's assets until a later unload.
 		if(!pLoadAdditively)
 		{
-			GameObject oldPanel = curUIPanel;
-			Destroy(oldPanel);
+			Destroy(curUIPanel);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -480,8 +476,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(curUIWindow!=null && !pLoadAdditively)
 		{
-			GameObject oldWindow = curUIWindow;
-			Destroy(oldWindow);
+			Destroy(curUIWindow);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -568,8 +563,7 @@ public class MenuManager : MonoBehaviour
 		
 		if(curUIHUD!=null && !pLoadAdditively)
 		{
-			GameObject oldWindow = curUIHUD;
-			Destroy(oldWindow);
+			Destroy(curUIHUD);
 			
 			Resources.UnloadUnusedAssets();
 		}
@@ -736,7 +730,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayIAPWin_Energy()
 	{
-		GameObject energyWin = _LoadNewUIWindow("Panel_IAPWin_Energy");
+		_LoadNewUIWindow("Panel_IAPWin_Energy");
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -837,7 +831,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayGameCenterFailWindow()
 	{
-		GameObject gcFailWin = _LoadNewUIWindow("Panel_GameCenterFailWindow");
+		_LoadNewUIWindow("Panel_GameCenterFailWindow");
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -852,12 +846,12 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayTutorialStartWindow()
 	{
-		GameObject tutorialStartWin = _LoadNewUIWindow("Panel_TutorialStart");
+		_LoadNewUIWindow("Panel_TutorialStart");
 	}
 	
 	public void DisplayTutorialRoundStartWindow()
 	{
-		GameObject tutorialRoundStartWin = _LoadNewUIWindow("Panel_TutorialRoundStart");
+		_LoadNewUIWindow("Panel_TutorialRoundStart");
 	}
 	
 	#endregion
@@ -1542,8 +1536,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(isReconnectShowing && reconnectWindow!=null)
 		{
-			GameObject reconnectWin = reconnectWindow;
-			Destroy(reconnectWin);
+			Destroy(reconnectWindow);
 			Resources.UnloadUnusedAssets();
 		}
 		
@@ -1586,8 +1579,7 @@ public class MenuManager : MonoBehaviour
 		if(isTextLabelShowing)
 		{
 			CancelInvoke("HideTextLabel");
-			GameObject labelObj = curTextLabel;
-			Destroy(labelObj);
+			Destroy(curTextLabel);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -1697,8 +1689,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(curUIWindow!=null)
 		{
-			GameObject oldWindow = curUIWindow;
-			Destroy(oldWindow);
+			Destroy(curUIWindow);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -1722,7 +1713,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayExpansionDownloadNotificationWindow()
 	{
-		GameObject notifyWindow = _LoadNewUIWindow("Panel_ExpansionDownloadNotificationWindow", true, true);
+		_LoadNewUIWindow("Panel_ExpansionDownloadNotificationWindow", true, true);
 	}
 
 	public void DisplayExpansionDownloadDoneWindow(bool pIsSuccessful)
