@@ -59,8 +59,7 @@ public class CharacterMainHUDInterface : MonoBehaviour
     public void SetEnergy(int pCurEnergy, int pMaxEnergy, int pEnergyOffset)
     {
         lblEnergyValue.text = pCurEnergy.ToString() + "/" + pMaxEnergy.ToString();
-            float pValue = (float)pCurEnergy / (float)pMaxEnergy;
-            sldrEnergyBar.sliderValue = pValue;
+            sldrEnergyBar.sliderValue = (float)pCurEnergy / (float)pMaxEnergy;
 
         // The timer and next-energy text show for any value other than exactly max, including
         // values above it.

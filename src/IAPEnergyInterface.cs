@@ -83,9 +83,6 @@ public class IAPEnergyInterface : MonoBehaviour
 
     public void OnVideoComplete(string pAdName)
     {
-        string eventname = String.Empty;
-        int usernewenergy = 0;
-
         if (GameManager.Instance.playerData.PlayerEnergy >= PlayerData.MAX_ENERGY)
         {
             _isTimerDisabled = true;
