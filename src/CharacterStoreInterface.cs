@@ -93,7 +93,6 @@ public class CharacterStoreInterface : MonoBehaviour {
 			UICharacterSelectDisplay charDisplayScript = currentCenterCurrentObject.GetComponent<UICharacterSelectDisplay>();
 			if(charDisplayScript) {
 				panelMsgScript = charDisplayScript.GetComponent<UIButtonMessageEx>();
-				CharacterData currentCharScript = new CharacterData();
 				// The panel's first message parameter carries its index into _iCharList; an
 				// out-of-range index leaves the current hero unchanged.
 				if(panelMsgScript.pParam.Length > 0) {
