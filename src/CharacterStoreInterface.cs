@@ -85,12 +85,12 @@ public class CharacterStoreInterface : MonoBehaviour {
 		
 		// Called after each swipe settles; it only reloads when a different panel is now centred,
 		// so repeated callbacks for the same panel are ignored.
-		GameObject currentCenterCurrentObject = _centerOnChildScript.centeredObject;
-		if(_curFocalPanel != currentCenterCurrentObject) {
+		GameObject centeredPanel = _centerOnChildScript.centeredObject;
+		if(_curFocalPanel != centeredPanel) {
 			// if the Central panel being displayed is a new one, then the inner character model on the newly displayed panel needs to be brought into focus / loaded, and all other panels unloaded			
 			int charIndex = 0;
 			UIButtonMessageEx panelMsgScript = null;
-			UICharacterSelectDisplay charDisplayScript = currentCenterCurrentObject.GetComponent<UICharacterSelectDisplay>();
+			UICharacterSelectDisplay charDisplayScript = centeredPanel.GetComponent<UICharacterSelectDisplay>();
 			if(charDisplayScript) {
 				panelMsgScript = charDisplayScript.GetComponent<UIButtonMessageEx>();
 				// The panel's first message parameter carries its index into _iCharList; an
@@ -109,7 +109,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 				}				
 				
 			}			
-			_curFocalPanel = currentCenterCurrentObject;
+			_curFocalPanel = centeredPanel;
 		}
 	}
 	
