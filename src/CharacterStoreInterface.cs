@@ -55,12 +55,12 @@ public class CharacterStoreInterface : MonoBehaviour {
 	private UIButtonScale _btnRecruitScale;
 	private UIButtonMessageEx _btnRecruitMsg;
 	private UIButtonEx _btnAddToParty;
-	private UIButtonEx _btnNextRank;
-	private UIButtonScale _btnNextRankScale;
-	private UIButtonMessageEx _btnNextRankMsg;
-	private UIButtonEx _btnPrevRank;
-	private UIButtonScale _btnPrevRankScale;
-	private UIButtonMessageEx _btnPrevRankMsg;
+	private UIButtonEx _btnNextChar;
+	private UIButtonScale _btnNextCharScale;
+	private UIButtonMessageEx _btnNextCharMsg;
+	private UIButtonEx _btnPrevChar;
+	private UIButtonScale _btnPrevCharScale;
+	private UIButtonMessageEx _btnPrevCharMsg;
 	private UILabel _lblBuyBtnCostValue;
 	private bool _isCountingDownDeliveryTime = false;
 	private bool _isCountingDownRecoveryTime = false;
@@ -85,15 +85,14 @@ public class CharacterStoreInterface : MonoBehaviour {
 		
 		// Called after each swipe settles; it only reloads when a different panel is now centred,
 		// so repeated callbacks for the same panel are ignored.
-		GameObject currentCenterCurrentObject = _centerOnChildScript.centeredObject;
-		if(_curFocalPanel != currentCenterCurrentObject) {
+		GameObject centeredPanel = _centerOnChildScript.centeredObject;
+		if(_curFocalPanel != centeredPanel) {
 			// if the Central panel being displayed is a new one, then the inner character model on the newly displayed panel needs to be brought into focus / loaded, and all other panels unloaded			
 			int charIndex = 0;
 			UIButtonMessageEx panelMsgScript = null;
-			UICharacterSelectDisplay charDisplayScript = currentCenterCurrentObject.GetComponent<UICharacterSelectDisplay>();
+			UICharacterSelectDisplay charDisplayScript = centeredPanel.GetComponent<UICharacterSelectDisplay>();
 			if(charDisplayScript) {
 				panelMsgScript = charDisplayScript.GetComponent<UIButtonMessageEx>();
-				CharacterData currentCharScript = new CharacterData();
 				// The panel's first message parameter carries its index into _iCharList; an
 				// out-of-range index leaves the current hero unchanged.
 				if(panelMsgScript.pParam.Length > 0) {
@@ -110,7 +109,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 				}				
 				
 			}			
-			_curFocalPanel = currentCenterCurrentObject;
+			_curFocalPanel = centeredPanel;
 		}
 	}
 	
@@ -300,14 +299,14 @@ public class CharacterStoreInterface : MonoBehaviour {
 		_btnAddToParty = go.GetComponent<UIButtonEx>();
 		
 		go = GameObject.Find("Button_NextChar");
-		_btnNextRank = go.GetComponent<UIButtonEx>();
-		_btnNextRankScale = go.GetComponent<UIButtonScale>();
-		_btnNextRankMsg = go.GetComponent<UIButtonMessageEx>();
+		_btnNextChar = go.GetComponent<UIButtonEx>();
+		_btnNextCharScale = go.GetComponent<UIButtonScale>();
+		_btnNextCharMsg = go.GetComponent<UIButtonMessageEx>();
 		
 		go = GameObject.Find("Button_PrevChar");
-		_btnPrevRank = go.GetComponent<UIButtonEx>();
-		_btnPrevRankScale = go.GetComponent<UIButtonScale>();
-		_btnPrevRankMsg = go.GetComponent<UIButtonMessageEx>();
+		_btnPrevChar = go.GetComponent<UIButtonEx>();
+		_btnPrevCharScale = go.GetComponent<UIButtonScale>();
+		_btnPrevCharMsg = go.GetComponent<UIButtonMessageEx>();
 		
 		go = GameObject.Find("Label_RecruitCostValue");		
 		_lblBuyBtnCostValue = go.GetComponent<UILabel>();
@@ -566,7 +565,7 @@ public class CharacterStoreInterface : MonoBehaviour {
 		int reloadSpeedUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.ReloadSpeed);
 		int aoeDurationUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.AOEDOTDuration);
 		int aoeRadiusUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.AOERadius);	
-		int extraLVLupgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.BlitzPower);	
+		int blitzPowerUpgRank = GameManager.Instance.playerData.GetCharacterUpgradeRank(pCharData.charID, UpgradeType.BlitzPower);	
 		
 		// Set up default progress bars while we update progress bars with proper values
 		healthProgBar.sliderValue = 0.01f;
@@ -597,8 +596,8 @@ public class CharacterStoreInterface : MonoBehaviour {
 		if(aoeRadiusUpgRank > 0) {
 			aoeRadiusProgBar.sliderValue = ((float)aoeRadiusUpgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
 		}
-		if(extraLVLupgRank > 0) {
-			blitzStrProgBar.sliderValue = ((float)extraLVLupgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
+		if(blitzPowerUpgRank > 0) {
+			blitzStrProgBar.sliderValue = ((float)blitzPowerUpgRank / (float)UpgradeData.MAX_UPGRADE_RANK);
 		}
 		
 		// Set up buy button UI
@@ -852,15 +851,15 @@ public class CharacterStoreInterface : MonoBehaviour {
 	}
 
 	public void EnableButton_NextCharacter(bool pEnable) {
-		_btnNextRank.isEnabled = pEnable;
-		_btnNextRankMsg.enabled = pEnable;
-		_btnNextRankScale.enabled = pEnable;
+		_btnNextChar.isEnabled = pEnable;
+		_btnNextCharMsg.enabled = pEnable;
+		_btnNextCharScale.enabled = pEnable;
 	}
 	
 	public void EnableButton_PrevCharacter(bool pEnable) {
-		_btnPrevRank.isEnabled = pEnable;	
-		_btnPrevRankMsg.enabled = pEnable;
-		_btnPrevRankScale.enabled = pEnable;
+		_btnPrevChar.isEnabled = pEnable;	
+		_btnPrevCharMsg.enabled = pEnable;
+		_btnPrevCharScale.enabled = pEnable;
 	}
 	
 	public void ContinueDeliveryCountdown() {

@@ -348,9 +348,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(isCharPreviewStageShowing)
 		{
-			HeroPreviewStage tempStage = heroPreviewStage;
-			
-			Destroy(tempStage.gameObject);
+			Destroy(heroPreviewStage.gameObject);
 			
 			heroPreviewStage = null;
 			isCharPreviewStageShowing = false;
@@ -386,8 +384,7 @@ public class MenuManager : MonoBehaviour
 		
 		if(isCharPreviewStageShowing)
 		{
-			HeroPreviewStage oldStage = heroPreviewStage;
-			Destroy(oldStage.gameObject);
+			Destroy(heroPreviewStage.gameObject);
 			
 			heroPreviewStage = null;
 			isCharPreviewStageShowing = false;
@@ -420,8 +417,7 @@ public class MenuManager : MonoBehaviour
 		// old panel's assets until a later unload.
 		if(!pLoadAdditively)
 		{
-			GameObject oldPanel = curUIPanel;
-			Destroy(oldPanel);
+			Destroy(curUIPanel);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -480,8 +476,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(curUIWindow!=null && !pLoadAdditively)
 		{
-			GameObject oldWindow = curUIWindow;
-			Destroy(oldWindow);
+			Destroy(curUIWindow);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -493,7 +488,7 @@ public class MenuManager : MonoBehaviour
 		
 		UISprite bkgSprite = null;
 		Color oldColor;
-		Color halfColor;
+		Color clearColor;
 		Color fullColor;
 		
 		menuWindow.name = pPanelName;
@@ -507,10 +502,10 @@ public class MenuManager : MonoBehaviour
 			if(bkgSprite)
 			{
 				oldColor = bkgSprite.color;
-				halfColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
+				clearColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
 				fullColor = new Color(oldColor.r, oldColor.g, oldColor.b, 1.0f);
 				
-				bkgSprite.color = halfColor;
+				bkgSprite.color = clearColor;
 				
 				HOTween.To(bkgSprite, PANEL_TWEEN_IN_TIME, new TweenParms().Prop("color", fullColor));
 			}
@@ -568,8 +563,7 @@ public class MenuManager : MonoBehaviour
 		
 		if(curUIHUD!=null && !pLoadAdditively)
 		{
-			GameObject oldWindow = curUIHUD;
-			Destroy(oldWindow);
+			Destroy(curUIHUD);
 			
 			Resources.UnloadUnusedAssets();
 		}
@@ -584,7 +578,7 @@ public class MenuManager : MonoBehaviour
 		
 		UISprite bkgSprite = null;
 		Color oldColor;
-		Color halfColor;
+		Color clearColor;
 		Color fullColor;
 		
 		if(bkgGO)
@@ -593,10 +587,10 @@ public class MenuManager : MonoBehaviour
 			if(bkgSprite)
 			{
 				oldColor = bkgSprite.color;
-				halfColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
+				clearColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0.0f);
 				fullColor = new Color(oldColor.r, oldColor.g, oldColor.b, 1.0f);
 				
-				bkgSprite.color = halfColor;
+				bkgSprite.color = clearColor;
 				
 				HOTween.To(bkgSprite, PANEL_TWEEN_IN_TIME, new TweenParms().Prop("color", fullColor));
 			}
@@ -736,7 +730,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayIAPWin_Energy()
 	{
-		GameObject energyWin = _LoadNewUIWindow("Panel_IAPWin_Energy");
+		_LoadNewUIWindow("Panel_IAPWin_Energy");
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -808,7 +802,7 @@ public class MenuManager : MonoBehaviour
 		Handheld.StartActivityIndicator();
 	}
 	
-	public void HideNativeLoadingSpinnner()
+	public void HideNativeLoadingSpinner()
 	{	
 		Handheld.StopActivityIndicator();
 	}
@@ -837,7 +831,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayGameCenterFailWindow()
 	{
-		GameObject gcFailWin = _LoadNewUIWindow("Panel_GameCenterFailWindow");
+		_LoadNewUIWindow("Panel_GameCenterFailWindow");
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -852,12 +846,12 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayTutorialStartWindow()
 	{
-		GameObject tutorialStartWin = _LoadNewUIWindow("Panel_TutorialStart");
+		_LoadNewUIWindow("Panel_TutorialStart");
 	}
 	
 	public void DisplayTutorialRoundStartWindow()
 	{
-		GameObject tutorialRoundStartWin = _LoadNewUIWindow("Panel_TutorialRoundStart");
+		_LoadNewUIWindow("Panel_TutorialRoundStart");
 	}
 	
 	#endregion
@@ -1220,9 +1214,9 @@ public class MenuManager : MonoBehaviour
 	public void DisplayAchievementsWindow()
 	{
 		GameObject achievementWin = _LoadNewUIWindow("Panel_AchievementsWindow");
-		AchievementsWindow schievementWin = achievementWin.GetComponent<AchievementsWindow>();
+		AchievementsWindow achievementsWindow = achievementWin.GetComponent<AchievementsWindow>();
 		
-		schievementWin.Initialize();
+		achievementsWindow.Initialize();
 		
 		if(!MenuManager.Instance.IsCharPreviewStageShowing)
 		{
@@ -1542,8 +1536,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(isReconnectShowing && reconnectWindow!=null)
 		{
-			GameObject reconnectWin = reconnectWindow;
-			Destroy(reconnectWin);
+			Destroy(reconnectWindow);
 			Resources.UnloadUnusedAssets();
 		}
 		
@@ -1586,8 +1579,7 @@ public class MenuManager : MonoBehaviour
 		if(isTextLabelShowing)
 		{
 			CancelInvoke("HideTextLabel");
-			GameObject labelObj = curTextLabel;
-			Destroy(labelObj);
+			Destroy(curTextLabel);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -1697,8 +1689,7 @@ public class MenuManager : MonoBehaviour
 	{
 		if(curUIWindow!=null)
 		{
-			GameObject oldWindow = curUIWindow;
-			Destroy(oldWindow);
+			Destroy(curUIWindow);
 
 			Resources.UnloadUnusedAssets();
 		}
@@ -1722,7 +1713,7 @@ public class MenuManager : MonoBehaviour
 	
 	public void DisplayExpansionDownloadNotificationWindow()
 	{
-		GameObject notifyWindow = _LoadNewUIWindow("Panel_ExpansionDownloadNotificationWindow", true, true);
+		_LoadNewUIWindow("Panel_ExpansionDownloadNotificationWindow", true, true);
 	}
 
 	public void DisplayExpansionDownloadDoneWindow(bool pIsSuccessful)
