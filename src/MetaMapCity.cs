@@ -278,8 +278,7 @@ public class MetaMapCity : MonoBehaviour
 	{
 		if(_cityObject != null)
 		{
-			GameObject toDestroy = _cityObject;
-			Destroy(toDestroy);
+			Destroy(_cityObject);
 			_cityObject = null;
 		}
 	}

@@ -640,9 +640,7 @@ public class MetaMapInterface: MonoBehaviour
 	
 	public void HideTutorialStep()
 	{
-		GameObject mPanel = _tutorialPanel;
-		
-		Destroy( mPanel );
+		Destroy( _tutorialPanel );
 		_tutorialPanel = null;
 		
 		_tutorialArrowTexture.enabled = false;
@@ -752,11 +750,7 @@ public class MetaMapInterface: MonoBehaviour
 	
 	public MetaMapCity GetMetaMapCity( int pLevelID)
 	{
-		MetaMapCity res = null;
-		
-		res = cityContainers.Find(element => element.cityID == pLevelID );
-		
-		return res;
+		return cityContainers.Find(element => element.cityID == pLevelID );
 	}
 	
 	public void DisplayCityInfoPopup( int pLevelID )
@@ -777,8 +771,7 @@ public class MetaMapInterface: MonoBehaviour
 	
 	public void HideCityInfoPopup( )
 	{
-		GameObject mStatsPanel = _curCityInfoPopup;
-		Destroy( mStatsPanel );
+		Destroy( _curCityInfoPopup );
 		
 		if( _isTutorialShowing )
 		{
