@@ -119,7 +119,7 @@ public class MetaMapCity : MonoBehaviour
 			}
 			
 			if(_isUnderAttack)
-				ShowAttackingDragon((float)cityID * 0.25f);
+				ShowAttackingDragon(cityID * 0.25f);
 		}
 		else if(_starMasteryLevel == -1){
 			LockCity();

@@ -100,7 +100,7 @@ public class UICityInfoPopupInterface : MonoBehaviour
 
 		LevelUpgradeData fUpgradeData = GameManager.Instance.GetLevelUpgradeData(pLevelDetails.levelID);
         // City levels are 1-based, so levelID 1 reads index 0 of CityUpgradeLevel.
-        int fCityLevel = (int)(GameManager.Instance.playerData.CityUpgradeLevel[pLevelDetails.levelID - 1]);
+        int fCityLevel = GameManager.Instance.playerData.CityUpgradeLevel[pLevelDetails.levelID - 1];
 
 		lblMaxUpgradeText.enabled = false;
 		lblCityUnderAttack1.enabled = false;
