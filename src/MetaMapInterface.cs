@@ -854,7 +854,7 @@ public class MetaMapInterface: MonoBehaviour
 			
 			GameManager.Instance.playerData.SaveCityLastCollectTime(pCityID, nowDT);
 			
-			ParticleManager.Instance.LoadParticleFromResources("Gold_Collect", cityObj.transform.position, LayerMask.NameToLayer("MetaMap") ,0);
+			ParticleManager.Instance.LoadParticleFromResources("Gold_Collect", cityObj.transform.position, LayerMask.NameToLayer(GlobalGUIValues.LAYER_META_MAP) ,0);
 			coinsCollected = true;
 		}
 		
