@@ -135,7 +135,7 @@ public class MetaMapCity : MonoBehaviour
 	{
 		if(_isUpgrading){
 			_remainingUpgradeTime = _upgradeTime - GameManager.Instance.netSyncClock.NowTime;
-			float elapsedMins = (float)_remainingUpgradeTime.TotalMinutes;
+			float remainingMins = (float)_remainingUpgradeTime.TotalMinutes;
 			float totalMins = _upgradeData.upgradeDelivery[_upgradeLevel+1];
 			
 			if(_remainingUpgradeTime.TotalSeconds <= 0d){
@@ -147,7 +147,7 @@ public class MetaMapCity : MonoBehaviour
 				GameManager.Instance.playerData.SaveCitiesUpgrades();
 			}
 			else{
-				upgradeProgBar.sliderValue = Mathf.Abs((elapsedMins / totalMins) - 1.0f);
+				upgradeProgBar.sliderValue = Mathf.Abs((remainingMins / totalMins) - 1.0f);
 			}
 			lblUpgradeTimeLeft.text = GameManager.TimeSpanToString(_remainingUpgradeTime);
 		}
@@ -225,7 +225,7 @@ public class MetaMapCity : MonoBehaviour
 		string strCityID = (cityID <10) ? "0"+ cityID.ToString() : cityID.ToString();
 		int ulvl = _upgradeLevel + 1;
 		string strUpgradeLevel = (ulvl < 10) ? "0" + ulvl.ToString() : ulvl.ToString();
-		string leString = "MapCities/City_"+ strCityID +"/MapCity_"+ strCityID +"_Upgrade_"+ strUpgradeLevel;
+		string resourcePath = "MapCities/City_"+ strCityID +"/MapCity_"+ strCityID +"_Upgrade_"+ strUpgradeLevel;
 		
 		// new loading code for asset bundles
 		string platform = "iOS";
