@@ -109,11 +109,10 @@ public class UIButtonMsgContinuous : MonoBehaviour
 		if (includeChildren)
 		{
 			// The result includes the target itself and only its active children.
-			Transform[] e = target.GetComponentsInChildren<Transform>();
-			for (int i = 0, d = e.Length; i < d; ++i)
+			Transform[] children = target.GetComponentsInChildren<Transform>();
+			for (int i = 0, imax = children.Length; i < imax; ++i)
 			{
-				Transform t = e[i];
-				t.gameObject.SendMessage(functionName, isPressed, SendMessageOptions.DontRequireReceiver);
+				children[i].gameObject.SendMessage(functionName, isPressed, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		else
