@@ -47,18 +47,18 @@ public class UIFreeScrollView : MonoBehaviour
     /// </summary>
     public void Start()
     {
-        GameObject pTemp = null;
+        GameObject startSection = null;
         for( int i = 0; i < _currentChildCount; i++)
         {
-            MetaMapSectionContainer pMMSC = _childObjects[i].GetComponent<MetaMapSectionContainer>();
+            MetaMapSectionContainer sectionContainer = _childObjects[i].GetComponent<MetaMapSectionContainer>();
             
-            if(pMMSC.mapSectionID == 0)
+            if(sectionContainer.mapSectionID == 0)
             {
-                pTemp = _childObjects[i];
+                startSection = _childObjects[i];
             }
         }
 
-        CenterOnChild(pTemp);
+        CenterOnChild(startSection);
     }
 	
 	public void Update ()
@@ -132,11 +132,11 @@ public class UIFreeScrollView : MonoBehaviour
             else if (_swipeAxis == SwipeAxis.Horizontal) fromPos = new Vector3(t.position.x, 0, 0);
             else fromPos = t.position;
 
-            float sqrDist = Vector3.Distance(fromPos, panelCenter);
+            float dist = Vector3.Distance(fromPos, panelCenter);
             // The comparison is strict, so on a tie the lower index wins.
-            if (sqrDist < min)
+            if (dist < min)
             {
-                min = sqrDist;
+                min = dist;
                 closest = t;
                 _currentChildIndex = i;
             }
