@@ -15,7 +15,7 @@ public class SFXContainer {
 	
 	public AudioClip GetClip(string pClipName) {
 		AudioClip clipFound = audioClipList.Find(delegate (AudioClip element) {
-			return ((Object) element).name == pClipName;
+			return element.name == pClipName;
 		});
 		
 		return clipFound;
