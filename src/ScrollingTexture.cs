@@ -15,10 +15,10 @@ public class ScrollingTexture : MonoBehaviour
 
 	void Awake()
 	{
-		MeshRenderer theirRenderer = gameObject.GetComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();
 		// Renderer.material returns a per-object instance, so the scrolling does not affect other
 		// renderers.
-		_myMaterial = theirRenderer.material;
+		_myMaterial = meshRenderer.material;
 	}
 
 	void Update()
