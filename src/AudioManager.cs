@@ -110,8 +110,7 @@ public class  AudioManager : MonoBehaviour
 	
 	public AudioClip CreateAudioClip(string pClipName, int pLengthSamples, int pChannels, int pFrequency, bool pIs3DSound, bool pIsStreaming)
 	{
-		AudioClip newClip = AudioClip.Create(pClipName, pLengthSamples, pChannels, pFrequency, pIs3DSound, pIsStreaming);
-		return newClip;
+		return AudioClip.Create(pClipName, pLengthSamples, pChannels, pFrequency, pIs3DSound, pIsStreaming);
 	}
 
 	/**
@@ -121,9 +120,7 @@ public class  AudioManager : MonoBehaviour
     {
 		int selectedClip = UnityEngine.Random.Range(0, pAudioClips.Length);
 
-		AudioClip tempClip = pAudioClips[selectedClip];
-
-		PlaySFXClip(tempClip, pPriority, pPitchRange, pIsLooping);
+		PlaySFXClip(pAudioClips[selectedClip], pPriority, pPitchRange, pIsLooping);
     }
 
 	/**
