@@ -11,7 +11,6 @@ public class ExtrasTests : IDisposable
 
 	public void Dispose() { Host.Stop(); }
 
-	/// <summary>What the game printed while pAction ran.</summary>
 	/// <summary>Starts the game and waits until the title is ready (the shipped packs cached).</summary>
 	private static GameManager StartGame(bool pNewSave = true)
 	{
