@@ -827,8 +827,8 @@ public class GameManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The full upgrade table of a hero (every rank of every track). A hero without a loaded table
-	/// gets it read now; an unknown name gives an empty table.
+	/// The full upgrade table of a hero (every rank of every track), or null when no table of that
+	/// name is loaded.
 	/// </summary>
 	public CharUpgradesData GetCharacterUpgradesData(string pInternalCharName)
 	{
