@@ -250,8 +250,6 @@ public class AchievementManager : MonoBehaviour
 
 			break;
 		case AchievementActionType.FullyTrainReload:
-			fPlayerTotalAmount = 1;
-			break;
 		case AchievementActionType.FullyTrainAOEDOTDuration:
 		case AchievementActionType.FullyTrainAOERadius:
 			fPlayerTotalAmount = 1;
