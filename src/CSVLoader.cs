@@ -411,6 +411,9 @@ public class CSVLoader
 			// Temporary Variable
 			upgradeType=upgradeType.ToLower();
 			upgradeType=upgradeType.Replace(" ", string.Empty);
+			// A rank below 1 has no slot, so the row is dropped.
+			if( charUpgradeData.rank < 1 )
+				continue;
 			// Several spellings map to the same track. For example, "Hit Points" becomes
 			// "hitpoints" after lowering and space removal, and goes to health. Unknown types are
 			// dropped.
@@ -419,42 +422,42 @@ public class CSVLoader
 			case "health":
 			case "hitpoints":
 				charUpgradeData.type=UpgradeType.Health;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.health.Length )
+				if( (charUpgradeData.rank-1) < upgrades.health.Length )
 					upgrades.health[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "power":
 			case "shotpower":
 				charUpgradeData.type=UpgradeType.ShotPower;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.shotPower.Length )
+				if( (charUpgradeData.rank-1) < upgrades.shotPower.Length )
 					upgrades.shotPower[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "range":
 			case "distance":
 				charUpgradeData.type=UpgradeType.Range;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.range.Length )
+				if( (charUpgradeData.rank-1) < upgrades.range.Length )
 					upgrades.range[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "reloadspeed":
 				charUpgradeData.type=UpgradeType.ReloadSpeed;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.reloadSpeed.Length )
+				if( (charUpgradeData.rank-1) < upgrades.reloadSpeed.Length )
 					upgrades.reloadSpeed[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "aoedotlength":
 			case "aoedotduration":
 				charUpgradeData.type=UpgradeType.AOEDOTDuration;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.aoeDOTDuration.Length )
+				if( (charUpgradeData.rank-1) < upgrades.aoeDOTDuration.Length )
 					upgrades.aoeDOTDuration[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "aoeradius":
 				charUpgradeData.type=UpgradeType.AOERadius;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.aoeRadius.Length )
+				if( (charUpgradeData.rank-1) < upgrades.aoeRadius.Length )
 					upgrades.aoeRadius[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			case "blitz":
 			case "blitzpower":
 			case "blitztraining":
 				charUpgradeData.type=UpgradeType.BlitzPower;
-				if( charUpgradeData.rank > 0 && (charUpgradeData.rank-1) < upgrades.blitzPower.Length )
+				if( (charUpgradeData.rank-1) < upgrades.blitzPower.Length )
 					upgrades.blitzPower[charUpgradeData.rank-1]=charUpgradeData;
 				break;
 			}
