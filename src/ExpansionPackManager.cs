@@ -96,11 +96,16 @@ public class ExpansionPackManager : MonoBehaviour
 	
 	public bool IsFileCached( ExpansionPackContentData pContentData )
 	{
+		return Caching.IsVersionCached( _GetCacheURL( pContentData ), pContentData.assetVersion );
+	}
+	
+	private string _GetCacheURL( ExpansionPackContentData pContentData )
+	{
 		// The cache key is folder + name + "_v" + version + ".unity3d". For example, an asset at
 		// version 3 is looked up as ".../<name>_v3.unity3d", together with the same version
 		// number.
 		string verstring = "_v" + pContentData.assetVersion.ToString() + ".unity3d";
-		return Caching.IsVersionCached( pContentData.assetFolderURL + pContentData.assetName + verstring, pContentData.assetVersion );
+		return pContentData.assetFolderURL + pContentData.assetName + verstring;
 	}
 	
 	public void BuildHeroContentDataList( List<CharacterData> pCharacterList )
@@ -617,7 +622,7 @@ public class ExpansionPackManager : MonoBehaviour
 				{
 					// Only files that are already cached are marked as used. Missing files are
 					// fetched in order, one at a time.
-					Caching.MarkAsUsed( contentList[i].assetFolderURL + contentList[i].assetName + "_v" + contentList[i].assetVersion.ToString() + ".unity3d", contentList[i].assetVersion );
+					Caching.MarkAsUsed( _GetCacheURL( contentList[i] ), contentList[i].assetVersion );
 				}
 			}
 		}
@@ -676,7 +681,7 @@ public class ExpansionPackManager : MonoBehaviour
 		{
 			if( IsFileCached( expContents[i] ) )
 			{
-				Caching.MarkAsUsed( expContents[i].assetFolderURL + expContents[i].assetName + "_v" + expContents[i].assetVersion.ToString() + ".unity3d", expContents[i].assetVersion );
+				Caching.MarkAsUsed( _GetCacheURL( expContents[i] ), expContents[i].assetVersion );
 			}
 			else
 			{
